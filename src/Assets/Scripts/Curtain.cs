@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Curtain : MonoBehaviour {
+	void Awake()
+	{
+		GameObject.DontDestroyOnLoad(this.gameObject);	
+	}
+}

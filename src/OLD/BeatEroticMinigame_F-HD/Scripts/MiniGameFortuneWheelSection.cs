@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MiniGameFortuneWheelSection : MonoBehaviour 
+{
+	public PolygonCollider2D collider;
+	public int multiplier;
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using System.Collections;
+
+
+public class MissionActionTutorialHUD: MissionAction {
+    private string name;
+	
+    private string parent;
+
+    private GameObject GO;
+    private GameObject GOparent;
+    public MissionActionTutorialHUD() {
+    }
+	
+	
+    public void Set(IList data) {
+		name = (string)data[0];
+		parent = (string)data[1];
+		string textPath = "Prefabs/Tutorial/"+name;
+		GO = (GameObject) Resources.Load<GameObject>(textPath);
+		GOparent = (GameObject) GameObject.Find(parent);
+    }
+	
+    public void StartAction() {
+        if (GO != null && GOparent != null){
+            GameObject temp = NGUITools.AddChild(GOparent,GO);
+			temp.name = name;
+		}
+		
+		OnFinish();	
+    }
+}

@@ -1,0 +1,5 @@
+// Stand-in for DOTween (DG.Tweening): src/ only imports the namespace and starts no tween.
+namespace DG.Tweening
+{
+	public static class DOTween { }
+}

@@ -1,0 +1,338 @@
+// Stand-in for Unity's physics queries: colliders are shapes on their transforms (2D: world polygons; 3D: world boxes),
+// Physics2D/Physics answer point and ray tests over the enabled colliders of active objects. Rigidbody2D only spins and
+// slides by its own velocity and drag (no gravity, no collision response).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum ForceMode2D { Force = 0, Impulse = 1 }
+
+	public abstract class Collider2D : Behaviour
+	{
+		public Vector2 offset;
+		public bool isTrigger;
+		public bool usedByEffector;
+		public PhysicsMaterial2D sharedMaterial;
+		internal abstract Vector2[] LocalShape();
+		internal Vector2[] WorldShape()
+		{
+			Vector2[] s = LocalShape() ?? new Vector2[0]; var w = new Vector2[s.Length];
+			for (int i = 0; i < s.Length; i++) w[i] = transform.TransformPoint(s[i] + offset);
+			return w;
+		}
+		internal bool Live { get { return this != null && enabled && gameObject.activeInHierarchy; } }
+		public Bounds bounds
+		{
+			get
+			{
+				Vector2[] w = WorldShape(); float z = transform.position.z;
+				if (w.Length == 0) return new Bounds(new Vector3(transform.position.x, transform.position.y, z), Vector3.zero);
+				var b = new Bounds(new Vector3(w[0].x, w[0].y, z), Vector3.zero);
+				foreach (Vector2 p in w) b.Encapsulate(new Vector3(p.x, p.y, z));
+				return b;
+			}
+		}
+		public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
+		public bool OverlapPoint(Vector2 p) { return Geo.Inside(WorldShape(), p); }
+		public bool IsTouching(Collider2D other) { return other != null && Live && other.Live && Geo.Touch(WorldShape(), other.WorldShape()); }
+	}
+
+	public class BoxCollider2D : Collider2D
+	{
+		public Vector2 size = Vector2.one;
+		internal override Vector2[] LocalShape()
+		{
+			float x = size.x / 2, y = size.y / 2;
+			return new[] { new Vector2(-x, -y), new Vector2(x, -y), new Vector2(x, y), new Vector2(-x, y) };
+		}
+	}
+
+	public class CircleCollider2D : Collider2D
+	{
+		public float radius = 0.5f;
+		internal override Vector2[] LocalShape()
+		{
+			var s = new Vector2[24];
+			for (int i = 0; i < 24; i++) s[i] = new Vector2(Mathf.Cos(i * Mathf.PI / 12), Mathf.Sin(i * Mathf.PI / 12)) * radius;
+			return s;
+		}
+	}
+
+	public class PolygonCollider2D : Collider2D
+	{
+		// Unity traces the sprite's outline when none is given; here it is the sprite's rectangle.
+		public Vector2[] points;
+		public int pathCount { get { return 1; } set { } }
+		public Vector2[] GetPath(int i) { return LocalShape(); }
+		public void SetPath(int i, Vector2[] p) { points = p; }
+		public int GetTotalPointCount() { return LocalShape().Length; }
+		internal override Vector2[] LocalShape()
+		{
+			if (points != null && points.Length > 0) return points;
+			SpriteRenderer sr = GetComponent<SpriteRenderer>();
+			if (sr == null || sr.sprite == null) return new Vector2[0];
+			Bounds b = sr.sprite.bounds; Vector3 a = b.min, c = b.max;
+			return new[] { new Vector2(a.x, a.y), new Vector2(c.x, a.y), new Vector2(c.x, c.y), new Vector2(a.x, c.y) };
+		}
+	}
+
+	public class PhysicsMaterial2D : Object { public float bounciness, friction = 0.4f; }
+
+	public class Rigidbody2D : Component
+	{
+		static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+		public Vector2 velocity;
+		public float angularVelocity, mass = 1f, drag, angularDrag = 0.05f, gravityScale = 1f;
+		public bool isKinematic, fixedAngle, simulated = true;
+		float m_Inertia;
+		public float inertia
+		{
+			get
+			{
+				if (m_Inertia > 0) return m_Inertia;
+				float r = 0.5f;
+				foreach (Collider2D c in GetComponentsInChildren<Collider2D>()) { Vector3 e = c.bounds.extents; r = Math.Max(r, Math.Max(e.x, e.y)); }
+				return 0.5f * mass * r * r;
+			}
+			set { m_Inertia = value; }
+		}
+		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
+		public float rotation { get { return transform.rotation.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0, 0, value); } }
+		public Rigidbody2D()
+		{
+			Engine.FrameStarted -= StepAll; Engine.FrameStarted += StepAll; Engine.ResetHooks -= Clear; Engine.ResetHooks += Clear;
+			lock (bodies) bodies.Add(this);
+		}
+		static void Clear() { lock (bodies) bodies.Clear(); }
+		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force) { if (!isKinematic) velocity += f / mass * (mode == ForceMode2D.Force ? Time.deltaTime : 1f); }
+		public void AddTorque(float t, ForceMode2D mode = ForceMode2D.Force)
+		{
+			if (isKinematic || fixedAngle) return;
+			angularVelocity += t / inertia * Mathf.Rad2Deg * (mode == ForceMode2D.Force ? Time.deltaTime : 1f);
+		}
+		public void MovePosition(Vector2 p) { position = p; }
+		public void MoveRotation(float a) { rotation = a; }
+		public bool IsSleeping() { return velocity == Vector2.zero && angularVelocity == 0; }
+		public void WakeUp() { }
+		public void Sleep() { velocity = Vector2.zero; angularVelocity = 0; }
+		static void StepAll()
+		{
+			Rigidbody2D[] all; lock (bodies) { bodies.RemoveAll(b => (object)b == null || b == null); all = bodies.ToArray(); }
+			float dt = Time.deltaTime;
+			foreach (Rigidbody2D b in all)
+			{
+				if (!b.simulated || b.isKinematic || !b.gameObject.activeInHierarchy || dt <= 0) continue;
+				b.velocity *= 1f / (1f + dt * b.drag);
+				b.angularVelocity *= 1f / (1f + dt * b.angularDrag);
+				if (b.velocity.sqrMagnitude < 1e-4f) b.velocity = Vector2.zero;       // sleep thresholds as Unity's defaults
+				if (Math.Abs(b.angularVelocity) < 2f) b.angularVelocity = 0;
+				if (b.velocity != Vector2.zero) b.position = b.position + b.velocity * dt;
+				if (b.angularVelocity != 0) b.rotation = b.rotation + b.angularVelocity * dt;
+			}
+		}
+	}
+
+	public struct RaycastHit2D
+	{
+		public Vector2 centroid, point, normal;
+		public float distance, fraction;
+		public Collider2D collider;
+		public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		public static implicit operator bool(RaycastHit2D h) { return h.collider != null; }
+	}
+
+	public static class Physics2D
+	{
+		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~4, AllLayers = -1;
+		public static Vector2 gravity = new Vector2(0, -9.81f);
+		public static bool queriesHitTriggers = true, queriesStartInColliders = true;
+
+		internal static IEnumerable<Collider2D> Live(int mask, float minDepth, float maxDepth)
+		{
+			foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
+			{
+				if (!c.Live || (mask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
+				float z = c.transform.position.z;
+				if (z >= minDepth && z <= maxDepth) yield return c;
+			}
+		}
+		public static Collider2D OverlapPoint(Vector2 p, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+		{
+			Collider2D[] all = OverlapPointAll(p, layerMask, minDepth, maxDepth); return all.Length > 0 ? all[0] : null;
+		}
+		public static Collider2D[] OverlapPointAll(Vector2 p, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+		{
+			return Live(layerMask, minDepth, maxDepth).Where(c => c.OverlapPoint(p)).OrderBy(c => c.transform.position.z).ToArray();
+		}
+		public static Collider2D OverlapCircle(Vector2 p, float r, int layerMask = DefaultRaycastLayers)
+		{
+			return Live(layerMask, float.NegativeInfinity, float.PositiveInfinity).FirstOrDefault(c => Geo.Touch(c.WorldShape(), Circle(p, r)));
+		}
+		public static Collider2D[] OverlapAreaAll(Vector2 a, Vector2 b, int layerMask = DefaultRaycastLayers)
+		{
+			var box = new[] { a, new Vector2(b.x, a.y), b, new Vector2(a.x, b.y) };
+			return Live(layerMask, float.NegativeInfinity, float.PositiveInfinity).Where(c => Geo.Touch(c.WorldShape(), box)).ToArray();
+		}
+		static Vector2[] Circle(Vector2 p, float r) { var s = new Vector2[24]; for (int i = 0; i < 24; i++) s[i] = p + new Vector2(Mathf.Cos(i * Mathf.PI / 12), Mathf.Sin(i * Mathf.PI / 12)) * r; return s; }
+
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+		{
+			RaycastHit2D[] all = RaycastAll(origin, direction, distance, layerMask, minDepth, maxDepth); return all.Length > 0 ? all[0] : default(RaycastHit2D);
+		}
+		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+		{
+			Vector2 d = direction.normalized; var hits = new List<RaycastHit2D>();
+			foreach (Collider2D c in Live(layerMask, minDepth, maxDepth))
+			{
+				Vector2[] w = c.WorldShape(); float t; Vector2 n;
+				if (queriesStartInColliders && Geo.Inside(w, origin)) { t = 0; n = -d; }
+				else if (!Geo.RayHit(w, origin, d, out t, out n) || t > distance) continue;
+				hits.Add(new RaycastHit2D { collider = c, point = origin + d * t, normal = n, distance = t, fraction = float.IsInfinity(distance) ? t : t / distance, centroid = origin + d * t });
+			}
+			return hits.OrderBy(h => h.distance).ToArray();
+		}
+		public static RaycastHit2D Linecast(Vector2 a, Vector2 b, int layerMask = DefaultRaycastLayers) { return Raycast(a, b - a, (b - a).magnitude, layerMask); }
+		public static RaycastHit2D GetRayIntersection(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			RaycastHit2D[] all = GetRayIntersectionAll(ray, distance, layerMask); return all.Length > 0 ? all[0] : default(RaycastHit2D);
+		}
+		public static RaycastHit2D[] GetRayIntersectionAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			var hits = new List<RaycastHit2D>();
+			foreach (Collider2D c in Live(layerMask, float.NegativeInfinity, float.PositiveInfinity))
+			{
+				float z = c.transform.position.z, t = 0;
+				if (Math.Abs(ray.direction.z) > 1e-6f) t = (z - ray.origin.z) / ray.direction.z;
+				else if (Math.Abs(ray.origin.z - z) > 1e-4f) continue;
+				if (t < 0 || t > distance) continue;
+				Vector3 p = ray.GetPoint(t);
+				if (c.OverlapPoint(p)) hits.Add(new RaycastHit2D { collider = c, point = p, normal = -(Vector2)ray.direction, distance = t, centroid = p });
+			}
+			return hits.OrderBy(h => h.distance).ToArray();
+		}
+	}
+
+	static class Geo
+	{
+		public static bool Inside(Vector2[] poly, Vector2 p)
+		{
+			bool inside = false;
+			for (int i = 0, j = poly.Length - 1; i < poly.Length; j = i++)
+				if ((poly[i].y > p.y) != (poly[j].y > p.y) && p.x < (poly[j].x - poly[i].x) * (p.y - poly[i].y) / (poly[j].y - poly[i].y) + poly[i].x) inside = !inside;
+			return inside;
+		}
+		static float Cross(Vector2 a, Vector2 b) { return a.x * b.y - a.y * b.x; }
+		static bool Segments(Vector2 p, Vector2 p2, Vector2 q, Vector2 q2)
+		{
+			Vector2 r = p2 - p, s = q2 - q; float d = Cross(r, s);
+			if (Math.Abs(d) < 1e-9f) return false;
+			float t = Cross(q - p, s) / d, u = Cross(q - p, r) / d;
+			return t >= 0 && t <= 1 && u >= 0 && u <= 1;
+		}
+		public static bool Touch(Vector2[] a, Vector2[] b)
+		{
+			if (a.Length == 0 || b.Length == 0) return false;
+			for (int i = 0; i < a.Length; i++)
+				for (int j = 0; j < b.Length; j++)
+					if (Segments(a[i], a[(i + 1) % a.Length], b[j], b[(j + 1) % b.Length])) return true;
+			return Inside(a, b[0]) || Inside(b, a[0]);
+		}
+		public static bool RayHit(Vector2[] poly, Vector2 o, Vector2 d, out float best, out Vector2 normal)
+		{
+			best = float.PositiveInfinity; normal = Vector2.zero;
+			for (int i = 0; i < poly.Length; i++)
+			{
+				Vector2 a = poly[i], s = poly[(i + 1) % poly.Length] - a; float den = Cross(d, s);
+				if (Math.Abs(den) < 1e-9f) continue;
+				float t = Cross(a - o, s) / den, u = Cross(a - o, d) / den;
+				if (t >= 0 && u >= 0 && u <= 1 && t < best) { best = t; normal = new Vector2(s.y, -s.x).normalized; if (Vector2.Dot(normal, d) > 0) normal = -normal; }
+			}
+			return !float.IsInfinity(best);
+		}
+	}
+
+	// 3D
+	public struct RaycastHit
+	{
+		public Vector3 point, normal;
+		public float distance;
+		public Collider collider;
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		public Rigidbody rigidbody { get { return collider != null ? collider.GetComponentInParent<Rigidbody>() : null; } }
+	}
+
+	public abstract class Collider : Component
+	{
+		public bool enabled = true;
+		public bool isTrigger;
+		internal abstract Bounds LocalBounds();
+		public Bounds bounds
+		{
+			get
+			{
+				Bounds l = LocalBounds(); Vector3 a = l.min, c = l.max;
+				var b = new Bounds(transform.TransformPoint(a), Vector3.zero);
+				for (int i = 1; i < 8; i++) b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? a.x : c.x, (i & 2) == 0 ? a.y : c.y, (i & 4) == 0 ? a.z : c.z)));
+				return b;
+			}
+		}
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+		public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+		{
+			float t; hit = default(RaycastHit);
+			if (!bounds.IntersectRay(ray, out t) || t > maxDistance) return false;
+			Vector3 p = ray.GetPoint(t), c = bounds.center, e = bounds.extents, n = Vector3.zero; float best = -1;
+			for (int i = 0; i < 3; i++) { float f = e[i] > 0 ? Math.Abs(p[i] - c[i]) / e[i] : 1; if (f > best) { best = f; n = Vector3.zero; n[i] = Math.Sign(p[i] - c[i]); } }
+			hit = new RaycastHit { point = p, distance = t, collider = this, normal = n };
+			return true;
+		}
+		public Vector3 ClosestPointOnBounds(Vector3 p) { return bounds.ClosestPoint(p); }
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center, size = Vector3.one;
+		internal override Bounds LocalBounds() { return new Bounds(center, size); }
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+		internal override Bounds LocalBounds() { return new Bounds(center, Vector3.one * radius * 2); }
+	}
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity, angularVelocity;
+		public float mass = 1f, drag, angularDrag = 0.05f;
+		public bool isKinematic, useGravity = true;
+	}
+
+	public static class Physics
+	{
+		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~4, AllLayers = -1;
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			var hits = new List<RaycastHit>();
+			foreach (Collider c in Object.FindObjectsOfType<Collider>())
+			{
+				RaycastHit h;
+				if (c == null || !c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if (c.Raycast(ray, out h, maxDistance)) hits.Add(h);
+			}
+			return hits.OrderBy(h => h.distance).ToArray();
+		}
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 dir, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(new Ray(origin, dir), maxDistance, layerMask); }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			RaycastHit[] all = RaycastAll(ray, maxDistance, layerMask); hit = all.Length > 0 ? all[0] : default(RaycastHit); return all.Length > 0;
+		}
+		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(ray, out h, maxDistance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, dir), out hit, maxDistance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 dir, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(new Ray(origin, dir), out h, maxDistance, layerMask); }
+	}
+}

@@ -8,7 +8,11 @@ public static class Scenes
 {
 	public static readonly Dictionary<string, string[]> Table = new Dictionary<string, string[]>
 	{
-		{ "Login", new string[] { } },
+		{ "Login", new string[] { "Scenes/Login/LoginUI" } },
+		{ "House", new string[] { } },
+		{ "Mission", new string[] { } },
+		{ "MissionEditor", new string[] { } },
+		{ "SceneEditor", new string[] { } },
 	};
 
 	static bool hooked;

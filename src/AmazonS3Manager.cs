@@ -73,7 +73,7 @@ public class AmazonS3Manager : MonoBehaviour
 			{
 				if(file.Extension.Equals(".wav"))
 				{
-					string paramsFile = file.DirectoryName + "\\" + file.Name.Split('.')[0] + ".txt";
+					string paramsFile = file.DirectoryName + "/" + file.Name.Split('.')[0] + ".txt";
 					if(File.Exists(paramsFile))
 					{
 						PostObject(file.Name,file.FullName,paramsFile);

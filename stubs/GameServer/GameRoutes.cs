@@ -263,8 +263,11 @@ public static class GameRoutes
 		h.On("POST", "glossarys/practice", r => MarkWord(r, true));
 
 		// Recorded voice of a social activity (uploaded to S3 by the game)
+		// Sent by AmazonS3Manager at the Login screen for recordings left from an earlier session, before any login: no token needed.
 		h.On("PUT", "voiceactivities", r => {
-			var v = new Obj { ["user_id"] = (long)r.Player(), ["activity_id"] = (long)r.BInt("activity_id"), ["group_id"] = (long)r.BInt("group_id"),
+			int user;
+			r.S.GameTokens.TryGetValue(r.Http.Request.Headers.Authorization.ToString().Replace("Bearer ", ""), out user);
+			var v = new Obj { ["user_id"] = (long)user, ["activity_id"] = (long)r.BInt("activity_id"), ["group_id"] = (long)r.BInt("group_id"),
 				["audio_url"] = J.S(r.B("audio_url")), ["audio_length"] = (long)r.BInt("audio_length") };
 			r.S.List("voice_audios").Add(v);
 			return v;

@@ -1,7 +1,7 @@
 // Stand-in for the game server and the LTM server: the command line start (loopback only).
 using System;
 
-public static class Program
+public static class GameServerProgram
 {
 	public static int Main(string[] args)
 	{

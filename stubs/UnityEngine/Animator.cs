@@ -25,7 +25,6 @@ namespace UnityEngine
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		readonly Dictionary<int, string> states = new Dictionary<int, string>();
 		public RuntimeAnimatorController runtimeAnimatorController;
-		public Avatar avatar;
 		public float speed = 1f;
 		public bool applyRootMotion;
 		public int layerCount { get { return 1; } }
@@ -38,7 +37,6 @@ namespace UnityEngine
 		public void SetBool(string n, bool v) { parameters[n] = v; }
 		public void SetInteger(string n, int v) { parameters[n] = v; }
 		public void SetFloat(string n, float v) { parameters[n] = v; }
-		public void SetFloat(string n, float v, float dampTime, float deltaTime) { parameters[n] = v; }
 		public void SetTrigger(string n) { parameters[n] = true; }
 		public void ResetTrigger(string n) { parameters[n] = false; }
 		public bool GetBool(string n) { return Get<bool>(n); }
@@ -51,11 +49,8 @@ namespace UnityEngine
 			string s; states.TryGetValue(layer, out s);
 			return new AnimatorStateInfo { name = s, speed = speed, normalizedTime = 0, length = 0 };
 		}
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
 		public bool IsInTransition(int layer) { return false; }
 		public void Rebind() { parameters.Clear(); states.Clear(); }
-		public void Update(float deltaTime) { }
 	}
 
-	public class Avatar : Object { }
 }

@@ -5,17 +5,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, IT = 10, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21, XMA = 22, VAG = 23, AUDIOQUEUE = 24 }
 	public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
-	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, panStereo, spatialBlend, minDistance = 1f, maxDistance = 500f, dopplerLevel = 1f;
-		public bool loop, mute, playOnAwake = true, ignoreListenerVolume, ignoreListenerPause, bypassEffects;
-		public int priority = 128;
-		public AudioRolloffMode rolloffMode;
+		public float volume = 1f, pitch = 1f, spatialBlend;
+		public bool loop, mute, playOnAwake = true;
 		bool playing, paused;
 		float startTime, pausedAt, oneShotEnd = -1;
 
@@ -36,33 +32,25 @@ namespace UnityEngine
 		}
 		public int timeSamples { get { return clip == null ? 0 : (int)(time * clip.frequency); } set { if (clip != null && clip.frequency > 0) time = (float)value / clip.frequency; } }
 		public void Play() { playing = true; paused = false; startTime = Time.time; }
-		public void Play(ulong delay) { Play(); }
 		public void PlayDelayed(float delay) { Play(); startTime = Time.time + delay; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
 		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) oneShotEnd = Math.Max(oneShotEnd, Time.time + Length(c)); }
 		public void Stop() { playing = paused = false; oneShotEnd = -1; }
 		public void Pause() { if (playing && !paused) { paused = true; pausedAt = Time.time; } }
 		public void UnPause() { if (paused) { startTime += Time.time - pausedAt; paused = false; } }
-		public void GetOutputData(float[] samples, int channel) { Array.Clear(samples, 0, samples.Length); }
-		public void GetSpectrumData(float[] samples, int channel, FFTWindow window) { Array.Clear(samples, 0, samples.Length); }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume = 1f) { }
 	}
 
-	public enum FFTWindow { Rectangular = 0, Triangle = 1, Hamming = 2, Hanning = 3, Blackman = 4, BlackmanHarris = 5 }
 
 	public sealed class AudioListener : Behaviour
 	{
 		public static float volume = 1f;
 		public static bool pause;
-		public static void GetOutputData(float[] samples, int channel) { Array.Clear(samples, 0, samples.Length); }
 	}
 
-	public enum AudioSpeakerMode { Raw = 0, Mono = 1, Stereo = 2, Quad = 3, Surround = 4, Mode5point1 = 5, Mode7point1 = 6, Prologic = 7 }
 
 	public sealed class AudioSettings
 	{
 		public static int outputSampleRate = 44100;
-		public static AudioSpeakerMode speakerMode = AudioSpeakerMode.Stereo;
 		public static double dspTime { get { return Time.time; } }
 		public static void GetDSPBufferSize(out int bufferLength, out int numBuffers) { bufferLength = 1024; numBuffers = 4; }
 	}
@@ -91,6 +79,5 @@ namespace UnityEngine
 			Rec r; if (!IsRecording(deviceName) || !recs.TryGetValue(deviceName ?? "", out r)) return 0;
 			return (int)((Time.time - r.start) * r.clip.frequency) % r.clip.samples;
 		}
-		public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq) { minFreq = 0; maxFreq = 0; }
 	}
 }

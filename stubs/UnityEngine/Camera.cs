@@ -6,16 +6,10 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
 	public sealed class SleepTimeout
 	{
 		public const int NeverSleep = -1, SystemSetting = -2;
-	}
-
-	public sealed class Resolution
-	{
-		public int width, height, refreshRate;
 	}
 
 	public static class Screen
@@ -23,11 +17,6 @@ namespace UnityEngine
 		public static int width = 1280, height = 720;
 		public static float dpi = 96f;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static bool fullScreen;
-		public static ScreenOrientation orientation = ScreenOrientation.Landscape;
-		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
 	public class Camera : Behaviour
@@ -46,7 +35,6 @@ namespace UnityEngine
 		{
 			get { return Object.FindObjectsOfType<Camera>().Where(c => c != null && c.enabled && c.gameObject.activeInHierarchy).OrderBy(c => c.depth).ToArray(); }
 		}
-		public static int allCamerasCount { get { return allCameras.Length; } }
 		public static Camera main
 		{
 			get { Camera[] all = allCameras; return all.FirstOrDefault(c => c.gameObject.tag == "MainCamera") ?? all.FirstOrDefault(); }

@@ -32,7 +32,9 @@ namespace UnityEngine
 		public bool CompareTag(string tag) { return m_Tag == tag; }
 
 		public bool activeSelf { get { return m_Active; } }
-		public bool activeInHierarchy { get { var p = m_Transform.m_Parent; return m_Active && ((object)p == null || p.m_GameObject.activeInHierarchy); } }
+		// a prefab template (asset) is not in the scene: never active in hierarchy, though its children are searched as if it were
+		public bool activeInHierarchy { get { return !m_IsAsset && ActiveChain; } }
+		internal bool ActiveChain { get { var p = m_Transform.m_Parent; return m_Active && ((object)p == null || p.m_GameObject.ActiveChain); } }
 		[Obsolete("use activeSelf/activeInHierarchy/SetActive")]
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value)
@@ -81,7 +83,7 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
-			if (!includeInactive && !activeInHierarchy) return null;
+			if (!includeInactive && !ActiveChain) return null;
 			var c = GetComponent(type);
 			if (c != null) return c;
 			foreach (var ch in m_Transform.m_Children) { c = ch.m_GameObject.GetComponentInChildren(type, includeInactive); if (c != null) return c; }
@@ -95,7 +97,7 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 		void CollectInChildren(Type type, bool includeInactive, List<Component> r)
 		{
-			if (!includeInactive && !activeInHierarchy) return;
+			if (!includeInactive && !ActiveChain) return;
 			foreach (var c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
 			foreach (var ch in m_Transform.m_Children) ch.m_GameObject.CollectInChildren(type, includeInactive, r);
 		}
@@ -103,7 +105,7 @@ namespace UnityEngine
 		{
 			for (var t = m_Transform; (object)t != null; t = t.m_Parent)
 			{
-				if (!t.m_GameObject.activeInHierarchy) continue;
+				if (!t.m_GameObject.ActiveChain) continue;
 				var c = t.m_GameObject.GetComponent(type);
 				if (c != null) return c;
 			}

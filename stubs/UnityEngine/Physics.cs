@@ -13,8 +13,6 @@ namespace UnityEngine
 	{
 		public Vector2 offset;
 		public bool isTrigger;
-		public bool usedByEffector;
-		public PhysicsMaterial2D sharedMaterial;
 		internal abstract Vector2[] LocalShape();
 		internal Vector2[] WorldShape()
 		{
@@ -64,10 +62,6 @@ namespace UnityEngine
 	{
 		// Unity traces the sprite's outline when none is given; here it is the sprite's rectangle.
 		public Vector2[] points;
-		public int pathCount { get { return 1; } set { } }
-		public Vector2[] GetPath(int i) { return LocalShape(); }
-		public void SetPath(int i, Vector2[] p) { points = p; }
-		public int GetTotalPointCount() { return LocalShape().Length; }
 		internal override Vector2[] LocalShape()
 		{
 			if (points != null && points.Length > 0) return points;
@@ -78,7 +72,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class PhysicsMaterial2D : Object { public float bounciness, friction = 0.4f; }
 
 	public class Rigidbody2D : Component
 	{
@@ -112,18 +105,13 @@ namespace UnityEngine
 			if (isKinematic || fixedAngle) return;
 			angularVelocity += t / inertia * Mathf.Rad2Deg * (mode == ForceMode2D.Force ? Time.deltaTime : 1f);
 		}
-		public void MovePosition(Vector2 p) { position = p; }
-		public void MoveRotation(float a) { rotation = a; }
-		public bool IsSleeping() { return velocity == Vector2.zero && angularVelocity == 0; }
-		public void WakeUp() { }
-		public void Sleep() { velocity = Vector2.zero; angularVelocity = 0; }
 		static void StepAll()
 		{
 			Rigidbody2D[] all; lock (bodies) { bodies.RemoveAll(b => (object)b == null || b == null); all = bodies.ToArray(); }
 			float dt = Time.deltaTime;
 			foreach (Rigidbody2D b in all)
 			{
-				if (!b.simulated || b.isKinematic || !b.gameObject.activeInHierarchy || dt <= 0) continue;
+				if (!b.simulated || b.isKinematic || !b.m_GameObject.m_Live || !b.gameObject.activeInHierarchy || dt <= 0) continue;
 				b.velocity *= 1f / (1f + dt * b.drag);
 				b.angularVelocity *= 1f / (1f + dt * b.angularDrag);
 				if (b.velocity.sqrMagnitude < 1e-4f) b.velocity = Vector2.zero;       // sleep thresholds as Unity's defaults
@@ -147,14 +135,13 @@ namespace UnityEngine
 	public static class Physics2D
 	{
 		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~4, AllLayers = -1;
-		public static Vector2 gravity = new Vector2(0, -9.81f);
-		public static bool queriesHitTriggers = true, queriesStartInColliders = true;
+		public static bool queriesStartInColliders = true;
 
 		internal static IEnumerable<Collider2D> Live(int mask, float minDepth, float maxDepth)
 		{
 			foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
 			{
-				if (!c.Live || (mask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
+				if (!c.Live || (mask & (1 << c.gameObject.layer)) == 0) continue;
 				float z = c.transform.position.z;
 				if (z >= minDepth && z <= maxDepth) yield return c;
 			}
@@ -167,17 +154,7 @@ namespace UnityEngine
 		{
 			return Live(layerMask, minDepth, maxDepth).Where(c => c.OverlapPoint(p)).OrderBy(c => c.transform.position.z).ToArray();
 		}
-		public static Collider2D OverlapCircle(Vector2 p, float r, int layerMask = DefaultRaycastLayers)
-		{
-			return Live(layerMask, float.NegativeInfinity, float.PositiveInfinity).FirstOrDefault(c => Geo.Touch(c.WorldShape(), Circle(p, r)));
-		}
-		public static Collider2D[] OverlapAreaAll(Vector2 a, Vector2 b, int layerMask = DefaultRaycastLayers)
-		{
-			var box = new[] { a, new Vector2(b.x, a.y), b, new Vector2(a.x, b.y) };
-			return Live(layerMask, float.NegativeInfinity, float.PositiveInfinity).Where(c => Geo.Touch(c.WorldShape(), box)).ToArray();
-		}
-		static Vector2[] Circle(Vector2 p, float r) { var s = new Vector2[24]; for (int i = 0; i < 24; i++) s[i] = p + new Vector2(Mathf.Cos(i * Mathf.PI / 12), Mathf.Sin(i * Mathf.PI / 12)) * r; return s; }
-
+ 
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
 		{
 			RaycastHit2D[] all = RaycastAll(origin, direction, distance, layerMask, minDepth, maxDepth); return all.Length > 0 ? all[0] : default(RaycastHit2D);
@@ -194,7 +171,6 @@ namespace UnityEngine
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-		public static RaycastHit2D Linecast(Vector2 a, Vector2 b, int layerMask = DefaultRaycastLayers) { return Raycast(a, b - a, (b - a).magnitude, layerMask); }
 		public static RaycastHit2D GetRayIntersection(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			RaycastHit2D[] all = GetRayIntersectionAll(ray, distance, layerMask); return all.Length > 0 ? all[0] : default(RaycastHit2D);
@@ -261,7 +237,6 @@ namespace UnityEngine
 		public float distance;
 		public Collider collider;
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.GetComponentInParent<Rigidbody>() : null; } }
 	}
 
 	public abstract class Collider : Component
@@ -279,7 +254,6 @@ namespace UnityEngine
 				return b;
 			}
 		}
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
 		{
 			float t; hit = default(RaycastHit);
@@ -289,7 +263,6 @@ namespace UnityEngine
 			hit = new RaycastHit { point = p, distance = t, collider = this, normal = n };
 			return true;
 		}
-		public Vector3 ClosestPointOnBounds(Vector3 p) { return bounds.ClosestPoint(p); }
 	}
 
 	public class BoxCollider : Collider
@@ -303,13 +276,6 @@ namespace UnityEngine
 		public Vector3 center;
 		public float radius = 0.5f;
 		internal override Bounds LocalBounds() { return new Bounds(center, Vector3.one * radius * 2); }
-	}
-
-	public class Rigidbody : Component
-	{
-		public Vector3 velocity, angularVelocity;
-		public float mass = 1f, drag, angularDrag = 0.05f;
-		public bool isKinematic, useGravity = true;
 	}
 
 	public static class Physics

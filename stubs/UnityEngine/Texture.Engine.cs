@@ -4,9 +4,6 @@ using System;
 namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
 	public partial class Texture
 	{
@@ -14,9 +11,6 @@ namespace UnityEngine
 		internal int m_Width = 100, m_Height = 100;
 		public virtual int width { get { return m_Width; } set { m_Width = value; } }
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
-		public FilterMode filterMode = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode;
-		public int anisoLevel = 1;
 		internal Color32[] m_Pixels;
 		internal Color32[] Pixels { get { if (m_Pixels == null || m_Pixels.Length != m_Width * m_Height) m_Pixels = new Color32[m_Width * m_Height]; return m_Pixels; } }
 	}
@@ -27,7 +21,6 @@ namespace UnityEngine
 		public int mipmapCount { get { return 1; } }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { m_Width = width; m_Height = height; this.format = format; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
 
 		public Color GetPixel(int x, int y) { return Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)]; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) Pixels[y * m_Width + x] = c; }
@@ -53,7 +46,6 @@ namespace UnityEngine
 		public void Apply() { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 		public bool Resize(int w, int h) { m_Width = w; m_Height = h; m_Pixels = null; return true; }
-		public bool Resize(int w, int h, TextureFormat f, bool mipmap) { format = f; return Resize(w, h); }
 
 		/// <summary>Copies from RenderTexture.active, or from the screen (nothing is drawn: the main camera's background).</summary>
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
@@ -86,16 +78,12 @@ namespace UnityEngine
 	{
 		public static RenderTexture active;
 		public int depth;
-		public RenderTextureFormat format;
 		bool m_Created;
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { m_Width = width; m_Height = height; this.depth = depth; this.format = format; }
+		public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; this.depth = depth; }
 		public bool Create() { m_Created = true; return true; }
 		public void Release() { m_Created = false; m_Pixels = null; }
 		public bool IsCreated() { return m_Created; }
 		public void DiscardContents() { m_Pixels = null; }
 		internal void Fill(Color c) { m_Created = true; Color32 v = c; Color32[] p = Pixels; for (int i = 0; i < p.Length; i++) p[i] = v; }
-		public static RenderTexture GetTemporary(int width, int height, int depth = 0) { return new RenderTexture(width, height, depth); }
-		public static void ReleaseTemporary(RenderTexture rt) { if (rt != null) rt.Release(); }
 	}
 }

@@ -100,8 +100,7 @@ namespace UnityEngine
 		}
 		public AudioClip audioClip { get { return GetAudioClip(true); } }
 		public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(threeD, false); }
-		public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(threeD, stream, AudioType.UNKNOWN); }
-		public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType)
+		public AudioClip GetAudioClip(bool threeD, bool stream)
 		{
 			if (m_Clip == null) m_Clip = AudioClip.FromFile(Path.GetFileNameWithoutExtension(m_Url ?? ""), bytes);
 			return m_Clip;

@@ -7,7 +7,27 @@ using Xunit;
 
 namespace Tests
 {
-	// Base of every test: a fresh engine and a temporary persistent-data folder.
+	// The game server stand-in, started once on a free loopback port; Server reads its address from the environment.
+	public static class TestServer
+	{
+		static GameServerHost host;
+
+		public static GameServerHost Host
+		{
+			get
+			{
+				if (host == null)
+				{
+					host = GameServerHost.Start();
+					Environment.SetEnvironmentVariable("GAME_SERVER_URL", host.GameUrl);
+					Environment.SetEnvironmentVariable("LTM_SERVER_URL", host.LtmUrl);
+				}
+				return host;
+			}
+		}
+	}
+
+	// Base of every test: a fresh engine, a temporary persistent-data folder and the server stand-in.
 	public abstract class EngineTest : IDisposable
 	{
 		protected readonly string dataPath;
@@ -18,6 +38,21 @@ namespace Tests
 			Directory.CreateDirectory(dataPath);
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
 			Engine.Reset();
+			server = TestServer.Host;
+			Scenes.Hook();
+		}
+
+		protected readonly GameServerHost server;
+
+		// The player's typed command, as Play reads it.
+		protected static string Do(string command)
+		{
+			return Program.Command(command);
+		}
+
+		protected static string Label(string path)
+		{
+			return GameObject.Find(path).GetComponent<UILabel>().text;
 		}
 
 		public virtual void Dispose()

@@ -149,7 +149,7 @@ public class ActionSpeechBubleScroll : MonoBehaviour
                 IsAudioBubble = true;
                 audioClip = www.GetAudioClip(false, true);
                 waitingPause = audioClip.length;
-                AudioManager.Instance.PlaySound(audioClip, 6, Constants.voiceVolume);
+                AudioManager.Instance.PlaySound(audioClip, 6, Constants.voiceVolume, false);
                 Debug.Log("Si hay audio");
 
             }

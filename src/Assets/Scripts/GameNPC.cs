@@ -21,7 +21,7 @@ public class GameNPC : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		if(state && listener.GetComponent<MiniGame>().gamestate == MiniGame.GameState.STARTED)
+		if(state && listener.GetComponent<MiniGame>().gamestate == MiniGame.GameState.RUN)
 		{
 			current_time += Time.deltaTime;
 

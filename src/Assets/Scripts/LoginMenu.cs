@@ -88,14 +88,14 @@ public class LoginMenu : MonoBehaviour
         Server.LTMregisterUserSuccess += OnCYRITORegisterUserSuccess;
         Server.LTMregisterUserFailed += OnCYRITORegisterUserFailed;
 
-        Server.CYRITOUserLoginSuccess += OnCYRITOLoginSuccess;
-        Server.CYRITOUserLoginFailed += OnCYRITOLoginFailed;
+        Server.LTMUserLoginSuccess += OnCYRITOLoginSuccess;
+        Server.LTMUserLoginFailed += OnCYRITOLoginFailed;
 
         Server.loginSuccess += OnLoginSuccess;
         Server.loginFailed += OnLoginFailed;
 
-        Server.CYRITOResetPaswordSuccess += OnRecoverSuccess;
-        Server.CYRITOResetPaswordFailed += OnRecoverFailed;
+        Server.LTMResetPaswordSuccess += OnRecoverSuccess;
+        Server.LTMResetPaswordFailed += OnRecoverFailed;
 
         EventDelegate.Add(nameInput.onChange, OnInput);
         EventDelegate.Add(passwordInput.onChange, OnInput);
@@ -110,14 +110,14 @@ public class LoginMenu : MonoBehaviour
         Server.LTMregisterUserSuccess -= OnCYRITORegisterUserSuccess;
         Server.LTMregisterUserFailed -= OnCYRITORegisterUserFailed;
 
-        Server.CYRITOUserLoginSuccess -= OnCYRITOLoginSuccess;
-        Server.CYRITOUserLoginFailed -= OnCYRITOLoginFailed;
+        Server.LTMUserLoginSuccess -= OnCYRITOLoginSuccess;
+        Server.LTMUserLoginFailed -= OnCYRITOLoginFailed;
 
         Server.loginSuccess -= OnLoginSuccess;
         Server.loginFailed -= OnLoginFailed;
 
-        Server.CYRITOResetPaswordSuccess -= OnRecoverSuccess;
-        Server.CYRITOResetPaswordFailed -= OnRecoverFailed;
+        Server.LTMResetPaswordSuccess -= OnRecoverSuccess;
+        Server.LTMResetPaswordFailed -= OnRecoverFailed;
 
         EventDelegate.Remove(nameInput.onChange, OnInput);
         EventDelegate.Remove(passwordInput.onChange, OnInput);
@@ -156,7 +156,7 @@ public class LoginMenu : MonoBehaviour
         else
         {
             Utils.setLoading(true);
-            Server.CYRITORegisterUser(registernameInput.value, registerpasswordInput.value, string.Empty, string.Empty, string.Empty, string.Empty);
+            Server.LTMRegisterUser(registernameInput.value, registerpasswordInput.value, string.Empty, string.Empty, string.Empty, string.Empty);
         }
     }
        
@@ -175,7 +175,7 @@ public class LoginMenu : MonoBehaviour
         else
         {
             Utils.setLoading(true);
-            Server.CYRITOUserLogin(nameInput.value, passwordInput.value);
+            Server.LTMUserLogin(nameInput.value, passwordInput.value);
         }
     }
 
@@ -195,7 +195,7 @@ public class LoginMenu : MonoBehaviour
         {
             Login = 2;
             Utils.setLoading(true);
-            Server.CYRITOUserLogin(nameInput.value, passwordInput.value);
+            Server.LTMUserLogin(nameInput.value, passwordInput.value);
         }
     }
 
@@ -215,7 +215,7 @@ public class LoginMenu : MonoBehaviour
         {
             Login = 1;
             Utils.setLoading(true);
-            Server.CYRITOUserLogin(nameInput.value, passwordInput.value);
+            Server.LTMUserLogin(nameInput.value, passwordInput.value);
         }
     }
        
@@ -464,7 +464,7 @@ public class LoginMenu : MonoBehaviour
 
         } else {
 
-            Server.CYRITOResetUserPasword(recoverInput.value);
+            Server.LTMResetUserPasword(recoverInput.value);
         }
     }
 

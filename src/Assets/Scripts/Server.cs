@@ -10,8 +10,8 @@ public class Server : Singleton<Server> {
  
 	private bool loading;
 
-	private static string gameServerURL = "http://game.example/";
-	private static string ltmServerURL = "https://ltm.example/api/v1/";
+	private static string gameServerURL = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://game.example/";
+	private static string ltmServerURL = Environment.GetEnvironmentVariable("LTM_SERVER_URL") ?? "https://ltm.example/api/v1/";
 	private static float serverTimeOut = 60f;
 
 	private static string platform = "Standalone"; 

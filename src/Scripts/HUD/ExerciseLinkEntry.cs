@@ -122,6 +122,11 @@ public class ExerciseLinkEntry : MonoBehaviour
         }
     }
 
+    void ForceEnablePlayerButton()
+    {
+        audio.GetComponent<Collider>().enabled = true;
+    }
+
     void OnLoadFromCacheOrDownload(WWW www, string filepath)
     {
         if (www != null)

@@ -441,7 +441,7 @@ public class MissionScene : MonoBehaviour
             nextActionIndex++;
 
             // Camera action
-            if (type == (int)MissionAction.Camera)
+            if (type == (int)MissionActionSkeleton.Actions.CAMERA)
             {
                 MissionActionCamera actionCamera = actionGameObject.AddComponent<MissionActionCamera>();
                 actionCamera.OnInit(this);
@@ -450,7 +450,7 @@ public class MissionScene : MonoBehaviour
 
                 // Exercise Roll (dice) action
             }
-            else if (type == (int)MissionAction.ExerciseRoll)
+            else if (type == (int)MissionActionSkeleton.Actions.EXERCISE_ROLL)
             {
                 MissionActionExerciseRoll actionExerciseRoll = actionGameObject.AddComponent<MissionActionExerciseRoll>();
                 actionExerciseRoll.OnInit(this);
@@ -459,7 +459,7 @@ public class MissionScene : MonoBehaviour
 
                 // Story briefing action
             }
-            else if (type == (int)MissionAction.Briefing)
+            else if (type == (int)MissionActionSkeleton.Actions.BRIEFING)
             {
                 MissionActionBriefing actionBriefing = actionGameObject.AddComponent<MissionActionBriefing>();
                 actionBriefing.OnInit(this);
@@ -468,7 +468,7 @@ public class MissionScene : MonoBehaviour
 
                 // Pop Up action
             }
-            else if (type == (int)MissionAction.PopUp)
+            else if (type == (int)MissionActionSkeleton.Actions.POPUP)
             {
                 MissionActionPopUp actionPopUp = actionGameObject.AddComponent<MissionActionPopUp>();
                 actionPopUp.OnInit(this);
@@ -477,7 +477,7 @@ public class MissionScene : MonoBehaviour
 
                 // Speech and bubble action
             }
-            else if (type == (int)MissionAction.SpeechBubble)
+            else if (type == (int)MissionActionSkeleton.Actions.SPEECH_BUBBLE)
             {
                 MissionActionSpeechBubble actionSpeechBubble = actionGameObject.AddComponent<MissionActionSpeechBubble>();
                 actionSpeechBubble.OnInit(this);
@@ -486,7 +486,7 @@ public class MissionScene : MonoBehaviour
 
                 // Interaction action
             }
-            else if (type == (int)MissionAction.Interaction)
+            else if (type == (int)MissionActionSkeleton.Actions.INTERACTION)
             {
                 MissionActionInteraction actionInteraction = actionGameObject.AddComponent<MissionActionInteraction>();
                 actionInteraction.OnInit(this);
@@ -495,25 +495,25 @@ public class MissionScene : MonoBehaviour
 
                 // Interaction Game action
             }
-            else if (type == (int)MissionAction.InteractionGame)
+            else if (type == (int)MissionActionSkeleton.Actions.INTERACTION_GAME)
             {
                 MissionActionInteractionGame actionInteraction = actionGameObject.AddComponent<MissionActionInteractionGame>();
                 actionInteraction.OnInit(this);
                 actionInteraction.Set(data, actionInteractionGamePrefab);
                 actionInteraction.StartAction();
-			}else if (type == (int)MissionAction.InteractionFoodShop) {
+			}else if (type == (int)MissionActionSkeleton.Actions.INTERACTION_FOODSHOP) {
 				MissionActionInteractionFoodShop actionInteraction = actionGameObject.AddComponent<MissionActionInteractionFoodShop>();
 				actionInteraction.OnInit (this);
 				actionInteraction.Set (data, actionInteractionFoodShopPrefab);
 				actionInteraction.StartAction();
-			}else if (type == (int)MissionAction.InteractionTourism) {
+			}else if (type == (int)MissionActionSkeleton.Actions.INTERACTION_TOURISM) {
 				MissionActionInteractionTourism actionInteraction = actionGameObject.AddComponent<MissionActionInteractionTourism>();
 				actionInteraction.OnInit (this);
 				actionInteraction.Set (data, actionInteractionTourismPrefab);
 				actionInteraction.StartAction();
 				// Exercise Multi action
             }
-            else if (type == (int)MissionAction.ExerciseMulti)
+            else if (type == (int)MissionActionSkeleton.Actions.EXERCISE_MULTI)
             {
                 MissionActionExerciseMulti actionExerciseMulti = actionGameObject.AddComponent<MissionActionExerciseMulti>();
                 actionExerciseMulti.OnInit(this);
@@ -522,7 +522,7 @@ public class MissionScene : MonoBehaviour
 
                 // Exercise Reward action
             }
-            else if (type == (int)MissionAction.ExerciseReward)
+            else if (type == (int)MissionActionSkeleton.Actions.EXERCISE_REWARD)
             {
                 MissionActionExerciseReward actionExerciseReward = actionGameObject.AddComponent<MissionActionExerciseReward>();
                 actionExerciseReward.OnInit(this);
@@ -560,7 +560,7 @@ public class MissionScene : MonoBehaviour
 
                 // Interactive Object action
             }
-            else if (type == (int)MissionAction.InteractiveObjects)
+            else if (type == (int)MissionActionSkeleton.Actions.CREATE_INTERACTIVE_OBJECTS)
             {
                 MissionActionInteractiveObjects actionInteractiveObceject = actionGameObject.AddComponent<MissionActionInteractiveObjects>();
                 actionInteractiveObceject.OnInit(this);
@@ -569,7 +569,7 @@ public class MissionScene : MonoBehaviour
 
                 // Destroy Interactive Object action
             }
-            else if (type == (int)MissionAction.DestroyInteractiveObjects)
+            else if (type == (int)MissionActionSkeleton.Actions.DESTROY_INTERACTIVE_OBJECTS)
             {
                 MissionActionDestroyInteractiveObjects actionDestroyInteractiveObject = actionGameObject.AddComponent<MissionActionDestroyInteractiveObjects>();
                 actionDestroyInteractiveObject.OnInit(this);
@@ -578,7 +578,7 @@ public class MissionScene : MonoBehaviour
 
                 // Exercise Sorting action
             }
-            else if (type == (int)MissionAction.ExerciseSorting)
+            else if (type == (int)MissionActionSkeleton.Actions.EXERCISE_SORTING)
             {
                 MissionActionExerciseSorting actionExerciseSorting = actionGameObject.AddComponent<MissionActionExerciseSorting>();
                 actionExerciseSorting.OnInit(this);
@@ -587,7 +587,7 @@ public class MissionScene : MonoBehaviour
 
                 // Curtain action
             }
-            else if (type == (int)MissionAction.Curtain)
+            else if (type == (int)MissionActionSkeleton.Actions.CURTAIN)
             {
                 MissionActionCurtain actionCurtain = actionGameObject.AddComponent<MissionActionCurtain>();
                 actionCurtain.OnInit(this);
@@ -596,7 +596,7 @@ public class MissionScene : MonoBehaviour
 
                 // Exercise Sorting Letters action
             }
-            else if (type == (int)MissionAction.ExerciseSortingLetters)
+            else if (type == (int)MissionActionSkeleton.Actions.EXERCISE_SORTING_LETTERS)
             {
                 MissionActionExerciseSortingLetters actionExerciseSorting = actionGameObject.AddComponent<MissionActionExerciseSortingLetters>();
                 actionExerciseSorting.OnInit(this);
@@ -605,7 +605,7 @@ public class MissionScene : MonoBehaviour
 
                 // Listen and bubble action
             }
-            else if (type == (int)MissionAction.ListenBubble)
+            else if (type == (int)MissionActionSkeleton.Actions.LISTEN_BUBBLE)
             {
                 MissionActionListenBubble actionListenBubble = actionGameObject.AddComponent<MissionActionListenBubble>();
                 actionListenBubble.OnInit(this);
@@ -614,7 +614,7 @@ public class MissionScene : MonoBehaviour
 
                 // Destroy dialog bubbles action
             }
-            else if (type == (int)MissionAction.DestroyBubbles)
+            else if (type == (int)MissionActionSkeleton.Actions.DESTROY_BUBBLES)
             {
                 MissionActionDestroyBubbles actionDestroyBubbles = actionGameObject.AddComponent<MissionActionDestroyBubbles>();
                 actionDestroyBubbles.OnInit(this);
@@ -623,7 +623,7 @@ public class MissionScene : MonoBehaviour
 
                 // Exercise Link action
             }
-            else if (type == (int)MissionAction.ExerciseLink)
+            else if (type == (int)MissionActionSkeleton.Actions.EXERCISE_LINK)
             {
                 MissionActionExerciseLink actionExerciseLink = actionGameObject.AddComponent<MissionActionExerciseLink>();
                 actionExerciseLink.OnInit(this);
@@ -632,7 +632,7 @@ public class MissionScene : MonoBehaviour
 
                 // Big Speech and bubble action
             }
-            else if (type == (int)MissionAction.SpeechBubbleBig)
+            else if (type == (int)MissionActionSkeleton.Actions.SPEECH_BUBBLE_BIG)
             {
                 MissionActionSpeechBubble actionSpeechBubble = actionGameObject.AddComponent<MissionActionSpeechBubble>();
                 actionSpeechBubble.OnInit(this);
@@ -641,7 +641,7 @@ public class MissionScene : MonoBehaviour
 
                 // Tutorial Speech and bubble action
             }
-            else if (type == (int)MissionAction.TutorialBubble)
+            else if (type == (int)MissionActionSkeleton.Actions.SPEECH_TUTORIAL_BUBBLE)
             {
                 MissionActionSpeechTutorialBubble actionSpeechTutorialBubble = actionGameObject.AddComponent<MissionActionSpeechTutorialBubble>();
                 actionSpeechTutorialBubble.OnInit(this);
@@ -650,7 +650,7 @@ public class MissionScene : MonoBehaviour
 
                 // Opening Tutorial action
             }
-            else if (type == (int)MissionAction.Tutorial)
+            else if (type == (int)MissionActionSkeleton.Actions.TUTORIAL)
             {
                 MissionActionTutorial actionTutorial = actionGameObject.AddComponent<MissionActionTutorial>();
                 actionTutorial.OnInit(this);
@@ -659,7 +659,7 @@ public class MissionScene : MonoBehaviour
 
                 // Open title action
             }
-            else if (type == (int)MissionAction.OpenTitle)
+            else if (type == (int)MissionActionSkeleton.Actions.OPEN_TITLE)
             {
                 MissionActionOpenTitle actionOpenTitle = actionGameObject.AddComponent<MissionActionOpenTitle>();
                 actionOpenTitle.OnInit(this);
@@ -668,7 +668,7 @@ public class MissionScene : MonoBehaviour
 
                 // End Review action
             }
-            else if (type == (int)MissionAction.EndReview)
+            else if (type == (int)MissionActionSkeleton.Actions.END_REVIEW)
             {
                 MissionActionEndReview actionEndReview = actionGameObject.AddComponent<MissionActionEndReview>();
                 actionEndReview.OnInit(this);
@@ -679,7 +679,7 @@ public class MissionScene : MonoBehaviour
 
                 // Exercise Multi image action
             }
-            else if (type == (int)MissionAction.ExerciseMultiImage)
+            else if (type == (int)MissionActionSkeleton.Actions.EXERCISE_MULTI_IMAGE)
             {
                 MissionActionExerciseMultiImage actionExerciseMulti = actionGameObject.AddComponent<MissionActionExerciseMultiImage>();
                 actionExerciseMulti.OnInit(this);
@@ -688,7 +688,7 @@ public class MissionScene : MonoBehaviour
 
                 // Exercise Sorting Words action
             }
-            else if (type == (int)MissionAction.ExerciseSortingWords)
+            else if (type == (int)MissionActionSkeleton.Actions.EXERCISE_SORTING_WORDS)
             {
                 MissionActionExerciseSortingWords actionExerciseSorting = actionGameObject.AddComponent<MissionActionExerciseSortingWords>();
                 actionExerciseSorting.OnInit(this);
@@ -697,7 +697,7 @@ public class MissionScene : MonoBehaviour
 
                 // Walk action
             }
-            else if (type == (int)MissionAction.Walk)
+            else if (type == (int)MissionActionSkeleton.Actions.WALK)
             {
                 MissionActionWalk actionWalk = actionGameObject.AddComponent<MissionActionWalk>();
                 actionWalk.OnInit(this);
@@ -706,7 +706,7 @@ public class MissionScene : MonoBehaviour
 
                 // Speech and bubble scroll go up action
             }
-            else if (type == (int)MissionAction.SpeechBubbleScroll)
+            else if (type == (int)MissionActionSkeleton.Actions.SPEECH_BUBBLE_SCROLL)
             {
                 MissionActionSpeechBubbleScroll actionSpeechBubbleScroll = actionGameObject.AddComponent<MissionActionSpeechBubbleScroll>();
                 actionSpeechBubbleScroll.OnInit(this);
@@ -715,7 +715,7 @@ public class MissionScene : MonoBehaviour
 
                 // Set Animation action
             }
-            else if (type == (int)MissionAction.Animation)
+            else if (type == (int)MissionActionSkeleton.Actions.SET_ANIMATION)
             {
                 MissionActionSetAnimation actionPlayAnimation = actionGameObject.AddComponent<MissionActionSetAnimation>();
                 actionPlayAnimation.OnInit(this);
@@ -724,7 +724,7 @@ public class MissionScene : MonoBehaviour
 
                 // Show tutorial action
             }
-            else if (type == (int)MissionAction.TutorialHUD)
+            else if (type == (int)MissionActionSkeleton.Actions.TUTORIAL_HUD)
             {
                 MissionActionTutorialHUD actionTutorialHUD = actionGameObject.AddComponent<MissionActionTutorialHUD>();
                 actionTutorialHUD.OnInit(this);
@@ -733,7 +733,7 @@ public class MissionScene : MonoBehaviour
 
                 // Show tutorial step action
             }
-            else if (type == (int)MissionAction.TutorialHUDStep)
+            else if (type == (int)MissionActionSkeleton.Actions.TUTORIAL_HUD_STEP)
             {
                 MissionActionTutorialHUDStep actionTutorialHUDStep = actionGameObject.AddComponent<MissionActionTutorialHUDStep>();
                 actionTutorialHUDStep.OnInit(this);
@@ -742,7 +742,7 @@ public class MissionScene : MonoBehaviour
 
                 // Show tutorial pointer action
             }
-            else if (type == (int)MissionAction.TutorialPointer)
+            else if (type == (int)MissionActionSkeleton.Actions.TUTORIAL_POINTER)
             {
                 MissionActionTutorialPointer actionTutorialPointer = actionGameObject.AddComponent<MissionActionTutorialPointer>();
                 actionTutorialPointer.OnInit(this);
@@ -751,7 +751,7 @@ public class MissionScene : MonoBehaviour
 
                 // Show map action
             }
-            else if (type == (int)MissionAction.ShowMap)
+            else if (type == (int)MissionActionSkeleton.Actions.SHOW_MAP)
             {
                 MissionActionShowMap actionShowMap = actionGameObject.AddComponent<MissionActionShowMap>();
                 actionShowMap.OnInit(this);
@@ -760,7 +760,7 @@ public class MissionScene : MonoBehaviour
 
                 // Begin tutorial action
             }
-            else if (type == (int)MissionAction.StartTutorial)
+            else if (type == (int)MissionActionSkeleton.Actions.BEGIN_TUTORIAL)
             {
                 MissionActionBeginTutorial actionBeginTutorial = actionGameObject.AddComponent<MissionActionBeginTutorial>();
                 actionBeginTutorial.OnInit(this);

@@ -433,6 +433,10 @@ public class ExerciseSortingLetters : MonoBehaviour {
 		}
 	}
 
+	void ForceEnablePlayerButton() {
+		playAudioButton.GetComponent<Collider>().enabled = true;
+	}
+
 	void TitleWithAudio(bool value) {
 		Debug.Log ("Title with audio? " + value + " " + currentAudioFile);
 		NGUITools.SetActive (playAudioButton, value);

@@ -417,6 +417,10 @@ public class ExerciseSortingWords : MonoBehaviour {
 		}
 	}
 	
+	void ForceEnablePlayerButton() {
+		playAudioButton.GetComponent<Collider>().enabled = true;
+	}
+
 	void TitleWithAudio(bool value) {
 		Debug.Log ("Title with audio? " + value + " " + currentAudioFile);
 		NGUITools.SetActive (playAudioButton, value);

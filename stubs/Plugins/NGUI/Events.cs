@@ -65,7 +65,9 @@ public class EventDelegate
 		behaviours.AddRange(target.GetComponents<MonoBehaviour>());
 		foreach (MonoBehaviour mb in behaviours)
 		{
-			MethodInfo m = mb.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			MethodInfo m = null;
+			for (Type t = mb.GetType(); t != null && m == null; t = t.BaseType)
+				m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
 			if (m == null) continue;
 			try { m.Invoke(mb, null); }
 			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }

@@ -14,7 +14,6 @@ public class UIGrid : MonoBehaviour
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	public bool hideInactive = true;
-	public bool keepWithinPanel;
 	public OnReposition onReposition;
 	bool mReposition;
 

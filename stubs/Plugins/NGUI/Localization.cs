@@ -12,18 +12,15 @@ public class Localization
 
 	Dictionary<string, string[]> mDict;
 	string[] mLanguages = new string[0];
-	int mIndex = -1;
 
 	// The chosen language is kept in PlayerPrefs "Language"; the first language of the file by default.
 	public string currentLanguage
 	{
-		get { Load(); return mIndex >= 0 ? mLanguages[mIndex] : PlayerPrefs.GetString("Language", ""); }
+		get { Load(); return PlayerPrefs.GetString("Language", mLanguages.Length > 0 ? mLanguages[0] : ""); }
 		set
 		{
 			Load();
-			int i = System.Array.IndexOf(mLanguages, value);
-			if (i < 0) { Debug.LogWarning("Localization: no language " + value); return; }
-			mIndex = i;
+			if (mLanguages.Length > 0 && System.Array.IndexOf(mLanguages, value) < 0) { Debug.LogWarning("Localization: no language " + value); return; }
 			PlayerPrefs.SetString("Language", value);
 		}
 	}
@@ -32,8 +29,10 @@ public class Localization
 	{
 		Load();
 		string[] texts;
-		if (key == null || mIndex < 0 || !mDict.TryGetValue(key, out texts)) return key;
-		if (mIndex < texts.Length && texts[mIndex].Length > 0) return texts[mIndex];
+		string language = currentLanguage;
+		int i = System.Array.IndexOf(mLanguages, language);
+		if (key == null || !mDict.TryGetValue(key, out texts)) return key;
+		if (i >= 0 && texts[i].Length > 0) return texts[i];
 		return texts.Length > 0 && texts[0].Length > 0 ? texts[0] : key;
 	}
 
@@ -54,9 +53,6 @@ public class Localization
 			for (int i = 0; i < texts.Length; i++) texts[i] = i + 1 < row.Count ? row[i + 1].Replace("\\n", "\n") : "";
 			mDict[row[0]] = texts;
 		}
-		if (mLanguages.Length == 0) return;
-		mIndex = System.Array.IndexOf(mLanguages, PlayerPrefs.GetString("Language", mLanguages[0]));
-		if (mIndex < 0) mIndex = 0;
 	}
 
 	// Fields split by commas; a quoted field may hold commas, line breaks and doubled quotes.
@@ -81,12 +77,12 @@ public class Localization
 			else if (c == '\n' || c == '\r')
 			{
 				if (c == '\r' && i + 1 < text.Length && text[i + 1] == '\n') i++;
-				if (any || field.Length > 0) { row.Add(field.ToString()); rows.Add(row); }
+				if (any) { row.Add(field.ToString()); rows.Add(row); }
 				row = new List<string>(); field.Clear(); any = false;
 			}
 			else { field.Append(c); any = true; }
 		}
-		if (any || field.Length > 0) { row.Add(field.ToString()); rows.Add(row); }
+		if (any) { row.Add(field.ToString()); rows.Add(row); }
 		return rows;
 	}
 }

@@ -3,11 +3,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// NGUI's clock for tweens that ignore the time scale: the engine's own clock here.
+// NGUI's clock for tweens that ignore the time scale: the engine's unscaled (virtual) clock.
 public static class RealTime
 {
-	public static float time { get { return Time.time; } }
-	public static float deltaTime { get { return Time.deltaTime; } }
+	public static float time { get { return Time.unscaledTime; } }
+	public static float deltaTime { get { return Time.unscaledDeltaTime; } }
 }
 
 public abstract class UITweener : MonoBehaviour

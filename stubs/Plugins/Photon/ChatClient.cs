@@ -1,4 +1,4 @@
-// Stand-in for Photon Chat (ExitGames.Client.Photon.Chat): an in-process loopback chat server; callbacks reach the listener in Service(). Host-side, not Photon's API: ChatClient.Deliver, DeliverPrivate, Reset.
+// Stand-in for Photon Chat (ExitGames.Client.Photon.Chat): an in-process loopback chat server; callbacks reach the listener in Service(). Host-side, not Photon's API: ChatClient.Deliver, DeliverPrivate, Reset (also done when the engine resets).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,6 +63,7 @@ namespace ExitGames.Client.Photon.Chat
 			UserId = userId ?? (authValues != null ? authValues.UserId : null);
 			if (string.IsNullOrEmpty(UserId)) UserId = Guid.NewGuid().ToString();
 			State = ChatState.ConnectingToNameServer;
+			PhotonHandler.Ensure();
 			incoming.Add(() => {
 				if (State != ChatState.ConnectingToNameServer) return;
 				State = ChatState.ConnectedToFrontEnd;
@@ -93,19 +94,20 @@ namespace ExitGames.Client.Photon.Chat
 			});
 		}
 
+		// The server takes each operation in order when it is called; the answers reach the listener in Service().
 		public bool Subscribe(string[] channels, int messagesFromHistory)
 		{
 			if (!CanChat || channels == null || channels.Length == 0) return false;
+			var replies = new List<KeyValuePair<string, List<KeyValuePair<string, object>>>>();
+			foreach (string c in channels) {
+				this.channels.Add(c);
+				List<KeyValuePair<string, object>> h;
+				if (messagesFromHistory == 0 || !history.TryGetValue(c, out h) || h.Count == 0) continue;
+				replies.Add(new KeyValuePair<string, List<KeyValuePair<string, object>>>(c, h.Skip(messagesFromHistory < 0 ? 0 : Math.Max(0, h.Count - messagesFromHistory)).ToList()));
+			}
 			incoming.Add(() => {
-				foreach (string c in channels) this.channels.Add(c);
 				listener.OnSubscribed(channels, channels.Select(c => true).ToArray());
-				if (messagesFromHistory == 0) return;
-				foreach (string c in channels) {
-					List<KeyValuePair<string, object>> h;
-					if (!history.TryGetValue(c, out h) || h.Count == 0) continue;
-					var last = messagesFromHistory < 0 ? h : h.Skip(Math.Max(0, h.Count - messagesFromHistory)).ToList();
-					listener.OnGetMessages(c, last.Select(m => m.Key).ToArray(), last.Select(m => m.Value).ToArray());
-				}
+				foreach (var r in replies) listener.OnGetMessages(r.Key, r.Value.Select(m => m.Key).ToArray(), r.Value.Select(m => m.Value).ToArray());
 			});
 			return true;
 		}
@@ -137,9 +139,7 @@ namespace ExitGames.Client.Photon.Chat
 			if (!history.TryGetValue(channelName, out h)) history[channelName] = h = new List<KeyValuePair<string, object>>();
 			h.Add(new KeyValuePair<string, object>(sender, message));
 			foreach (ChatClient c in online.ToArray())
-				c.incoming.Add(() => {
-					if (c.channels.Contains(channelName)) c.listener.OnGetMessages(channelName, new[] { sender }, new[] { message });
-				});
+				if (c.channels.Contains(channelName)) c.incoming.Add(() => c.listener.OnGetMessages(channelName, new[] { sender }, new[] { message }));
 		}
 
 		// The server sends a private message to the receiver and echoes it to the sender.

@@ -1,4 +1,4 @@
-// Stand-in for Photon PUN classic 1.x (PhotonNetwork): an offline loopback with one local client; callbacks reach the game's objects on later frames. Host-side, not PUN's API: AddRemotePlayer, RemoveRemotePlayer, InstantiateRemote, SentRpcs, Reset.
+// Stand-in for Photon PUN classic 1.x (PhotonNetwork): an offline loopback with one local client; callbacks reach the game's objects on later frames. Host-side, not PUN's API: AddRemotePlayer, RemoveRemotePlayer, InstantiateRemote, SentRpcs, Reset (also done when the engine resets).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,14 +64,10 @@ public static class PhotonNetwork
 	public static PhotonPlayer masterClient { get; private set; }
 	public static Room room { get; private set; }
 	public static PeerState connectionStateDetailed { get; private set; } = PeerState.PeerCreated;
-	public static string gameVersion { get; private set; }
 	public static bool inRoom { get { return room != null; } }
-	public static bool insideLobby { get { return connectionStateDetailed == PeerState.JoinedLobby; } }
-	public static bool connected { get { return connectionStateDetailed != PeerState.PeerCreated && connectionStateDetailed != PeerState.Disconnected && connectionStateDetailed != PeerState.ConnectingToMasterserver; } }
 	public static bool isMasterClient { get { return inRoom && masterClient == player; } }
 	public static string playerName { get { return player.name; } set { player.name = value; } }
 	public static PhotonPlayer[] playerList { get { return players.OrderBy(p => p.ID).ToArray(); } }
-	public static PhotonPlayer[] otherPlayers { get { return players.Where(p => !p.isLocal).OrderBy(p => p.ID).ToArray(); } }
 
 	/// <summary>Host side: every RPC that went out to the server (to others), in order.</summary>
 	public static readonly List<SentRpc> SentRpcs = new List<SentRpc>();
@@ -87,15 +83,14 @@ public static class PhotonNetwork
 	static readonly Dictionary<int, int> lastViewId = new Dictionary<int, int>();
 	static List<Action> pending = new List<Action>();
 	static int generation;
-	static PhotonHandler handler;
 	static float nextSerialize;
 
-	/// <summary>Host side: forgets connection, room, players, views and recorded RPCs (tests call it with Engine.Reset).</summary>
+	/// <summary>Host side: forgets connection, room, players, views and recorded RPCs (also done when the engine resets).</summary>
 	public static void Reset()
 	{
 		generation++;
 		pending.Clear(); players.Clear(); views.Clear(); instantiated.Clear(); lastViewId.Clear(); SentRpcs.Clear();
-		room = null; masterClient = null; gameVersion = null;
+		room = null; masterClient = null; nextSerialize = 0;
 		player = new PhotonPlayer(true, -1, string.Empty);
 		connectionStateDetailed = PeerState.PeerCreated;
 		autoJoinLobby = true; autoCleanUpPlayerObjects = true;
@@ -107,7 +102,6 @@ public static class PhotonNetwork
 			Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'. Current state: " + connectionStateDetailed);
 			return false;
 		}
-		PhotonNetwork.gameVersion = gameVersion;
 		connectionStateDetailed = PeerState.ConnectingToMasterserver;
 		Later(() => {
 			SendMonoMessage("OnConnectedToPhoton");
@@ -253,6 +247,7 @@ public static class PhotonNetwork
 	{
 		if (!inRoom) throw new InvalidOperationException("the local client is not in a room");
 		if (id <= 0 || PhotonPlayer.Find(id) != null) throw new ArgumentException("player id " + id + " is not free");
+		if (!room.open || (room.maxPlayers > 0 && players.Count >= room.maxPlayers)) throw new InvalidOperationException("the room is closed or full");
 		PhotonPlayer p = new PhotonPlayer(false, id, name);
 		players.Add(p);
 		SendMonoMessage("OnPhotonPlayerConnected", p);
@@ -300,11 +295,7 @@ public static class PhotonNetwork
 	// Operation results arrive on a later frame, dispatched by the PhotonMono object as PUN's PhotonHandler does.
 	static void Later(Action action)
 	{
-		if (handler == null) {
-			GameObject go = new GameObject("PhotonMono");
-			UnityEngine.Object.DontDestroyOnLoad(go);
-			handler = go.AddComponent<PhotonHandler>();
-		}
+		PhotonHandler.Ensure();
 		int gen = generation;
 		pending.Add(() => { if (gen == generation) action(); });
 	}
@@ -326,7 +317,27 @@ public static class PhotonNetwork
 	}
 }
 
+// PUN's "PhotonMono" object: dispatches on every frame. It is destroyed only when the engine resets, and then the
+// loopback (PUN and Chat) starts over too.
 public class PhotonHandler : MonoBehaviour
 {
+	static PhotonHandler instance;
+
+	internal static void Ensure()
+	{
+		if (instance != null) return;
+		GameObject go = new GameObject("PhotonMono");
+		DontDestroyOnLoad(go);
+		instance = go.AddComponent<PhotonHandler>();
+	}
+
 	void Update() { PhotonNetwork.Dispatch(); }
+
+	void OnDestroy()
+	{
+		if (instance != this) return;
+		instance = null;
+		PhotonNetwork.Reset();
+		ExitGames.Client.Photon.Chat.ChatClient.Reset();
+	}
 }

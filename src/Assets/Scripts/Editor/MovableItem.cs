@@ -26,6 +26,7 @@ public class MovableItem : MonoBehaviour {
 
     public bool editMode = false;
     public bool moved = false;
+    public bool autodestroy = true;
 
     public bool debugMode = false;
 

@@ -95,7 +95,7 @@ public class AvatarShopEntry : MonoBehaviour
         {
             if (cas[i].name.StartsWith(id.ToString("0000")))
             {
-				if (User.GetGender () == Character.Gender.Boy) {
+				if (User.GetGender () == Gender.MALE) {
 					tempThumb = cas [i].thumbnail;
 				} else {
 					tempThumb = cas [i].thumbnailGirl;

@@ -459,6 +459,11 @@ public class ExerciseMultiSelImage : MonoBehaviour {
         }
     }
 
+    void ForceEnablePlayerButton()
+    {
+        playAudioButton.GetComponent<Collider>().enabled = true;
+    }
+
     private void TitleWithAudio(bool value)
     {
         Debug.Log("Title with audio? " + value + " " + currentAudioFile);

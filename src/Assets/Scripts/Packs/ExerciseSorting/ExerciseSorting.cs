@@ -476,6 +476,11 @@ public class ExerciseSorting : MonoBehaviour
 		}
 	}
 	
+	void ForceEnablePlayerButton()
+	{
+		playAudioButton.GetComponent<Collider>().enabled = true;
+	}
+
 	void TitleWithAudio(bool value)
 	{
 		Debug.Log ("Title with audio? " + value + " " + currentAudioFile);

@@ -415,6 +415,10 @@ public class ExerciseMultiSel : MonoBehaviour {
         }
     }
 
+    void ForceEnablePlayerButton() {
+        playAudioButton.GetComponent<Collider>().enabled = true;
+    }
+
     private void TitleWithAudio(bool value) {
       UnityEngine.Debug.Log("Title with audio? " + value + " " + currentAudioFile);
         NGUITools.SetActive(playAudioButton, value);

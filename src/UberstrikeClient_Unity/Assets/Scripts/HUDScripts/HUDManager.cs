@@ -468,7 +468,9 @@ public class HUDManager : MonoBehaviour
 	
 	public GameObject ShowGlossaryOpened(int filterBy, string page, string word)
 	{
-		return null;
+		GameObject go = ShowGlossary();
+		if (go != null) go.GetComponent<Glossary>().OpenByThisWord(filterBy, page, word);
+		return go;
 	}
 
 	public GameObject ShowFoodShop(){

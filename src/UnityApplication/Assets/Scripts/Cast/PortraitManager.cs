@@ -17,7 +17,7 @@ public class PortraitManager : MonoBehaviour {
 
     public void SetAppareance(List<int> appareanceSet, Gender gen, string layer = "HUD")
     {
-		if (gen == Gender.Male){
+		if (gen == Gender.MALE){
 			CharacterSelected= (GameObject)Instantiate (Resources.Load("Prefabs/Avatar/CharacterBoy"));
 		}else{
 			CharacterSelected= (GameObject)Instantiate (Resources.Load("Prefabs/Avatar/CharacterGirl"));

@@ -1,0 +1,13 @@
+// States of NPCAnimator
+public enum NPCAnimationStateMachine
+{
+	NONE,
+	IDLE_SIT,
+	PHONECALL_START,
+	PHONECALL_LOOP,
+	PHONECALL_STOP,
+	SPEECH_SIT_START,
+	SPEECH_SIT_STOP,
+	DEFAULT,
+	WAIT
+}

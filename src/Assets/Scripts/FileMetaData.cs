@@ -1,0 +1,5 @@
+public class FileMetaData
+{
+	public string filePath;
+	public string paramsFilePath;
+}

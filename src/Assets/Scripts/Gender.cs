@@ -1,0 +1,5 @@
+public enum Gender
+{
+	MALE = 0,
+	FEMALE = 1
+}

@@ -1,0 +1,179 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// Jobs A1-A8: the Login screen as Play starts it, against the game server stand-in.
+	public class LoginTests : EngineTest
+	{
+		const string Menu = "LoginUI/Panel/LoginMenu/";
+
+		public LoginTests()
+		{
+			Application.LoadLevel("Login");
+			Engine.Step();
+		}
+
+		static void LogIn(string name, string password)
+		{
+			Do("type " + Menu + "LoginPanel/Name " + name);
+			Do("type " + Menu + "LoginPanel/Password " + password);
+			Do("click " + Menu + "LoginPanel/Login");
+		}
+
+		[Fact]
+		public void StartShowsTheLoginScreenWithItsLabelsAndTheS3Manager()
+		{
+			Assert.Equal("Login", Application.loadedLevelName);
+			Assert.Equal("Login_Name", Label(Menu + "LoginPanel/Name"));
+			Assert.Equal("Register_Password_Repeat", GameObject.Find("LoginUI").transform.Find("Panel/LoginMenu/RegisterPanel/Password2").GetComponent<UILabel>().text);
+			Assert.NotNull(Object.FindObjectOfType<AmazonS3Manager>());
+		}
+
+		[Fact]
+		public void LoginRoutesTheFinishedPlayerToTheHouseAndTheNewOneToMissionMinusOne()
+		{
+			LogIn("ana@example.com", "ana123");
+
+			Assert.Equal("House", Application.loadedLevelName);
+			Assert.Equal(2500, User.GetWallet()[0]);
+			Assert.Equal("Ana", User.GetPlayerName());
+
+			Application.LoadLevel("Login");
+			Engine.Step();
+			LogIn("ben@example.com", "ben123");
+
+			Assert.Equal("Mission", Application.loadedLevelName);
+			Assert.Equal(-1, User.GetMissionID());
+		}
+
+		[Fact]
+		public void LoginAlertsOnAnEmptyFieldAndOnAWrongPassword()
+		{
+			LogIn("", "");
+			Assert.Equal("Login_Alert_Name_Empty", Label(Menu + "AlertPanel/Label"));
+
+			Do("type " + Menu + "LoginPanel/Name ana@example.com");
+			Assert.Null(GameObject.Find(Menu + "AlertPanel"));
+			Do("click " + Menu + "LoginPanel/Login");
+			Assert.Equal("Login_Alert_Password_Empty", Label(Menu + "AlertPanel/Label"));
+
+			LogIn("ana@example.com", "wrong");
+			Assert.Equal("Login", Application.loadedLevelName);
+			Assert.Equal("Login_Alert_Incorrect_Login", Label(Menu + "AlertPanel/Label"));
+		}
+
+		[Fact]
+		public void RegisterChecksThePasswordsThenItsPopupLogsTheNewPlayerIn()
+		{
+			Do("click " + Menu + "LoginPanel/Register");
+			Do("type " + Menu + "RegisterPanel/Name carla@example.com");
+			Do("type " + Menu + "RegisterPanel/Password carla1");
+			Do("type " + Menu + "RegisterPanel/Password2 carla2");
+			Do("click " + Menu + "RegisterPanel/Register");
+			Assert.Equal("Register_Alert_Password_Do_Not_Match", Label(Menu + "AlertPanel/Label"));
+
+			Do("type " + Menu + "RegisterPanel/Password2 carla1");
+			Do("click " + Menu + "RegisterPanel/Register");
+			Assert.Contains(server.State.List("accounts").Cast<Dictionary<string, object>>(), a => (string)a["email"] == "carla@example.com");
+
+			PopUp popup = Object.FindObjectOfType<PopUp>();
+			Assert.NotNull(popup);
+			UICamera.Notify(popup.transform.Find("Yes").gameObject, "OnClick", null);
+			Engine.RunUntil(() => Application.loadedLevelName == "Mission", 30f);
+
+			Assert.Equal("Mission", Application.loadedLevelName);
+			Assert.Equal(-1, User.GetMissionID());
+		}
+
+		[Fact]
+		public void RecoverChecksTheFieldThenReportsTheMailSent()
+		{
+			Do("click " + Menu + "LoginPanel/Recover");
+			Do("type " + Menu + "RecoverPanel/Email ");
+			Do("click " + Menu + "RecoverPanel/Recover");
+			Assert.Equal("Login_Alert_Name_Or_Email_Empty", Label(Menu + "AlertPanel/Label"));
+
+			Do("type " + Menu + "RecoverPanel/Email dani@example.com");
+			Do("click " + Menu + "RecoverPanel/Recover");
+
+			Assert.Equal("Login_Message_Recover_Success", Label(Menu + "MessagePanel/Label"));
+			Assert.NotNull(GameObject.Find(Menu + "LoginPanel"));
+			Assert.Contains(server.State.List("password_resets").Cast<Dictionary<string, object>>(), r => (string)r["email"] == "dani@example.com");
+		}
+
+		[Fact]
+		public void AfterLoginTheGlossaryAnswersByLetterMissionCategoryAndWord()
+		{
+			LogIn("ana@example.com", "ana123");
+			DictionaryManager glossary = Singleton<DictionaryManager>.Instance;
+
+			Assert.Contains(glossary.GetDictionaryByAlphabet("c"), w => w.word == "café");
+			Assert.All(glossary.GetDictionaryByMission(2), w => Assert.Contains(2, w.missionList));
+			Assert.NotEmpty(glossary.GetDictionaryByCategory("comida"));
+			Assert.Equal("coffee", glossary.GetWord("café").description);
+		}
+
+		[Fact]
+		public void AfterLoginTheActivityCatalogueHoldsMissionsAndTheCurrentSocialActivity()
+		{
+			LogIn("ana@example.com", "ana123");
+			ActivityManager activities = Singleton<ActivityManager>.Instance;
+
+			Assert.True(activities.ActivityMissionList.Count > 1);
+			Assert.True(activities.GetMissionByMissionId(1).completed);
+			Assert.False(activities.GetMissionByMissionId(2).completed);
+			Assert.True(activities.HasPendingSocialActivities);
+			Assert.Equal(201, activities.GetFirstSocial(true).activityId);
+			Assert.Null(activities.GetSocial(202));
+		}
+
+		[Fact]
+		public void ServerTurnsAnErrorBodyIntoTheFailureEventsText()
+		{
+			int status = 0;
+			string text = null;
+			System.Action<int, string> failed = (s, t) => { status = s; text = t; };
+			Server.LTMUserLoginFailed += failed;
+			try
+			{
+				Server.LTMUserLogin("ana@example.com", "wrong");
+				Engine.RunUntil(() => text != null, 30f);
+			}
+			finally
+			{
+				Server.LTMUserLoginFailed -= failed;
+			}
+
+			Assert.Equal(401, status);
+			Assert.DoesNotContain("errors", text);
+			Assert.NotEmpty(text);
+		}
+
+		[Fact]
+		public void StartUploadsARecordingWithItsParamsAndRemovesOneWithout()
+		{
+			Engine.Reset();
+			string dir = Path.Combine(Application.persistentDataPath, "practicedAudios");
+			Directory.CreateDirectory(dir);
+			SavWav.Save(Path.Combine(dir, "201_5_1_100.wav"), new float[8], 16000);
+			File.WriteAllText(Path.Combine(dir, "201_5_1_100.txt"), "{\"activity_id\":201,\"group_id\":5,\"audio_length\":3}");
+			SavWav.Save(Path.Combine(dir, "orphan.wav"), new float[8], 16000);
+			int reported = server.State.List("voice_audios").Count;
+
+			Application.LoadLevel("Login");
+			Engine.Step();
+			Engine.RunUntil(() => server.State.List("voice_audios").Count > reported, 30f);
+
+			Assert.False(File.Exists(Path.Combine(dir, "orphan.wav")));
+			Assert.False(File.Exists(Path.Combine(dir, "201_5_1_100.wav")));
+			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "S3", "practiced-audios", "201_5_1_100.wav")));
+			Dictionary<string, object> audio = (Dictionary<string, object>)server.State.List("voice_audios").Last();
+			Assert.Equal(201L, audio["activity_id"]);
+			Assert.Equal("https://s3.amazonaws.com/practiced-audios/201_5_1_100.wav", audio["audio_url"]);
+		}
+	}
+}

@@ -68,12 +68,16 @@ public static class Program
 		return "scene " + Application.loadedLevelName;
 	}
 
-	// Lets frames pass until the requests in flight have answered (at most a minute of game time).
+	// Lets frames pass until no request has been in flight for a second (at most a minute of game time).
 	static void Settle()
 	{
-		Engine.Run(0.5f);
-		Engine.RunUntil(() => Engine.Busy == 0, 60f);
-		Engine.Run(0.5f);
+		float idle = 0f, waited = 0f;
+		while (idle < 1f && waited < 60f)
+		{
+			Engine.RunUntil(() => false, Engine.FrameTime);
+			waited += Engine.FrameTime;
+			idle = Engine.Busy == 0 ? idle + Engine.FrameTime : 0f;
+		}
 	}
 
 	// The active hierarchy, one object a line, with the text of its label.

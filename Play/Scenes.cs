@@ -9,10 +9,17 @@ public static class Scenes
 	public static readonly Dictionary<string, string[]> Table = new Dictionary<string, string[]>
 	{
 		{ "Login", new string[] { "Scenes/Login/LoginUI" } },
-		{ "House", new string[] { } },
-		{ "Mission", new string[] { } },
+		{ "House", new string[] { "Scenes/House/House" } },
+		{ "Work", new string[] { "Scenes/Work/Work" } },
+		{ "MyHomeTest", new string[] { "Scenes/MyHomeTest/MyHomeTest" } },
+		{ "Mission", new string[] { "Scenes/Mission/Mission" } },
+		{ "MissionDiary", new string[] { "Scenes/MissionDiary/MissionDiary" } },
 		{ "MissionEditor", new string[] { } },
 		{ "SceneEditor", new string[] { } },
+		{ "MessageBoard", new string[] { "Scenes/MessageBoard/MessageBoard" } },
+		{ "MultiplayerHub", new string[] { "Scenes/MultiplayerHub/MultiplayerHub" } },
+		{ "SocialActivity", new string[] { "Scenes/SocialActivity/SocialActivity" } },
+		{ "PhotonTest", new string[] { "Scenes/PhotonTest/PhotonTest" } },
 	};
 
 	static bool hooked;

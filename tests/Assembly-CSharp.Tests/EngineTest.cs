@@ -50,6 +50,16 @@ namespace Tests
 			return Program.Command(command);
 		}
 
+		// Logs in through the Login screen as the player does; the login routes to the player's scene.
+		protected static void LogIn(string email, string password)
+		{
+			Application.LoadLevel("Login");
+			Engine.Step();
+			Do("type LoginUI/Panel/LoginMenu/LoginPanel/Name " + email);
+			Do("type LoginUI/Panel/LoginMenu/LoginPanel/Password " + password);
+			Do("click LoginUI/Panel/LoginMenu/LoginPanel/Login");
+		}
+
 		protected static string Label(string path)
 		{
 			return GameObject.Find(path).GetComponent<UILabel>().text;

@@ -17,13 +17,6 @@ namespace Tests
 			Engine.Step();
 		}
 
-		static void LogIn(string name, string password)
-		{
-			Do("type " + Menu + "LoginPanel/Name " + name);
-			Do("type " + Menu + "LoginPanel/Password " + password);
-			Do("click " + Menu + "LoginPanel/Login");
-		}
-
 		[Fact]
 		public void StartShowsTheLoginScreenWithItsLabelsAndTheS3Manager()
 		{
@@ -42,8 +35,6 @@ namespace Tests
 			Assert.Equal(2500, User.GetWallet()[0]);
 			Assert.Equal("Ana", User.GetPlayerName());
 
-			Application.LoadLevel("Login");
-			Engine.Step();
 			LogIn("ben@example.com", "ben123");
 
 			Assert.Equal("Mission", Application.loadedLevelName);
@@ -149,8 +140,7 @@ namespace Tests
 			}
 
 			Assert.Equal(401, status);
-			Assert.DoesNotContain("errors", text);
-			Assert.NotEmpty(text);
+			Assert.Equal("Wrong password\n", text);
 		}
 
 		[Fact]

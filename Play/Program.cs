@@ -1,11 +1,13 @@
 using System;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 // The start: a console host doing the Unity player's part. It starts the engine, loads the first
 // scene ("Login", or the one named on the command line) and reads the player's typed commands:
-//   click <path>        a click on the object at <path> (UICamera.Notify(go, "OnClick", null))
-//   type <path> <text>  types <text> into the UIInput at <path>
+//   click <path>        a click on the object at <path> (UICamera.Notify(go, "OnClick", null); a uGUI pointer click)
+//   type <path> <text>  types <text> into the UIInput (or uGUI InputField) at <path>
 //   key <name>          presses and releases a key (a KeyCode name)
 //   wait <seconds>      lets time pass
 //   show                prints the active hierarchy with the labels' texts
@@ -53,13 +55,21 @@ public static class Program
 				break;
 			case "click":
 			case "type":
-				GameObject go = GameObject.Find(words[1]);
+				string path = words[0] == "click" ? line.Substring(line.IndexOf(' ') + 1).Trim() : words[1];
+				GameObject go = GameObject.Find(path);
 				if (go == null)
-					return "no object " + words[1];
+					return "no object " + path;
+				string text = words.Length > 2 ? words[2] : "";
+				// uGUI controls (the editors) take a pointer click and InputField text, NGUI ones OnClick and UIInput.value
 				if (words[0] == "click")
-					UICamera.Notify(go, "OnClick", null);
+				{
+					if (!ExecuteEvents.Execute(go, new PointerEventData(UnityEngine.EventSystems.EventSystem.current), ExecuteEvents.pointerClickHandler))
+						UICamera.Notify(go, "OnClick", null);
+				}
+				else if (go.GetComponent<UIInput>() != null)
+					go.GetComponent<UIInput>().value = text;
 				else
-					go.GetComponent<UIInput>().value = words.Length > 2 ? words[2] : "";
+					go.GetComponent<InputField>().text = text;
 				break;
 			default:
 				return "commands: click <path>, type <path> <text>, key <name>, wait <seconds>, show, quit";

@@ -168,6 +168,11 @@ public class MissionExercises : MonoBehaviour
         listener.GetComponent<MissionDiary>().ShowMissionsList();
     }
     
+    public void OnFinishExercise(MissionAction.FinishExerciseResult result)
+    {
+        OnFinish();
+    }
+
     public void OnFinish()
     {
         int tmpSolvedExercises = solvedExercises+1;

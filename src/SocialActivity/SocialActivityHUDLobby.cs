@@ -127,7 +127,7 @@ public class SocialActivityHUDLobby : MonoBehaviour {
 	}
 
 	public void GroupJoined(string userName, int userID, int userPunID, int groupOwnerID) {
-		for (int i = 0; i < groupList.Count; i++) {
+		for (int i = groupList.Count - 1; i >= 0; i--) {
 			if (groupOwnerID == groupList[i].GetOwner()) {
 				groupList[i].AddUser(userID, userName);
 			} else {

@@ -48,7 +48,7 @@ public class SocialActivityManager : MonoBehaviour {
 		serverGroupID = 0;
 		activitySocial = Singleton<ActivityManager>.Instance.GetFirstSocial(true);
 		if(activitySocial == null) {
-			Application.LoadLevel("house");
+			Application.LoadLevel("House");
 		}
 		readyTime = 60;
 		playTime = activitySocial.duration * 60;
@@ -177,7 +177,7 @@ public class SocialActivityManager : MonoBehaviour {
 	private void FinishSocialActivity() {
 		Server.LTMpostSocialActivity(activitySocial.activityId, serverGroupID, User.GetPlayerID());
 		Server.LTMpostTincanStatements(activitySocial.activityId, Server.TIN_CAN_STATEMENT_TYPE.SPOKE, Server.TIN_CAN_VERB_TYPE.TERMINATED);
-		Application.LoadLevel("house");
+		Application.LoadLevel("House");
 		readyToFinish = false;
 	}
 
@@ -235,7 +235,7 @@ public class SocialActivityManager : MonoBehaviour {
 			playerLobby.UpdateGroupList();
 			
 			socialActivityHUDLobby.SetPUNLobbyCharacter(playerLobby);
-			chatHUD.ConnectChat("SocialActivityLobby");
+			chatHUD.ConnectChat("SocialActivityLobby" + activitySocial.activityId);
 		} else {
 			socialActivityState = SocialActivityState.ONREADY;
 			socialActivityHUD.gameObject.SetActive(true);

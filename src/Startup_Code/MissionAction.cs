@@ -27,7 +27,7 @@ public class MissionAction : MonoBehaviour {
 
 	public class FinishExerciseResult
 	{
-		public bool donePerfectly;
+		public bool donePerfectly = true;
 		public int correctAnswerCount;
 		public int incorrectAnswerCount;
 	}

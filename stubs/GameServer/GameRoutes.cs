@@ -259,6 +259,8 @@ public static class GameRoutes
 			return new Obj { ["glossary"] = r.S.List("glossary").Cast<Obj>().Select(g => (object)new Obj(g) {
 				["locked"] = !((Arr)words["unlocked"]).Contains(g["word"]), ["practiced"] = ((Arr)words["practiced"]).Contains(g["word"]) }).ToList() };
 		});
+		// Media named in the data (word audio): a blank placeholder, one second of silence as a 16-bit mono WAV.
+		h.On("GET", "media/{**file}", r => Silence(8000));
 		h.On("POST", "glossarys/unlock", r => MarkWord(r, false));
 		h.On("POST", "glossarys/practice", r => MarkWord(r, true));
 
@@ -386,10 +388,17 @@ public static class GameRoutes
 		Obj p = s.Progress(user, course, missionId, false);
 		Arr done = p == null ? new Arr() : (Arr)p["done"], actions = (Arr)m["actions"];
 		var exercises = new Arr();
+		bool opened = false;
 		for (int i = 0; i < actions.Count; i++) {
 			Obj a = (Obj)actions[i];
 			if (!State.ExerciseTypes.Contains(J.Int(a["type"]))) continue;
 			var e = new Obj { ["id"] = (long)i, ["type"] = a["type"], ["data"] = a["data"], ["isDone"] = J.Has(done, i) };
+			// the legacy diary's keys: status (2 done, 1 the next to do, 0 locked), the first question's title and audio
+			Obj q = ((Arr)a["data"]).FirstOrDefault() as Obj ?? new Obj();
+			e["status"] = J.Has(done, i) ? 2L : opened ? 0L : 1L;
+			opened |= !J.Has(done, i);
+			e["title"] = q.GetValueOrDefault("title");
+			e["audio"] = q.GetValueOrDefault("audio");
 			if (a.ContainsKey("icons")) e["icons"] = a["icons"];
 			exercises.Add(e);
 		}
@@ -400,6 +409,13 @@ public static class GameRoutes
 		foreach (string k in new[] { "mission_stars", "exercises_stars", "dictionary_stars", "checkpoint", "max_checkpoint" })
 			view[k] = (long)Stars(p, k);
 		view["reflection"] = p == null ? "" : p["reflection"];
+		// the legacy diary (MissionDiary) reads the same entry under its own keys: a zero-based id, status, stars, reflexion prompts, theory statuses
+		view["id"] = (long)missionId - 1;
+		view["status"] = p != null && (bool)p["completed"] ? 2L : 1L;
+		view["stars"] = new Obj { ["mission"] = view["mission_stars"], ["theory"] = Stars(p, "theory_stars"), ["exercises"] = view["exercises_stars"],
+			["reflection"] = (long)(J.S(view["reflection"]) != "" ? 1 : 0), ["dictionary"] = view["dictionary_stars"] };
+		view["reflexion"] = new Arr { new Obj { ["status"] = 1L, ["description"] = view["objectives"], ["redaction"] = view["reflection"] } };
+		view["theory"] = ((Arr)view["theory"]).Select((t, i) => (object)new Obj((Obj)t) { ["status"] = i == 0 ? 1L : 0L }).ToList();
 		return view;
 	}
 
@@ -496,6 +512,14 @@ public static class GameRoutes
 		string key = user.ToString();
 		if (!all.ContainsKey(key)) all[key] = new Obj { ["unlocked"] = new Arr(), ["practiced"] = new Arr() };
 		return (Obj)all[key];
+	}
+
+	static byte[] Silence(int samples)
+	{
+		var w = new System.IO.BinaryWriter(new System.IO.MemoryStream());
+		w.Write("RIFF"u8); w.Write(36 + samples * 2); w.Write("WAVEfmt "u8); w.Write(16); w.Write((short)1); w.Write((short)1);
+		w.Write(samples); w.Write(samples * 2); w.Write((short)2); w.Write((short)16); w.Write("data"u8); w.Write(samples * 2); w.Write(new byte[samples * 2]);
+		return ((System.IO.MemoryStream)w.BaseStream).ToArray();
 	}
 
 	static Obj MarkWord(Req r, bool practice)

@@ -37,7 +37,7 @@ public sealed class GameServerHost : IDisposable
 		builder.Logging.ClearProviders();
 		builder.WebHost.ConfigureKestrel(k => k.Listen(ip, uri.Port));
 		var host = new GameServerHost();
-		host.State = new State(Path.Combine(Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location), "seed.json"));
+		host.Reseed();
 		host.app = builder.Build();
 		GameRoutes.Map(host);
 		LtmRoutes.Map(host);
@@ -46,6 +46,12 @@ public sealed class GameServerHost : IDisposable
 		string address = host.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
 		host.BaseUrl = address.TrimEnd('/') + "/";
 		return host;
+	}
+
+	// Starts over from seed.json (tests: each begins with the seeded state).
+	public void Reseed()
+	{
+		State = new State(Path.Combine(Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location), "seed.json"));
 	}
 
 	public void WaitForShutdown() { app.WaitForShutdown(); }
@@ -65,8 +71,10 @@ public sealed class GameServerHost : IDisposable
 	static Task Answer(HttpContext c, int status, object body)
 	{
 		c.Response.StatusCode = status;
+		if (body is byte[] file) { c.Response.ContentType = "audio/wav"; return c.Response.Body.WriteAsync(file, 0, file.Length); }
 		c.Response.ContentType = "application/json";
-		return c.Response.WriteAsync(J.Write(body));
+		// the media host named in the data (http://media.example/...) is served here too, under media/
+		return c.Response.WriteAsync(J.Write(body).Replace("http://media.example/", "http://" + c.Request.Host + "/media/"));
 	}
 
 	// One route: the handler runs under the state's lock; an ApiError becomes its status with {"errors":[message]}.

@@ -3,6 +3,7 @@
 // Engine.SceneLoading lets the host instantiate the scene's root prefabs, then OnLevelWasLoaded(level) goes to every live script.
 // persistentDataPath is the folder named by the environment variable UNITY_PERSISTENT_DATA_PATH, else one under local app data.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -31,7 +32,7 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { s_Pending = name ?? ""; }
 		public static void LoadLevel(int index) { LoadLevel(index >= 0 && index < Engine.SceneNames.Count ? Engine.SceneNames[index] : index.ToString()); }
 
-		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); Engine.OpenedURLs.Add(url); }
 
 		public static void Quit()
 		{
@@ -52,11 +53,13 @@ namespace UnityEngine
 			Engine.Broadcast("OnLevelWasLoaded", loadedLevel);
 		}
 
-		internal static void ResetState() { s_Pending = null; loadedLevelName = ""; loadedLevel = 0; }
+		internal static void ResetState() { s_Pending = null; loadedLevelName = ""; loadedLevel = 0; Engine.OpenedURLs.Clear(); }
 	}
 
 	public static partial class Engine
 	{
 		internal static void RaiseSceneLoading(string name) { SceneLoading?.Invoke(name); }
+		/// <summary>The URLs that Application.OpenURL handed to the browser since the last Reset.</summary>
+		public static readonly List<string> OpenedURLs = new List<string>();
 	}
 }

@@ -13,7 +13,42 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 
-	public abstract class UnityEventBase { }
+	// A call wired in the inspector; in a prefab: "onClick": { "m_PersistentCalls": [ { "m_Target": path, "m_MethodName": name, "m_Argument": path? } ] }.
+	// It calls the named method (0 or 1 parameter) on the target behaviour, or on each behaviour of a target GameObject, with the
+	// static argument (its GameObject or component of the parameter's type) or else the event's own value.
+	[Serializable]
+	public class PersistentCall
+	{
+		public Object m_Target;
+		public string m_MethodName;
+		public Object m_Argument;
+
+		internal void Invoke(object value)
+		{
+			var go = m_Target as GameObject;
+			var targets = go != null ? go.GetComponents<MonoBehaviour>() : m_Target is MonoBehaviour mb ? new[] { mb } : new MonoBehaviour[0];
+			foreach (var t in targets)
+			{
+				var m = Engine.FindMethod(t.GetType(), m_MethodName, true);
+				if (m == null) continue;
+				object arg = value;
+				var ps = m.GetParameters();
+				if (ps.Length == 1 && m_Argument != null)
+				{
+					var ag = m_Argument as GameObject ?? ((Component)m_Argument).gameObject;
+					arg = ps[0].ParameterType.IsInstanceOfType(m_Argument) ? m_Argument : ps[0].ParameterType == typeof(GameObject) ? ag : (object)ag.GetComponent(ps[0].ParameterType);
+				}
+				Engine.Call(t, m, arg);
+			}
+		}
+	}
+
+	public abstract class UnityEventBase
+	{
+		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
+		protected void InvokePersistent(object value) { foreach (var c in m_PersistentCalls.ToArray()) c.Invoke(value); }
+	}
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase
@@ -22,7 +57,7 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call) { m_Calls.Add(call); }
 		public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
 		public void RemoveAllListeners() { m_Calls.Clear(); }
-		public void Invoke() { foreach (var c in m_Calls.ToArray()) c(); }
+		public void Invoke() { InvokePersistent(null); foreach (var c in m_Calls.ToArray()) c(); }
 	}
 
 	[Serializable]
@@ -32,7 +67,7 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
 		public void RemoveAllListeners() { m_Calls.Clear(); }
-		public void Invoke(T0 arg0) { foreach (var c in m_Calls.ToArray()) c(arg0); }
+		public void Invoke(T0 arg0) { InvokePersistent(arg0); foreach (var c in m_Calls.ToArray()) c(arg0); }
 	}
 }
 

@@ -39,6 +39,7 @@ namespace Tests
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
 			Engine.Reset();
 			server = TestServer.Host;
+			server.Reseed();
 			Scenes.Hook();
 		}
 

@@ -29,10 +29,14 @@ public class DictionaryHUDTabSelector : MonoBehaviour
 
         alphabetTab.GetComponent<DictionaryHUDTab>().Initialize(this);
         categoryTab.GetComponent<DictionaryHUDTab>().Initialize(this);
+        missionTab.GetComponent<DictionaryHUDTab>().Initialize(this);
     }
 
     void OnAlphabetPressed()
     {
+        missionTab.SetActive(false);
+        missionButton.SetActive(true);
+        missionButtonSelected.SetActive(false);
         alphabetTab.SetActive(true);
         categoryTab.SetActive(false);
         alphabetButton.SetActive(false);
@@ -56,6 +60,9 @@ public class DictionaryHUDTabSelector : MonoBehaviour
 
     void OnCategoryPressed()
     {
+        missionTab.SetActive(false);
+        missionButton.SetActive(true);
+        missionButtonSelected.SetActive(false);
         alphabetTab.SetActive(false);
         categoryTab.SetActive(true);
         alphabetButton.SetActive(true);

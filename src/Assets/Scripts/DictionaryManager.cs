@@ -177,7 +177,7 @@ public class DictionaryManager : Singleton<DictionaryManager>
 
         foreach (DictionaryWord d in dictionaryWordList)
         {
-            if (d.word.StartsWith(start, false, null))
+            if (d.word.StartsWith(start, true, null))
             {
                 byAlpha.Add(d);
             }

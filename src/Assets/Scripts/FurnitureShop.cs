@@ -35,6 +35,7 @@ public class FurnitureShop : MonoBehaviour
 		foreach (Transform tabListItem in transform.Find("TopTabs"))
 			tabList.Add(tabListItem.gameObject);
 		Server.GetFurnitureShopItems();	
+		storedList = User.GetStoredFurniture();
 		firstStart = true;
 		SetTab(tabList[0], true);
 		activeCategoryTab = tabList[0];

@@ -26,7 +26,6 @@ public class Glossary : MonoBehaviour
 			int mission = int.Parse(key.Substring("mission".Length));
 			tab = selector.missionTab.GetComponent<DictionaryHUDTab>();
 			selector.SendMessage("OnMissionPressed");
-			tab.Initialize(selector);
 			index = DictionaryManager.Instance.DictionaryMissionList.IndexOf(mission);
 			words = DictionaryManager.Instance.GetDictionaryByMission(mission);
 		}

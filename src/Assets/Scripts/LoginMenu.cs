@@ -363,6 +363,8 @@ public class LoginMenu : MonoBehaviour
             }
         }
 
+        foreach (object friend in (IList) ListUser["friends"]) User.GetFriendList().Add(Convert.ToInt32(friend));
+
         string nickname = (string) ListUser["nickname"];
         User.SetPlayerName(nickname);
 

@@ -4,6 +4,13 @@ using System.Collections.Generic;
 public class ShowHideHUD : MonoBehaviour
 {
 	private List<GameObject> hiddenChildren = new List<GameObject>();
+	// A panel that waits hidden until its Show() (the furniture shop).
+	public bool startHidden;
+
+	void Awake()
+	{
+		if (startHidden) Hide();
+	}
 
 	public void Show()
 	{

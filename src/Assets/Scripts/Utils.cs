@@ -13,10 +13,10 @@ public static class Utils
 		RIGHT
 	}
 
-	public const string popupPrefabPath = "Prefabs/PopUp/PopUp";
-	public const string loadingPrefabPath = "Prefabs/Loading/Loading";
-	public const string curtainPrefabPath = "Prefabs/Curtain/Curtain";
-	public const string curtainBookPrefabPath = "Prefabs/Curtain/CurtainBook";
+	private const string popupPrefabPath = "Prefabs/PopUp/PopUp";
+	private const string loadingPrefabPath = "Prefabs/Loading/Loading";
+	private const string curtainPrefabPath = "Prefabs/Curtain/Curtain";
+	private const string curtainBookPrefabPath = "Prefabs/Curtain/CurtainBook";
 
 	// The popup shown last (null once it is closed).
 	public static GameObject popupInstance;

@@ -240,9 +240,11 @@ public class MissionEditor : MonoBehaviour {
             }
         }
 
+        int playStart = 0;
         for (int i = 0; i < panelActions.transform.childCount - 1; i++)
 		{
 			MissionActionEntry me = panelActions.transform.GetChild(i).GetComponent<MissionActionEntry>();
+			if (i == startAction) playStart = jsonObjectsData.Count;
 			if (me.GetActionNumber() != -1 && me.IsPlayable())
 			{
                 jsonObjectsData.Add (me.GetData ());
@@ -256,7 +258,7 @@ public class MissionEditor : MonoBehaviour {
 			GameObject ms = Instantiate(missionScenePrefab);
 			missionSceneInstance = ms.GetComponent<MissionScene>();
 		}
-		missionSceneInstance.SetStartAction (startAction);
+		missionSceneInstance.SetStartAction (playStart);
 		missionSceneInstance.OnGetMissionSuccess(Json.Serialize(jsonObject));
 		Vector3 position = transform.localPosition;
 		position.y = -2000;

@@ -294,7 +294,7 @@ public class MissionScene : MonoBehaviour
         for (int i = 0; i < list.Count; i++)
         {
             var data = (IDictionary)list[i];
-            if (Convert.ToInt32(data["mission_id"]) == User.GetMissionID())
+            if (Convert.ToInt32(data["mission_id"]) == this.actualID)
             {
                 checkpoint = Convert.ToInt32(data["checkpoint"]);
             }
@@ -463,7 +463,7 @@ public class MissionScene : MonoBehaviour
             {
                 MissionActionBriefing actionBriefing = actionGameObject.AddComponent<MissionActionBriefing>();
                 actionBriefing.OnInit(this);
-                actionBriefing.Set(data, missionBriefingGO);
+                actionBriefing.Set(data, missionBriefingPrefab);
                 actionBriefing.StartAction();
 
                 // Pop Up action

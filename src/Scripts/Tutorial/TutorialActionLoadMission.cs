@@ -27,6 +27,7 @@ public class TutorialActionLoadMission : TutorialAction
         if (levelLoaded)
         {
             Invoke("OnFinish", 0.5f);
+            levelLoaded = false;
         }
     }
 }

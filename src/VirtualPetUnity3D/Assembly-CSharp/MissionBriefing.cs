@@ -130,7 +130,7 @@ public class MissionBriefing : MonoBehaviour {
 		AudioManager.Instance.PlayFX("fx_drag",0.8f);
 		if (Application.loadedLevelName == "MissionDiary"){
 			Utils.setLoading (true);
-			Application.LoadLevel("house");
+			Application.LoadLevel("House");
 		}
 		else{
 			HUDManager.Instance.ShowManagedHUDElements(true);

@@ -217,8 +217,7 @@ public class MissionDiary : MonoBehaviour {
 
 	//...........................MISSIONSLIST.................................//
 	private void GetMissionsListSuccess(string result)       {
-		IDictionary dict = (IDictionary)MiniJSON.Json.Deserialize(result);
-		missionsList = (IList)dict["missionslist"];
+		missionsList = (IList)MiniJSON.Json.Deserialize(result);
 		
 		ShowMissionsList();
 	}
@@ -282,11 +281,12 @@ public class MissionDiary : MonoBehaviour {
 							IDictionary exerciseOb = (IDictionary)exercisesList[j];
 							ExerciseData ex = new ExerciseData();
 							ex.id = System.Convert.ToInt32(exerciseOb["id"]);
-							ex.type = System.Convert.ToInt32(exerciseOb["type"]);
+							ex.type = System.Array.IndexOf(new int[] { 1, 6, 10, 12, 15, -1, -1, 21, 22 }, System.Convert.ToInt32(exerciseOb["type"]));
 							ex.status = System.Convert.ToInt32(exerciseOb["status"]);
 							ex.title = (string)exerciseOb["title"];
 							ex.audio = (string)exerciseOb["audio"];
-							ex.data = (IList)exerciseOb["data"];
+							IDictionary question = (IDictionary)((IList)exerciseOb["data"])[0];
+							ex.data = (IList)(question["options"] ?? question["rolls"]);
 							
 							missionData.exercisesData.Add(ex);
 						}

@@ -334,7 +334,7 @@ public class ExerciseSortingWords : MonoBehaviour {
 		Hide(SkipQuestionButton);
 		
 		ExerciseData question = allQuestions[CurrentQuestion];
-		ExerciseTitle.text =  question.title;
+		ExerciseTitle.text =  Utils.ParseTokenizedText(question.title);
 
 		Show(exerciseContainer);
 		Show(ValidateButton);

@@ -138,7 +138,7 @@ public class DollarForBills : MonoBehaviour {
         
         string paypalsandboxURL = "https://www.sandbox.paypal.com/cgi-bin/webscr?cmd=_xclick&no_shipping=1&no_note=1&currency_code=EUR&custom=" + User.GetPlayerID() + "&business=info@seller.example&notify_url=" + paypalIPN + "&amount=" + amount + "&item_name=" + item_name + "&item_number=" + item_number + "&return=" + return_target + "&cancel_return=";
         
-        System.Diagnostics.Process.Start(paypalsandboxURL);
+        Application.OpenURL(paypalsandboxURL);
 
         Utils.showPopUp (this.gameObject, "Panel", "PayPal", Localization.instance.Get("PayPalPopUpTitle"), Localization.instance.Get("PayPalPopUpDescription"), false, string.Empty, false, string.Empty, true, false, Localization.instance.Get ("PayPalPopUpCancel"), string.Empty, false, false, Utils.PopUpAlign.CENTER);
 

@@ -451,6 +451,7 @@ public class ChatHUD : MonoBehaviour, IChatClientListener {
 	}
 
 	public void PrivateChatAccepted(string remoteUserName, int remoteUserPunID){
+		privateChatPlayerID = userIDList[remoteUserName];
 		privateChatPlayerPunID = remoteUserPunID;
 		StartPrivateChat(remoteUserName);
 		this.remotePlayerName = remoteUserName;

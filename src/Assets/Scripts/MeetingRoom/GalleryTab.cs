@@ -33,6 +33,7 @@ public class GalleryTab : MonoBehaviour {
 		if (Directory.Exists(Application.persistentDataPath + "/Screenshots")) {
 			DirectoryInfo galleryFolder = new DirectoryInfo(Application.persistentDataPath + "/Screenshots");
 			FileInfo[] galleryPhotos = galleryFolder.GetFiles("thumbnail_??.png");
+			System.Array.Sort(galleryPhotos, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 			screenshots = galleryPhotos.Length;
 			
 			for (int i = 0; i < galleryPhotos.Length; i++) {

@@ -5,8 +5,16 @@ using System.Collections.Generic;
 using MiniJSON;
 
 // The avatar (clothes) shop: the clothes on sale (GET shopitems/avatar), one AvatarShopEntry each, owned ones marked bought; entries select an item and confirm its purchase here.
+// Selecting an owned item puts it on the player (it replaces what is worn of its subcategory) and saves what is worn.
 public class AvatarShop : MonoBehaviour
 {
+	// Id of the appareance set that clears every slot (CharacterAppareance.ClearSubcategoryAppaerance)
+	private const int clearerAppareance = 0;
+
+	public GameObject avatarShopEntryPrefab;
+	public UIGrid itemsGrid;
+	public GameObject window;
+
 	private AvatarShopEntry selectedShoppingItem;
 	private bool buying = false;
 
@@ -16,6 +24,36 @@ public class AvatarShop : MonoBehaviour
 		if (selectedShoppingItem != null) selectedShoppingItem.SetSelected(false);
 		selectedShoppingItem = entry;
 		selectedShoppingItem.SetSelected(true);
+		if (entry.IsBought) Wear(entry);
+	}
+
+	void Wear(AvatarShopEntry entry)
+	{
+		GameObject player = GameObject.FindGameObjectWithTag("Player");
+		if (player == null) return;
+		CharacterAppareance appareance = player.GetComponentInChildren<CharacterAppareance>();
+		List<int> worn = appareance.ClearSubcategoryAppaerance(entry.subcategory, clearerAppareance);
+		if (entry.Id >= 0) worn.Add(entry.Id);
+		User.SetAppareanceSet(worn);
+		appareance.SetPlayerAppareance();
+		Server.PutUserAppaerance(worn);
+	}
+
+	public void Show()
+	{
+		HUDManager.Instance.ShowManagedHUDElements(false);
+		window.SetActive(true);
+		Server.getAvatarItemsSuccess += GetAvatarItemsSuccess;
+		Server.getAvatarItemsFailed += GetAvatarItemsFailed;
+		Server.GetAvatarItems();
+	}
+
+	public void Close()
+	{
+		if (selectedShoppingItem != null) selectedShoppingItem.SetSelected(false);
+		selectedShoppingItem = null;
+		window.SetActive(false);
+		HUDManager.Instance.ShowManagedHUDElements(true);
 	}
 
 	public void BuySelectedShoppingItem()
@@ -74,16 +112,6 @@ public class AvatarShop : MonoBehaviour
 		Server.addOrSubstractCoinsFailed -= PutCoinsFailed;
 	}
 
-	public GameObject avatarShopEntryPrefab;
-	public UIGrid itemsGrid;
-
-	void Start()
-	{
-		Server.getAvatarItemsSuccess += GetAvatarItemsSuccess;
-		Server.getAvatarItemsFailed += GetAvatarItemsFailed;
-		Server.GetAvatarItems();
-	}
-
 	void OnDestroy()
 	{
 		Server.getAvatarItemsSuccess -= GetAvatarItemsSuccess;
@@ -93,6 +121,7 @@ public class AvatarShop : MonoBehaviour
 	void GetAvatarItemsSuccess(string result)
 	{
 		OnDestroy();
+		for (int i = itemsGrid.transform.childCount - 1; i >= 0; i--) DestroyImmediate(itemsGrid.transform.GetChild(i).gameObject);
 		List<int> boughtItems = User.GetBoughtItems();
 		foreach (IDictionary item in (IList)Json.Deserialize(result))
 		{

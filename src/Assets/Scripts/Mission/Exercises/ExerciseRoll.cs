@@ -95,6 +95,7 @@ public class ExerciseRoll : MonoBehaviour
 		Hide (SkipQuestionButton);
 		
 		ExerciseTitle.text = QuestionPool[QuestionCount].title;
+		ExerciseInstructions.text = QuestionPool[QuestionCount].instructions;
 		
 		List<List<string>> rollsEntries = new List<List<string>>();
 		
@@ -310,9 +311,14 @@ public class ExerciseRoll : MonoBehaviour
 			
 			QuestionCount += 1;
 			EliminateRolls();
-			ExScrollEntry=null;
-			int row = QuestionPool[QuestionCount].data.Count;
-			ExScrollEntry = new GameObject[row];
+			List<List<string>> rolls = new List<List<string>>();
+			foreach (IList roll in QuestionPool[QuestionCount].data)
+			{
+				rolls.Add(new List<string>());
+				foreach (object entry in roll)
+					rolls[rolls.Count - 1].Add((string)entry);
+			}
+			LoadCurrentRoll(rolls);
 
 			CorrectPopUp.enabled=false;
 			

@@ -355,7 +355,7 @@ public class ExerciseSorting : MonoBehaviour
 		NGUITools.SetActive(TryExButton, false);
 		Hide(SkipQuestionButton);
 		ExerciseData question = allQuestions[CurrentQuestion];
-		ExerciseTitle.text = question.title;
+		ExerciseTitle.text = Utils.ParseTokenizedText(question.title);
 		
 		Show(exerciseContainer);
 		Show(ValidateButton);

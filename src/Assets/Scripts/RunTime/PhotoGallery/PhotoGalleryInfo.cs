@@ -67,6 +67,7 @@ public class PhotoGalleryInfo : MonoBehaviour
         {
             DirectoryInfo d = new DirectoryInfo(Application.persistentDataPath + "/Screenshots");
             FileInfo[] Files = d.GetFiles("photo*.png");
+            Array.Sort(Files, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 
             totalPhotoNumber = Files.Length;
 

@@ -47,6 +47,7 @@ public class PhotoGalleryList : MonoBehaviour
         {
             DirectoryInfo d = new DirectoryInfo(Application.persistentDataPath + "/Screenshots");
             FileInfo[] thumbnails = d.GetFiles("thumbnail_??.png");
+            Array.Sort(thumbnails, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 
             for (int i = 0; i < thumbnails.Length; i++)
             {
@@ -106,6 +107,8 @@ public class PhotoGalleryList : MonoBehaviour
             DirectoryInfo d = new DirectoryInfo(Application.persistentDataPath + "/Screenshots");
             FileInfo[] thumbnails = d.GetFiles("thumbnail_??.png");
             FileInfo[] photos = d.GetFiles("photo_??.png");
+            Array.Sort(thumbnails, (a, b) => string.CompareOrdinal(a.Name, b.Name));
+            Array.Sort(photos, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 
             if (thumbnails.Length == photos.Length)
             {

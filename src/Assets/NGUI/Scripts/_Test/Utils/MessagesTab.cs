@@ -100,6 +100,9 @@ public class MessagesTab : MonoBehaviour
 
     void OnEnable()
     {
+        MessageManager messageManager = MessageManager.Instance;
+        Server.getMessagesSuccess += OnPostMessageSuccess;
+
         Server.putMessageGiftAcceptSuccess += OnMessageGiftAcceptSuccess;
         Server.putMessageGiftAcceptFailed += OnMessageGiftAcceptFailed;
 
@@ -107,10 +110,14 @@ public class MessagesTab : MonoBehaviour
         Server.putMessageGiftRejectFailed += OnMessageGiftRejectFailed;
 
         Server.postMessageSuccess += OnPostMessageSuccess;
+
+        messageManager.CheckMessages();
     }
 
     void OnDisable()
     {
+        Server.getMessagesSuccess -= OnPostMessageSuccess;
+
         Server.putMessageGiftAcceptSuccess -= OnMessageGiftAcceptSuccess;
         Server.putMessageGiftAcceptFailed -= OnMessageGiftAcceptFailed;
 

@@ -1,0 +1,169 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// Jobs C1-C4: the avatar prefabs dressed from the CharacterAppareances assets, their Mecanim and Spine
+	// animators, and the avatar (clothes) shop of the House.
+	public class CharacterTests : EngineTest
+	{
+		const string Shop = "House/Panel/AvatarShop/Window/Grid/";
+
+		static GameObject GoHome(string email, string password)
+		{
+			LogIn(email, password);
+			Engine.RunUntil(() => GameObject.FindGameObjectWithTag("Player") != null, 30f);
+			Engine.Step();
+			return GameObject.FindGameObjectWithTag("Player");
+		}
+
+		static bool Shown(GameObject avatar, string part)
+		{
+			Transform t = avatar.transform.Find("Skeleton/root/Body/" + part);
+			return t != null && t.gameObject.activeSelf;
+		}
+
+		static Dictionary<string, object> Profile(GameServerHost s, int id)
+		{
+			return s.State.List("players").Cast<Dictionary<string, object>>().First(p => System.Convert.ToInt32(p["user_id"]) == id);
+		}
+
+		[Fact]
+		public void AvatarWearsThePlayersSetsAndOthersByIdWithTheirTints()
+		{
+			GameObject ana = GoHome("ana@example.com", "ana123");
+			Assert.Equal("Furniture_CharacterGirl_1", ana.name);
+			Assert.True(Shown(ana, "hairF/hair_long") && Shown(ana, "torso/CONF_Torso/dress_red") && Shown(ana, "pelvisF/skirt") && Shown(ana, "footL/sneakers"));
+			Assert.False(Shown(ana, "hairF/hair_short") || Shown(ana, "glasses/glasses"));
+			Assert.Equal(new Color32(246, 203, 143, 255), (Color32)ana.transform.Find("Skeleton/root/Body/sk_head").GetComponent<SpriteRenderer>().material.color);
+
+			GameObject npc = SceneManager.Instance.AddTileToLayer("character", 0, 0, 0, 6, 6, 0, "Furniture", false);
+			npc.GetComponent<CharacterAppareance>().SetAppaeranceById(905);
+			Assert.True(Shown(npc, "glasses/glasses") && Shown(npc, "torso/CONF_Torso/shirt_gamer") && Shown(npc, "glasses/none"));
+			Assert.Equal(new Color32(141, 85, 36, 255), (Color32)npc.transform.Find("Skeleton/root/Body/sk_head").GetComponent<SpriteRenderer>().material.color);
+
+			CharacterAppareance look = ana.GetComponent<CharacterAppareance>();
+			List<int> left = look.ClearSubcategoryAppaerance("hair", 0);
+			Assert.Equal(new List<int> { 22, 32, 41 }, left);
+			Assert.False(Shown(ana, "hairF/hair_long") || Shown(ana, "torso/CONF_Torso/dress_red"));
+			look.ClearBodyAppaerance();
+			Assert.True(Shown(ana, "torso/CONF_Torso/dress_red") && Shown(ana, "pelvisF/skirt"));
+			Assert.False(Shown(ana, "hairF/hair_long") || Shown(ana, "footL/sneakers"));
+			look.SetPlayerAppareance();
+			Assert.True(Shown(ana, "footL/sneakers"));
+		}
+
+		[Fact]
+		public void MecanimAnimatorSetsItsParametersForStatesExpressionsAndTheInitialPose()
+		{
+			GameObject ana = GoHome("ana@example.com", "ana123");
+			CharacterAnimatorMecanim mecanim = ana.GetComponent<CharacterAnimatorMecanim>();
+			Animator animator = mecanim.StateMachine;
+			Assert.True(animator.GetBool("Gender"));
+
+			mecanim.SetAnimationState(AnimationStateMachineMec.SIT_DOWN);
+			Assert.True(animator.GetBool("SitDown"));
+			Assert.False(ana.transform.Find("Skeleton/root/Fx_01").gameObject.activeSelf);
+			mecanim.SetAnimationState(AnimationStateMachineMec.WALK);
+			Assert.False(animator.GetBool("SitDown"));
+			Assert.True(animator.GetBool("Walk") && ana.transform.Find("Skeleton/root/Fx_01").gameObject.activeSelf);
+
+			mecanim.SetExpresionState(ExpresionsStatemachine.LAUGH, true);
+			Assert.False(animator.GetBool("Walk"));
+			Assert.Equal((int)ExpresionsStatemachine.LAUGH, animator.GetInteger("ExpresionOp"));
+			Assert.True(animator.GetBool("OnFire"));
+
+			mecanim.SetAnimationState(AnimationStateMachineMec.TALK_START);
+			Engine.Run(2f);
+			Assert.Equal(0, animator.GetInteger("IdleRand"));   // no idle variation while talking
+
+			mecanim.SetInitialState((int)InitialState.SIT, true);
+			Assert.Equal(1, animator.GetInteger("InitialPosition"));
+			Assert.True(animator.GetBool("SitDown"));
+		}
+
+		[Fact]
+		public void SpineAnimatorsPlayIdleWalkAndDanceAndTheDefaultOutfitIsSet()
+		{
+			GameObject ana = GoHome("ana@example.com", "ana123");
+			SkeletonAnimation spine = ana.GetComponent<SkeletonAnimation>();
+			Assert.StartsWith("Idle_", spine.AnimationName);
+
+			ana.GetComponent<CharacterAnimator>().SetAnimationState(AnimationStateMachine.WALK);
+			Engine.Step();
+			Assert.Equal("Walk", spine.AnimationName);
+			Assert.True(spine.loop);
+			ana.GetComponent<CharacterAnimator>().SetAnimationState(AnimationStateMachine.DANCE, true);
+			Engine.Step();
+			Assert.Equal("Dance_02", spine.AnimationName);
+
+			GameObject npc = new GameObject("Npc");
+			SkeletonAnimation npcSpine = npc.AddComponent<SkeletonAnimation>();
+			npc.AddComponent<NPCAnimator>().Animation = npcSpine;
+			Assert.Null(npcSpine.AnimationName);
+			Engine.Run(2.5f);
+			Assert.StartsWith("idle_sit_", npcSpine.AnimationName);   // after its wait, a sitting idle
+
+			CharacterConfiguration outfit = npc.AddComponent<CharacterConfiguration>();
+			outfit.SetDefaultAppareance();
+			Assert.Equal("boy/camisetagris_torso", npcSpine.skeleton.attachments["torso_clothes"]);
+			Assert.Null(npcSpine.skeleton.attachments["hipR"]);
+		}
+
+		[Fact]
+		public void AvatarShopListsClothesBuysOneAndPutsOnWhatIsOwned()
+		{
+			Dictionary<string, object> profile = Profile(server, 1);
+			object[] saved = { profile["coins"], profile["inventory"], profile["appareance_sets"], profile["experience"] };
+			profile["inventory"] = new List<object>((List<object>)saved[1]);
+			profile["appareance_sets"] = new List<object>((List<object>)saved[2]);
+			try { BuyAndWear(); }
+			finally
+			{
+				profile["coins"] = saved[0];
+				profile["inventory"] = saved[1];
+				profile["appareance_sets"] = saved[2];
+				profile["experience"] = saved[3];
+			}
+		}
+
+		void BuyAndWear()
+		{
+			GameObject ana = GoHome("ana@example.com", "ana123");
+			int coins = User.GetWallet()[0];
+			Do("click House/Panel/BottomHUD/Btn_Clothes");
+
+			Assert.Null(GameObject.Find("House/Panel/BottomHUD/Btn_Clothes"));
+			Assert.Equal("camiseta gamer", Label(Shop + "23/NameLabel"));
+			Assert.Equal("500", Label(Shop + "23/PriceLabel"));
+			Assert.NotNull(GameObject.Find(Shop + "22/BoughtIcon"));
+			Assert.Null(GameObject.Find(Shop + "23/BoughtIcon"));
+
+			Do("click " + Shop + "24");
+			Do("click " + Shop + "24/BuyButton");
+			Assert.Equal("No tienes suficiente dinero!", Label("House/Panel/PopUp/Message"));
+			Assert.Equal(coins, User.GetWallet()[0]);
+
+			Do("click " + Shop + "23");
+			Do("click " + Shop + "23/BuyButton");
+			Assert.Equal(coins - 500, User.GetWallet()[0]);
+			Assert.Equal((long)(coins - 500), Profile(server, 1)["coins"]);
+			Assert.Contains(23L, (List<object>)Profile(server, 1)["inventory"]);
+			Assert.NotNull(GameObject.Find(Shop + "23/BoughtIcon"));
+
+			Do("click " + Shop + "23");
+			Assert.True(Shown(ana, "torso/CONF_Torso/shirt_gamer"));
+			Assert.False(Shown(ana, "torso/CONF_Torso/dress_red"));
+			Assert.True(Shown(ana, "hairF/hair_long"));
+			List<object> worn = (List<object>)Profile(server, 1)["appareance_sets"];
+			Assert.Contains(23L, worn);
+			Assert.DoesNotContain(22L, worn);
+
+			Do("click House/Panel/AvatarShop/Window/Close");
+			Assert.Null(GameObject.Find("House/Panel/AvatarShop/Window"));
+			Assert.NotNull(GameObject.Find("House/Panel/BottomHUD/Btn_Clothes"));
+		}
+	}
+}

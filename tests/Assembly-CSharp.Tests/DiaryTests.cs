@@ -1,0 +1,322 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// Jobs E1-E15: the mission diary HUD opened from the House HUD, the legacy diary scene and the mission briefing, as Ana.
+	public class DiaryTests : EngineTest
+	{
+		const string D = "Panel/MissionDiary/MissionDiaryHUD/";
+		const string M = D + "Mission/";
+		const string L = "MissionDiary/Panel/";
+
+		public DiaryTests()
+		{
+			LogIn("ana@example.com", "ana123");
+			Engine.RunUntil(() => Application.loadedLevelName == "House", 30f);
+			Do("wait 0.5");
+		}
+
+		static bool Shown(string path)
+		{
+			return GameObject.Find(path) != null;
+		}
+
+		static void Click(Component c)
+		{
+			UICamera.Notify(c.gameObject, "OnClick", null);
+			Do("wait 0.5");
+		}
+
+		Dictionary<string, object> Progress(int mission)
+		{
+			return server.State.List("progress").Cast<Dictionary<string, object>>().First(p => System.Convert.ToInt32(p["user_id"]) == 1 && System.Convert.ToInt32(p["mission_id"]) == mission);
+		}
+
+		static void OpenMission(string card)
+		{
+			Do("click Panel/TopRightHUD/Btn_MissionDiary");
+			Do("click " + D + "Base/Missions/" + card);
+		}
+
+		// Taps the sentence's words in order, validates and goes on, as the player solves a sorting exercise.
+		static void SolveSorting(ExerciseSorting exercise, string sentence)
+		{
+			Transform pool = exercise.transform.Find("Exercise/WordsPool");
+			foreach (string word in sentence.ToUpper().Split(' '))
+				Click(pool.GetComponentsInChildren<ExerciseSortingEntry>().First(e => e.Text == word && e.transform.Find("Background").gameObject.activeSelf).transform.Find("Background"));
+			Click(exercise.transform.Find("ValidateButton"));
+			Click(exercise.transform.Find("NextExButton"));
+		}
+
+		[Fact]
+		public void TheDiaryShowsLevelStarsMissionCardsAndTheLmsButtons()
+		{
+			Assert.True(Shown("Panel/TopRightHUD/Btn_MissionDiary/New"));
+			Do("click Panel/TopRightHUD/Btn_MissionDiary");
+
+			Assert.Equal("A2", Label(D + "Base/Level"));
+			Assert.Equal("003", Label(D + "Base/Stars/0") + Label(D + "Base/Stars/1") + Label(D + "Base/Stars/2"));
+			Assert.Equal("Mission_Diary_Mission 1", Label(D + "Base/Missions/000Mission000/Title"));
+			Assert.Equal("Ana pide un café con leche.", Label(D + "Base/Missions/000Mission000/Subtitle"));
+			Assert.True(Shown(D + "Base/Missions/000Mission000/Stars/On2"));
+			Assert.True(Shown(D + "Base/Missions/000Mission000/Stars/Off3"));
+			Assert.Equal("mission_icon_airport", GameObject.Find(D + "Base/Missions/001Mission001/Icon").GetComponent<UISprite>().spriteName);
+			Assert.Equal("mission_icon_lock", GameObject.Find(D + "Base/Missions/000Mission002/Icon").GetComponent<UISprite>().spriteName);
+			Assert.False(Shown(D + "Base/Missions/000Mission002/Stars"));
+			Assert.True(Shown(D + "Base/Social/New"));
+			Assert.Equal("Mission_Diary_Elearning_Platform_Score 7.5", Label(D + "Base/Elearning/Subtitle"));
+
+			Do("click " + D + "Base/Elearning");
+			Do("click " + D + "Base/Voice");
+			Assert.Equal(new[] { "http://lms.example/work/7/1", "http://lms.example/voice/7/1" }, Engine.OpenedURLs);
+
+			Do("click " + D + "Base/Missions/000Mission002");
+			Assert.True(Shown(D + "Base"));
+			Do("click " + D + "Base/BuyCourse");
+			Assert.True(Shown("Panel/BuyCoursePanel"));
+			Do("click " + D + "Close");
+			Assert.False(Shown("Panel/MissionDiary"));
+		}
+
+		[Fact]
+		public void TheRewardsTabChecksTheRewardsTheStarsPayFor()
+		{
+			Do("click Panel/TopRightHUD/Btn_MissionDiary");
+			Do("click " + D + "Base/Gifts");
+
+			Assert.False(Shown(D + "Base"));
+			Assert.Equal("3", Label(D + "Rewards/Stars/2"));
+			Assert.Equal("3", Label(D + "Rewards/Reward0/starsNumber"));
+			Assert.True(Shown(D + "Rewards/Reward0/check"));
+			Assert.Equal("shirt_gamer", GameObject.Find(D + "Rewards/Reward0/rewardSprite").GetComponent<UISprite>().spriteName);
+			Assert.Equal("6", Label(D + "Rewards/Reward1/starsNumber"));
+			Assert.False(Shown(D + "Rewards/Reward1/check"));
+
+			Do("click " + D + "Rewards/Back");
+			Assert.True(Shown(D + "Base"));
+		}
+
+		[Fact]
+		public void AMissionOpensOnItsMainTabAndSwitchesTabsWhileAnUnplayedOneStaysLocked()
+		{
+			OpenMission("000Mission000");
+
+			Assert.False(Shown(D + "Base"));
+			Assert.Equal("Mission_Diary_Mission 1", Label(M + "Title"));
+			Assert.Equal("300", Label(M + "MainStars") + Label(M + "ExercisesStars") + Label(M + "DictionaryStars"));
+			Assert.Equal("Pedir un café", Label(M + "Main/Table/Objectives"));
+			Do("click " + M + "Buttons/Theory");
+			Assert.True(Shown(M + "Theory"));
+			Assert.False(Shown(M + "Main"));
+			Assert.True(Shown(M + "Buttons/TheorySelected"));
+
+			Do("click " + M + "All");
+			Do("click " + D + "Base/Missions/001Mission001");
+			Assert.Equal("Mission_Diary_Mission 2", Label(M + "Title"));
+			Assert.True(Shown(M + "Main"));
+			Assert.True(Shown(M + "Buttons/ExercisesLocked"));
+			Assert.False(Shown(M + "Buttons/Exercises"));
+		}
+
+		[Fact]
+		public void PlayStartsTheMissionScene()
+		{
+			OpenMission("000Mission000");
+			Do("click " + M + "Main/Play");
+
+			Assert.Equal("Mission", Application.loadedLevelName);
+			Assert.Equal(1, User.GetMissionID());
+			Assert.Equal(101, User.GetActivityID());
+		}
+
+		[Fact]
+		public void FinishingTheOpenExerciseMarksItDoneAndOpensTheNext()
+		{
+			OpenMission("000Mission000");
+			Do("click " + M + "Buttons/Exercises");
+			Transform grid = GameObject.Find(M + "Exercises/Grid").transform;
+			Assert.True(grid.Find("001Exercise001/Completed").gameObject.activeSelf);
+			Assert.True(grid.Find("000Exercise003/Locked").gameObject.activeSelf);
+
+			ExerciseSorting sorting = GameObject.Find(M + "Exercises").GetComponentInChildren<ExerciseSorting>();
+			Click(sorting.transform.Find("StartButton"));
+			SolveSorting(sorting, "Me pone un café por favor");
+
+			Assert.Contains(9L, (List<object>)Progress(1)["done"]);
+			Assert.True(grid.Find("002Exercise002/Completed").gameObject.activeSelf);
+			Assert.False(grid.Find("000Exercise003/Locked").gameObject.activeSelf);
+			Assert.NotNull(GameObject.Find(M + "Exercises").GetComponentInChildren<ExerciseLink>());
+			Assert.Equal(0L, Progress(1)["exercises_stars"]);
+		}
+
+		[Fact]
+		public void PractisingTheMissionsLastWordEarnsItsDictionaryStar()
+		{
+			OpenMission("000Mission000");
+			Do("click " + M + "Buttons/Dictionary");
+			Assert.Equal("Mission_Diary_Dictionary_Of_Mission 1", Label(M + "Dictionary/Subtitle"));
+			Assert.False(Shown(M + "Dictionary/Stars/On0"));
+
+			Do("click " + M + "Dictionary/Words/000Word0000");
+
+			Assert.Equal("sugar", Label(M + "Dictionary/Description"));
+			Assert.True(Shown(M + "Dictionary/Stars/On0"));
+			Assert.Equal("1", Label(M + "DictionaryStars"));
+			Assert.Equal(1L, Progress(1)["dictionary_stars"]);
+			Do("click " + M + "All");
+			Assert.True(Shown(D + "Base/Missions/000Mission000/Stars/On3"));
+		}
+
+		[Fact]
+		public void TheTheoryTabLaysOutTitleTextAndTableAndReportsTheReading()
+		{
+			int before = server.State.List("tincans").Count;
+			OpenMission("000Mission000");
+			Do("click " + M + "Buttons/Theory");
+
+			UILabel[] labels = GameObject.Find(M + "Theory/Scroll/Table").GetComponentsInChildren<UILabel>();
+			Assert.Equal("Pedir en una cafetería", labels[0].text);
+			Assert.Equal(80, labels[0].fontSize);
+			Assert.Equal(new[] { "quiero", "I want", "quieres", "you want", "quiere", "he / she wants" }, labels.Skip(2).Select(l => l.text));
+			Assert.Equal(3, GameObject.Find(M + "Theory/Scroll/Table").GetComponentsInChildren<UITable>().Count(t => t.columns == 2));
+
+			Do("click " + M + "Buttons/Main");
+			List<string> verbs = server.State.List("tincans").Skip(before).Cast<IDictionary>().Select(t => (string)((IDictionary)t["verb"])["id"]).ToList();
+			// attempted and read are posted in the same frame and may arrive in either order
+			Assert.Equal(new[] { "attemped", "readtheory", "terminated" }, verbs.Select(v => v.Substring(v.LastIndexOf('/') + 1)).OrderBy(v => v));
+		}
+
+		[Fact]
+		public void SavingTheReflectionPostsItAndConfirms()
+		{
+			OpenMission("000Mission000");
+			Do("click " + M + "Buttons/Reflection");
+			Assert.Equal("Aprendí a pedir un café.", GameObject.Find(M + "Reflection/Input").GetComponent<UIInput>().value);
+
+			Do("type " + M + "Reflection/Input Ya sé pedir un café con leche.");
+			Do("click " + M + "Reflection/Save");
+
+			Assert.Equal("Ya sé pedir un café con leche.", Progress(1)["reflection"]);
+			PopUp popup = Object.FindObjectOfType<PopUp>();
+			Assert.NotNull(popup);
+			Assert.Contains(popup.GetComponentsInChildren<UILabel>(), l => l.text == "Mission_Diary_Reflection_Success");
+		}
+
+		[Fact]
+		public void TheVoiceTabOpensTheLmsVoiceActivityOfTheMission()
+		{
+			OpenMission("000Mission000");
+			Do("click " + M + "Buttons/Voice");
+			Do("click " + M + "Voice/Open");
+
+			Assert.Equal("http://lms.example/voice/7/1&mission_id=1", Engine.OpenedURLs.Last());
+		}
+
+		[Fact]
+		public void TheLegacyDiaryListsTheMissionsAndCachesThemInPlayerPrefs()
+		{
+			Do("click Panel/TopRightHUD/Btn_Diary");
+			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			Do("wait 0.5");
+
+			Assert.Equal(2, GameObject.Find(L + "Left/Missions").transform.childCount);
+			Assert.Equal("1/40", Label(L + "Left/Count"));
+			Assert.Equal("5", Label(L + "Left/Stars"));
+			Assert.Equal("En la cafetería", Label(L + "Right/Info/Briefing/Name"));
+			Assert.Equal("[ffffff]2[-][7f9f8e]/4[-]", Label(L + "Right/Info/Exercises/Count"));
+			Assert.True(PlayerPrefs.HasKey("Mission_0"));
+
+			Click(GameObject.Find(L + "Left/Missions").transform.GetChild(1));
+			Assert.Equal("En el aeropuerto", Label(L + "Right/Info/Briefing/Name"));
+			Assert.Equal("[ffffff]0[-][7f9f8e]/3[-]", Label(L + "Right/Info/Exercises/Count"));
+
+			Do("click " + L + "Right/Info/Dictionary");
+			Assert.True(Shown(L + "Glossary/DictionaryHUD/Mission"));
+		}
+
+		[Fact]
+		public void TheLegacyExercisesPanelRunsTheOpenExerciseAndKeepsItsProgress()
+		{
+			Do("click Panel/TopRightHUD/Btn_Diary");
+			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			Do("click " + L + "Right/Info/Exercises");
+			Transform grid = GameObject.Find(L + "Right/Exercises/List/Grid").transform;
+			Assert.Equal(4, grid.childCount);
+			Assert.False(grid.GetChild(3).GetComponent<BoxCollider>().enabled);
+
+			Click(grid.GetChild(2));
+			SolveSorting(GameObject.Find(L + "Right/Exercises/Container").GetComponentInChildren<ExerciseSorting>(), "Me pone un café por favor");
+
+			Assert.Equal(2, PlayerPrefsSerializer.Load<MissionData>("Mission_0").exercisesData[2].status);
+			Assert.Equal(1, PlayerPrefsSerializer.Load<MissionData>("Mission_0").exercisesData[3].status);
+			Assert.NotNull(GameObject.Find(L + "Right/Exercises/Container").GetComponentInChildren<ExerciseLink>());
+		}
+
+		[Fact]
+		public void TheLegacyReflexionSavesTheAnswerAndItsStarLocally()
+		{
+			Do("click Panel/TopRightHUD/Btn_Diary");
+			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			Do("click " + L + "Right/Info/Reflexion");
+			Assert.Equal("Pedir un café", Label(L + "Right/Reflexion/Description"));
+			Assert.Equal("Aprendí a pedir un café.", Label(L + "Right/Reflexion/Input/Label"));
+
+			Do("type " + L + "Right/Reflexion/Input Ahora pido en español.");
+			Do("click " + L + "Right/Reflexion/Save");
+
+			Assert.Equal("[6b6956]1[-][b4ac6e]/1[-]", Label(L + "Right/Reflexion/Progress"));
+			MissionData saved = PlayerPrefsSerializer.Load<MissionData>("Mission_0");
+			Assert.Equal("Ahora pido en español.", ((IDictionary)saved.reflexionData[0])["redaction"]);
+		}
+
+		[Fact]
+		public void TheLegacyTheoryStepsThroughItsItemsToTheStar()
+		{
+			Do("click Panel/TopRightHUD/Btn_Diary");
+			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			Do("click " + L + "Right/Info/Theory");
+			Assert.Equal("Pedir en una cafetería", Label(L + "Right/Theory/Text"));
+			Assert.Equal("[6b6956]0[-][b4ac6e]/3[-]", Label(L + "Right/Theory/Progress"));
+
+			Do("click " + L + "Right/Theory/Understand");
+			Assert.StartsWith("Use «Quiero…»", Label(L + "Right/Theory/Text"));
+			Do("click " + L + "Right/Theory/Understand");
+			Do("click " + L + "Right/Theory/Understand");
+
+			Assert.Equal("diary_star_on", GameObject.Find(L + "Right/Theory/Star").GetComponent<UISprite>().spriteName);
+			Assert.Equal(1, PlayerPrefsSerializer.Load<MissionData>("Mission_0").starTheory);
+			Do("click " + L + "Right/Theory/Back");
+			Assert.Equal("[ffffff]3[-][7f9f8e]/3[-]", Label(L + "Right/Info/Theory/Count"));
+		}
+
+		[Fact]
+		public void TheBriefingShowsTheNextMissionAndStartsItOrCloses()
+		{
+			Do("click Panel/BottomHUD/Btn_Missions");
+			MissionBriefing briefing = Object.FindObjectOfType<MissionBriefing>();
+			Assert.Equal("En el aeropuerto", briefing.missionNameLabel.text);
+			Assert.Equal("[avatar] viaja a Londres.", briefing.missionDescriptionTable.GetComponentInChildren<UILabel>().text);
+
+			Click(briefing.transform.Find("Close"));
+			Assert.Null(Object.FindObjectOfType<MissionBriefing>());
+			Do("click Panel/BottomHUD/Btn_Missions");
+			Click(Object.FindObjectOfType<MissionBriefing>().transform.Find("Next"));
+			Engine.RunUntil(() => Application.loadedLevelName == "Mission", 10f);
+			Assert.Equal("Mission", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void ClosingTheLegacyDiarysBriefingGoesBackToTheHouse()
+		{
+			Do("click Panel/TopRightHUD/Btn_Diary");
+			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			Do("click " + L + "Right/Info/Briefing/Close");
+			Engine.RunUntil(() => Application.loadedLevelName == "House", 10f);
+			Assert.Equal("House", Application.loadedLevelName);
+		}
+	}
+}

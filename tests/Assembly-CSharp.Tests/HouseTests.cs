@@ -1,0 +1,380 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// Jobs B1-B13: the House (Academy) scene as the login routes to it, its tile map, walking, camera,
+	// city map, wallet, sound, HUD manager, dancing, curtains, portrait, UI helpers and the Work scene.
+	public class HouseTests : EngineTest
+	{
+		const string Hud = "House/Panel/";
+
+		// Logs in and waits for the house map and the player's avatar.
+		static GameObject GoHome(string email, string password)
+		{
+			LogIn(email, password);
+			Engine.RunUntil(() => GameObject.FindGameObjectWithTag("Player") != null, 30f);
+			Engine.Step();
+			return GameObject.FindGameObjectWithTag("Player");
+		}
+
+		static int[] Cell(GameObject go)
+		{
+			return Utils.WorldToISOCell(go.transform.position);
+		}
+
+		// A short tap of the left button on the world point of an iso cell.
+		static void Tap(int[] cell, float hold = 0f)
+		{
+			Engine.SetMousePosition(Camera.main.WorldToScreenPoint(Utils.IsoCellToWorld(cell)));
+			Engine.SetMouseButton(0, true);
+			Engine.Step();
+			Engine.Run(hold);
+			Engine.SetMouseButton(0, false);
+			Engine.Step();
+		}
+
+		static GameObject Child(GameObject parent)
+		{
+			GameObject go = new GameObject("Widget");
+			go.transform.parent = parent.transform;
+			return go;
+		}
+
+		[Fact]
+		public void HouseLoadsTheHomeAndItsHudButtonsOpenTheirPanels()
+		{
+			GoHome("ana@example.com", "ana123");
+
+			Assert.Equal("academy", SceneManager.Instance.currentHouseName);
+			Assert.NotNull(GameObject.Find("SceneRoot/Furniture/Furniture_CajaRadio_62"));
+			Assert.Equal("music_office", AudioManager.Instance.AudioSources[0].clip.name);
+
+			Do("click " + Hud + "TopRightHUD/Btn_Glossary");
+			Assert.NotNull(GameObject.Find(Hud + "Glossary"));
+			Object.DestroyImmediate(GameObject.Find(Hud + "Glossary"));
+
+			Do("click " + Hud + "BottomHUD/Btn_Food");
+			Assert.NotNull(GameObject.Find(Hud + "FoodPanel/FoodShop"));
+			Assert.Null(GameObject.Find(Hud + "BottomHUD/Btn_Food"));
+			Do("click " + Hud + "FoodPanel/FoodShop/Close");
+			Assert.Null(GameObject.Find(Hud + "FoodPanel"));
+
+			Do("click " + Hud + "BottomHUD/Btn_Missions");
+			Assert.Null(GameObject.Find(Hud + "BottomHUD/Btn_Missions"));
+			Assert.Equal("En el aeropuerto", Label("MissionBriefing(Clone)/Name"));
+			Do("click MissionBriefing(Clone)/Close");
+			Assert.Null(GameObject.Find("MissionBriefing(Clone)"));
+			Assert.NotNull(GameObject.Find(Hud + "BottomHUD/Btn_Missions"));
+
+			Do("click " + Hud + "BottomHUD/Btn_Missions");
+			Do("click MissionBriefing(Clone)/Next");
+			Assert.Equal("Mission", Application.loadedLevelName);
+
+			GoHome("ana@example.com", "ana123");
+			PlayerPrefs.SetInt("VisitUser", 3);
+			Do("click " + Hud + "TopRightHUD/Btn_Settings");
+			Do("click " + Hud + "PopUp/Yes");
+			Assert.False(PlayerPrefs.HasKey("VisitUser"));
+			Assert.Equal("House", Application.loadedLevelName);
+
+			Do("click " + Hud + "TopRightHUD/Btn_Phone");
+			Assert.NotNull(GameObject.Find(Hud + "MobilePanel"));
+			Assert.Null(GameObject.Find(Hud + "TopRightHUD/Btn_Phone"));
+		}
+
+		[Fact]
+		public void TileMapKeepsTheWalkableGridAsTilesComeAndGo()
+		{
+			GoHome("ana@example.com", "ana123");
+			bool[,] grid = SceneManager.Instance.GetWalkableTiles();
+
+			Assert.Equal(10 * 8, GameObject.Find("SceneRoot/Floor").transform.childCount);
+			Assert.False(grid[0, 3]);                 // back wall
+			Assert.False(grid[7, 1] || grid[8, 1]);   // the bed takes two cells
+			Assert.False(grid[4, 1]);                 // the radio
+			Assert.True(grid[4, 4] && grid[5, 5]);
+
+			GameObject sofa = SceneManager.Instance.AddTileToLayer("furniture", 8, 0, 1, 5, 5, 0, "Furniture", false);
+			SceneManager.Instance.CalculateWalkableTiles();
+			Assert.Equal("Furniture_Sofa_8", sofa.name);
+			Assert.False(grid[5, 5] || grid[5, 6]);   // turned: two cells along y
+			Assert.True(grid[6, 5]);
+
+			SceneManager.Instance.RemoveTileFromLayer(sofa);
+			Object.DestroyImmediate(sofa);
+			SceneManager.Instance.CalculateWalkableTiles();
+			Assert.True(grid[5, 5] && grid[5, 6]);
+		}
+
+		[Fact]
+		public void TappingTheFloorWalksThePlayerThereButNotIntoAWall()
+		{
+			GameObject player = GoHome("ana@example.com", "ana123");
+			Assert.Equal(new[] { 4, 4 }, Cell(player));
+
+			Tap(new[] { 6, 6 });
+			Assert.True(player.GetComponent<CharacterAnimatorMecanim>().StateMachine.GetBool("Walk"));
+			Engine.Run(3f);
+			Assert.Equal(new[] { 6, 6 }, Cell(player));
+			Assert.False(player.GetComponent<CharacterAnimatorMecanim>().StateMachine.GetBool("Walk"));
+
+			Tap(new[] { 0, 6 });                      // a wall
+			Tap(new[] { 3, 3 }, 0.5f);                // a long press is no tap
+			Engine.Run(3f);
+			Assert.Equal(new[] { 6, 6 }, Cell(player));
+		}
+
+		[Fact]
+		public void RightDragPansWithinTheBoundsAndTheWheelZooms()
+		{
+			GoHome("ana@example.com", "ana123");
+			Transform cam = Camera.main.transform;
+
+			Engine.SetMousePosition(new Vector3(640, 360, 0));
+			Engine.SetMouseButton(1, true);
+			Engine.Step();
+			Engine.SetMousePosition(new Vector3(620, 350, 0));
+			Engine.Step();
+			Assert.InRange(cam.position.x, 0.2f, 0.3f);
+			Engine.SetMousePosition(new Vector3(0, 360, 0));
+			Engine.Step();
+			Engine.SetMouseButton(1, false);
+			Engine.Step();
+			Assert.Equal(8f - 4f * 16f / 9f, cam.position.x, 3);   // right edge of panBounds minus half the view
+
+			for (int i = 0; i < 30; i++)
+			{
+				Engine.SetAxis("Mouse ScrollWheel", 0.5f);
+				Engine.Step();
+			}
+			Assert.InRange(Camera.main.orthographicSize, 2f, 2.1f);   // clamped at minZoom
+		}
+
+		[Fact]
+		public void CityMapClosesAtHomeAndLeadsToTheHubAndTheMissionPlaces()
+		{
+			GoHome("ana@example.com", "ana123");
+
+			Do("click " + Hud + "TopRightHUD/Btn_Map");
+			Assert.Equal("Map_CoffeeShop", Label(Hud + "Map/Map/MapImage/Tags/MapTagCoffeeShop/Label"));
+			Assert.Null(GameObject.Find(Hud + "TopRightHUD/Btn_Map"));
+			Assert.Same(GameObject.Find(Hud + "Map"), HUDManager.Instance.ShowMap());
+			Do("click " + Hud + "Map/Map/MapImage/Buttons/MyHome");
+			Assert.Null(GameObject.Find(Hud + "Map"));
+			Assert.NotNull(GameObject.Find(Hud + "TopRightHUD/Btn_Map"));
+
+			Do("click " + Hud + "TopRightHUD/Btn_Map");
+			Do("click " + Hud + "Map/Map/MapImage/Buttons/CoffeeShop");
+			Assert.Equal("Mission", Application.loadedLevelName);
+			Assert.Equal(10007, User.GetMissionID());
+
+			GoHome("ana@example.com", "ana123");
+			PlayerPrefs.SetInt("VisitUser", 3);
+			Do("click " + Hud + "TopRightHUD/Btn_Map");
+			Do("click " + Hud + "Map/Map/MapImage/Buttons/Host");
+			Assert.Equal(0, PlayerPrefs.GetInt("VisitUser", -1));
+			Assert.Null(GameObject.Find(Hud + "Map"));   // the House came back without it
+
+			Do("click " + Hud + "TopRightHUD/Btn_Map");
+			Do("click " + Hud + "Map/Map/MapImage/Buttons/Lounge");
+			Assert.Equal("MultiplayerHub", Application.loadedLevelName);
+			Assert.Equal("lounge", PlayerPrefs.GetString("MultiplayerScene"));
+		}
+
+		[Fact]
+		public void WalletShowsCoinsAndNotesDigitByDigitAndOpensTheExchangePanels()
+		{
+			GoHome("ana@example.com", "ana123");
+			string coins = User.GetWallet()[0].ToString().PadLeft(6, '0');
+			for (int i = 0; i < 6; i++)
+				Assert.Equal(coins[5 - i].ToString(), Label(Hud + "CoinsCount/Bar/Coins/C" + i));
+			Assert.Equal("2", Label(Hud + "CoinsCount/Bar/Notes/N0"));
+			Assert.Equal("1", Label(Hud + "CoinsCount/Bar/Notes/N1"));
+
+			Do("click " + Hud + "CoinsCount/Bar/AddCoins");
+			Assert.NotNull(GameObject.Find(Hud + "BillForMoney"));
+			Do("click " + Hud + "CoinsCount/Bar/AddNotes");
+			Assert.Null(GameObject.Find(Hud + "BillForMoney"));
+			Assert.NotNull(GameObject.Find(Hud + "DollarForBills"));
+
+			HUDManager.Instance.ShowManagedHUDElements(false);
+			Assert.Null(GameObject.Find(Hud + "CoinsCount/Bar/Coins"));
+			Assert.NotNull(HUDManager.Instance.GetCoinsCount());
+			HUDManager.Instance.ShowManagedHUDElements(true);
+			Assert.NotNull(GameObject.Find(Hud + "CoinsCount/Bar/Coins"));
+		}
+
+		[Fact]
+		public void SoundKeepsItsChannelsMutesAllButVoicesAndSavesARecording()
+		{
+			AudioManager audio = AudioManager.Instance;
+			audio.PlayMusic("music_office");
+			audio.PlayFX("fx_coin");
+			Assert.True(audio.AudioSources[0].isPlaying && audio.AudioSources[0].loop);
+			Assert.Equal("fx_coin", audio.AudioSources[2].clip.name);
+
+			audio.Mute();
+			audio.PlayFX("fx_button");
+			audio.PlayVoice("fx_pop");
+			Assert.True(audio.AudioSources[0].mute);
+			Assert.Equal("fx_coin", audio.AudioSources[2].clip.name);
+			Assert.Equal("fx_pop", audio.AudioSources[6].clip.name);
+			Assert.False(audio.AudioSources[6].mute);
+
+			audio.UnMute();
+			audio.StartRecording();
+			audio.PlayFX("fx_error");
+			Assert.Equal("fx_coin", audio.AudioSources[2].clip.name);
+			audio.StopRecording();
+			audio.PlayFX("fx_error");
+			Assert.Equal("fx_error", audio.AudioSources[2].clip.name);
+			string path = Path.Combine(Application.persistentDataPath, "rec.wav");
+			audio.SaveRecording(path);
+			byte[] wav = File.ReadAllBytes(path);
+			Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(wav, 0, 4));
+			Assert.Equal(VoiceChatSettings.Instance.Frequency, System.BitConverter.ToInt32(wav, 24));
+		}
+
+		[Fact]
+		public void DancingAtTheRadioWalksThereAndFillsTheEntertainmentNeed()
+		{
+			GameObject player = GoHome("ana@example.com", "ana123");
+
+			Do("click " + Hud + "BottomHUD/Btn_Fun");
+			Do("click " + Hud + "EntertainmentMenu/Dance");
+			Assert.Null(GameObject.Find(Hud + "EntertainmentMenu"));
+			Engine.RunUntil(() => player.GetComponent<SkeletonAnimation>().AnimationName == "Dance_02", 10f);
+
+			Assert.Equal(new[] { 4, 2 }, Cell(player));
+			Assert.Equal(0.25f, GameObject.Find(Hud + "TopLeftHUD/Entertainment").GetComponent<UIProgressBar>().value, 2);
+			Assert.NotEqual(new Color(1, 0, 0, 1), GameObject.Find(Hud + "TopLeftHUD/Entertainment/Fill").GetComponent<UISprite>().color);
+
+			Object.DestroyImmediate(GameObject.Find("SceneRoot/Furniture/Furniture_CajaRadio_62"));
+			Do("click " + Hud + "BottomHUD/Btn_Fun");
+			Do("click " + Hud + "EntertainmentMenu/Dance");
+			Assert.Equal("Necesitas una radio para poder bailar", Label(Hud + "PopUp/Message"));
+		}
+
+		[Fact]
+		public void TappingTheRadioItselfStartsTheDance()
+		{
+			GameObject player = GoHome("ana@example.com", "ana123");
+			Tap(new[] { 4, 1 });
+			Engine.RunUntil(() => player.GetComponent<SkeletonAnimation>().AnimationName == "Dance_02", 10f);
+			Assert.Equal(new[] { 4, 2 }, Cell(player));
+		}
+
+		class FinishListener : MonoBehaviour
+		{
+			public int finished;
+			void OnFinish() { finished++; }
+		}
+
+		[Fact]
+		public void CurtainBookClosesThenOpensTellingItsListenerEachTime()
+		{
+			FinishListener listener = new GameObject("Listener").AddComponent<FinishListener>();
+			Utils.setCurtainBook(listener.gameObject, true);
+			Engine.Run(1f);
+			Assert.Equal(1, listener.finished);
+			Assert.NotNull(Object.FindObjectOfType<CurtainBook>());
+
+			Utils.setCurtainBook(listener.gameObject, false);
+			Engine.Run(1f);
+			Assert.Equal(2, listener.finished);
+			Assert.Null(Object.FindObjectOfType<CurtainBook>());
+
+			Utils.setCurtain(true);
+			Assert.NotNull(Object.FindObjectOfType<Curtain>());
+			Utils.setCurtain(false);
+			Engine.Step();
+			Assert.Null(Object.FindObjectOfType<Curtain>());
+		}
+
+		[Fact]
+		public void HudPortraitShowsThePlayersAvatarOnTheHudLayer()
+		{
+			GoHome("dani@example.com", "dani123");
+			GameObject avatar = GameObject.Find(Hud + "TopLeftHUD/Portrait/CharacterBoy(Clone)");
+
+			Assert.Equal("Profile_Me", Label(Hud + "TopLeftHUD/Portrait/Name"));
+			Assert.Equal(LayerMask.NameToLayer("HUD"), avatar.transform.Find("Skeleton/root/Body/hairF").gameObject.layer);
+			Assert.NotNull(avatar.transform.Find("Skeleton/root/Body/hairF/hair_short").gameObject.activeSelf ? avatar : null);
+			Assert.Null(avatar.GetComponent<PathFinder>());
+			Assert.Null(avatar.GetComponent<PUNAvatar>());
+			Assert.False(avatar.transform.Find("Skeleton/root/shadow").gameObject.activeSelf);
+
+			EventSystem.LaunchEvent("loading", "");
+			Assert.Null(GameObject.Find(Hud + "TopLeftHUD/Portrait"));
+		}
+
+		[Fact]
+		public void UiHelpersFollowResizeColourCropAndCountDown()
+		{
+			GameObject player = GoHome("ana@example.com", "ana123");
+			GameObject panel = GameObject.Find("House/Panel");
+
+			GameObject bubble = Child(panel);
+			bubble.AddComponent<UISprite>();
+			AttachPanelToObject attach = bubble.AddComponent<AttachPanelToObject>();
+			attach.Init(player.transform, AttachPanelToObject.AnchorPointOptions.top, Vector3.zero);
+			Engine.Step();
+			Vector3 before = bubble.transform.position;
+			Tap(new[] { 6, 6 });
+			Engine.Run(3f);
+			Assert.NotEqual(before, bubble.transform.position);
+
+			GameObject sized = Child(panel);
+			UILabel label = sized.AddComponent<UILabel>();
+			label.text = "hola";
+			MatchSpriteToLabelSize match = sized.AddComponent<MatchSpriteToLabelSize>();
+			match.Label = label;
+			match.Sprite = Child(sized).AddComponent<UISprite>();
+			match.paddingX = 10;
+			match.RefreshNow();
+			Assert.Equal(label.width + 10, match.Sprite.width);
+
+			GameObject cropped = Child(panel);
+			UI2DSprite picture = Child(cropped).AddComponent<UI2DSprite>();
+			picture.sprite2D = Resources.Load<Sprite>("Sprites/Photo");
+			picture.width = 200;
+			cropped.AddComponent<CropSprite>().horizontalCrop = 0.25f;
+			Engine.Step();
+			Assert.Equal(25f, picture.sprite2D.rect.width);
+			Assert.Equal(50, picture.width);
+
+			TimeCounter counter = Child(panel).AddComponent<TimeCounter>();
+			counter.minutesLabel = Child(panel).AddComponent<UILabel>();
+			counter.secondsLabel = Child(panel).AddComponent<UILabel>();
+			counter.StartCounter(62, null);
+			Engine.Step();
+			Assert.Equal("01", counter.minutesLabel.text);
+			Assert.Equal("01", counter.secondsLabel.text);
+			Engine.Run(62f);
+			Assert.Equal("00", counter.secondsLabel.text);
+		}
+
+		[Fact]
+		public void WorkSceneShowsTheCurrentMissionsPlaceAndTheHomeTestSceneTheTestHouse()
+		{
+			GoHome("ana@example.com", "ana123");
+			Do("click " + Hud + "BottomHUD/Btn_Work");
+			Engine.RunUntil(() => GameObject.FindGameObjectWithTag("Player") != null, 30f);
+
+			Assert.Equal("Work", Application.loadedLevelName);
+			Assert.Equal("airport", SceneManager.Instance.currentHouseName);
+			Assert.Equal(12 * 8, GameObject.Find("SceneRoot/Floor").transform.childCount);
+
+			Application.LoadLevel("MyHomeTest");
+			Engine.RunUntil(() => Application.loadedLevelName == "MyHomeTest" && GameObject.FindGameObjectWithTag("Player") != null, 30f);
+			Assert.Equal("house", SceneManager.Instance.currentHouseName);
+			bool debug = Constants.debugMode;
+			Do("key Tab");
+			Assert.NotEqual(debug, Constants.debugMode);
+			Constants.debugMode = debug;
+		}
+	}
+}

@@ -1,0 +1,227 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Obj = System.Collections.Generic.Dictionary<string, object>;
+
+namespace Tests
+{
+	// Jobs H1-H5: the mini-games as the coffee shop's hotspots (mission 10007 on the city map) start them, and the
+	// serving game in its own scene, played by a newly registered player.
+	public class MiniGameTests : EngineTest
+	{
+		static void Until(System.Func<bool> condition, float seconds = 30f)
+		{
+			Engine.RunUntil(condition, seconds);
+			Assert.True(condition(), "timed out");
+		}
+
+		static bool Shown(string path) { return GameObject.Find(path) != null; }
+
+		// A new player (registered and logged in by the popup, which starts the onboarding).
+		static void Register()
+		{
+			const string Menu = "LoginUI/Panel/LoginMenu/";
+			Application.LoadLevel("Login");
+			Engine.Step();
+			Do("click " + Menu + "LoginPanel/Register");
+			Do("type " + Menu + "RegisterPanel/Name " + System.Guid.NewGuid().ToString("N") + "@example.com");
+			Do("type " + Menu + "RegisterPanel/Password pw1234");
+			Do("type " + Menu + "RegisterPanel/Password2 pw1234");
+			Do("click " + Menu + "RegisterPanel/Register");
+			Do("click PopUp/Yes");
+			Until(() => Application.loadedLevelName == "Mission" && User.GetMissionID() == -1);
+		}
+
+		// The coffee shop from the map: its barista's welcome, then the mini-game hotspots over its customers.
+		static ActionInteractionGame[] CoffeeShop()
+		{
+			Register();
+			User.SetMissionID(10007);
+			Application.LoadLevel("Mission");
+			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("click Panel/MissionSpeechBubble(Clone)/Next");
+			Until(() => Object.FindObjectsOfType<ActionInteractionGame>().Length == 3);
+			return GameObject.Find("Panel").GetComponentsInChildren<ActionInteractionGame>();
+		}
+
+		Obj Player() { return server.State.List("players").Cast<Obj>().First(p => System.Convert.ToInt32(p["user_id"]) == User.GetPlayerID()); }
+		static int Int(object o) { return System.Convert.ToInt32(o); }
+
+		static void Click(Component c, string child = null)
+		{
+			UICamera.Notify(child == null ? c.gameObject : c.transform.Find(child).gameObject, "OnClick", null);
+			Engine.Run(1f);
+		}
+
+		const string H = "Panel/MiniGame_HangMan(Clone)/";
+
+		static void Key(char c) { Do("click " + H + "GameScreen/Keyboard/" + c + "/Background"); }
+
+		[Fact]
+		public void HangmanRevealsGuessedLettersTakesAHeartPerMissAndRewardsTheWin()
+		{
+			ActionInteractionGame[] hotspots = CoffeeShop();
+			Click(hotspots[0]);
+			Assert.False(hotspots[1].GetComponent<BoxCollider>().enabled);
+			Do("click " + H + "StartScreen/Play");
+			string word = Resources.Load<MiniGameHangManWords>("Minigames/Hangman/Food").words.First(w => w.definition == Label(H + "GameScreen/Definition")).word;
+			Transform letters = GameObject.Find(H + "GameScreen/Letters").transform;
+			Assert.Equal(word.Length, letters.childCount);
+
+			char miss = "zxwkjyv".First(c => word.IndexOf(c) < 0);
+			Key(miss);
+			Assert.False(Shown(H + "GameScreen/HealthPlayer/Grid/H6/HearthIcon"));
+			Assert.True(Shown(H + "GameScreen/HealthPlayer/Grid/H5/HearthIcon"));
+			Assert.False(GameObject.Find(H + "GameScreen/Keyboard/" + miss + "/Background").GetComponent<BoxCollider>().enabled);
+			Assert.Equal("", letters.GetChild(0).GetComponent<HangManLetterEntry>().textLabel.text);
+
+			foreach (char c in word.Distinct())
+				Key(c);
+			Assert.Equal(word.ToUpper(), string.Concat(letters.Cast<Transform>().Select(l => l.GetComponent<HangManLetterEntry>().textLabel.text)));
+			Until(() => Shown(H + "EndScreen/Win"));
+			Assert.False(Shown(H + "EndScreen/Lose"));
+			Assert.Equal(new[] { "x5", "100", "40" }, new[] { "Hearts", "Points", "Coins" }.Select(l => Label(H + "EndScreen/" + l)));
+			Until(() => Int(Player()["coins"]) == 540);
+			Assert.Equal(100, Int(server.State.Map("scores")[User.GetPlayerID().ToString()]));
+			Assert.Equal(540, User.GetWallet()[0]);
+
+			Do("click " + H + "EndScreen/Exit");
+			Assert.False(Shown(H));
+			Assert.True(hotspots[1].GetComponent<BoxCollider>().enabled);
+		}
+
+		[Fact]
+		public void HangmanLostAfterSixMissesRewardsNothing()
+		{
+			ActionInteractionGame[] hotspots = CoffeeShop();
+			Click(hotspots[0]);
+			Do("click " + H + "StartScreen/Play");
+			string word = Resources.Load<MiniGameHangManWords>("Minigames/Hangman/Food").words.First(w => w.definition == Label(H + "GameScreen/Definition")).word;
+			foreach (char c in "bdfhjkpsvwxyz".Where(c => word.IndexOf(c) < 0).Take(6))
+				Key(c);
+			Assert.False(Shown(H + "GameScreen/Keyboard"));
+			Until(() => Shown(H + "EndScreen/Lose"));
+			Assert.Equal(new[] { "x0", "0", "0" }, new[] { "Hearts", "Points", "Coins" }.Select(l => Label(H + "EndScreen/" + l)));
+			Engine.Run(2f);
+			Assert.Equal(500, Int(Player()["coins"]));
+		}
+
+		const string W = "Panel/MiniGame_GuessWho(Clone)/GameScreen/";
+
+		[Fact]
+		public void GuessWhoAnswersTheQuestionsFlipsTheCardsAndRewardsTheRightGuess()
+		{
+			ActionInteractionGame[] hotspots = CoffeeShop();
+			int experience = Int(Player()["experience"]);
+			Click(hotspots[1]);
+			Do("click Panel/MiniGame_GuessWho(Clone)/StartScreen/Play");
+			MiniGameGuessWhoGameInfo info = Resources.Load<MiniGameGuessWhoGameInfo>("Minigames/GuessWho/GameInfo/Town");
+			Assert.Equal(info.Questions.Select(q => q.question), Enumerable.Range(1, 8).Select(i => Label(W + "Questions/Q" + i + "/Text")));
+			CharInfo[] cards = GameObject.Find(W + "Characters").GetComponentsInChildren<CharInfo>();
+			Assert.Equal(20, cards.Length);
+			Assert.Equal("card_07", cards[7].transform.Find("char").GetComponent<UI2DSprite>().sprite2D.name);
+
+			// The player asks what still splits the cards left and turns down those the answer rules out.
+			List<int> left = Enumerable.Range(0, 20).ToList();
+			int hearts = 6;
+			while (left.Count > 1)
+			{
+				int q = Enumerable.Range(0, 8).First(i => left.Select(c => info.cards[c].propertyValuesArray[info.Questions[i].propertyID] == info.Questions[i].propertyValue).Distinct().Count() == 2);
+				MiniGameGuessWhoQuestion question = info.Questions[q];
+				Do("click " + W + "Questions/Q" + (q + 1));
+				Assert.Equal(question.question, Label(W + "QuestionAsked"));
+				bool yes = Shown(W + "Answer/Yes");
+				Assert.NotEqual(yes, Shown(W + "Answer/No"));
+				foreach (int c in left.Where(c => (info.cards[c].propertyValuesArray[question.propertyID] == question.propertyValue) != yes).ToList())
+				{
+					Click(cards[c]);
+					left.Remove(c);
+				}
+				if (left.Count > 1)
+				{
+					Do("click " + W + "NextTurn");
+					hearts--;
+					Assert.False(Shown(W + "HealthPlayer/Grid/H" + (hearts + 1) + "/HearthIcon"));
+				}
+			}
+			Do("click " + W + "Resolve");
+			Until(() => Shown("Panel/MiniGame_GuessWho(Clone)/EndScreen/Win"));
+			Assert.Equal("x" + hearts, Label("Panel/MiniGame_GuessWho(Clone)/EndScreen/Hearts"));
+			Until(() => Int(Player()["coins"]) == 500 + hearts * 8 && Int(Player()["experience"]) == experience + 500);
+
+			Do("click Panel/MiniGame_GuessWho(Clone)/EndScreen/Exit");
+			Assert.False(Shown("Panel/MiniGame_GuessWho(Clone)"));
+			Assert.True(hotspots[2].GetComponent<BoxCollider>().enabled);
+		}
+
+		const string F = "Panel/MiniGame_Gambling(Clone)/";
+
+		[Fact]
+		public void FortuneWheelChargesThePriceAndPaysTheSectionUnderThePicker()
+		{
+			ActionInteractionGame[] hotspots = CoffeeShop();
+			Click(hotspots[2]);
+			Assert.Equal(new[] { "50", "500" }, new[] { "Price", "Coins" }.Select(l => Label(F + "Start/" + l)));
+			Do("click " + F + "Start/Play");
+			Assert.False(Shown(F + "Game/Veil"));
+			Do("click " + F + "Game/Spin");
+			Assert.True(Shown(F + "Game/Veil"));
+			Do("click " + F + "End/Exit");
+			Assert.True(Shown(F + "Game"));
+
+			Until(() => Shown(F + "End"), 120f);
+			// The picker stands at 90 degrees; wedge k spans 22.5 + 45k to 67.5 + 45k degrees of the turned wheel.
+			MiniGameFortuneWheel wheel = GameObject.Find(F).GetComponent<MiniGameFortuneWheel>();
+			MiniGameFortuneWheelSection picked = wheel.sections[(int)(Mathf.Repeat(67.5f - wheel.wheelBody.rotation, 360f) / 45f)];
+			Assert.Equal((50 * picked.multiplier).ToString(), Label(F + "End/Reward"));
+			Assert.Equal("x " + picked.multiplier + " = " + 50 * picked.multiplier + " Coins_Label", Label(F + "End/Multiplier"));
+			Until(() => Int(Player()["coins"]) == 450 + 50 * picked.multiplier);
+			Assert.Equal(450 + 50 * picked.multiplier, User.GetWallet()[0]);
+
+			Do("click " + F + "End/Exit");
+			Assert.False(Shown(F));
+			Assert.True(hotspots[0].GetComponent<BoxCollider>().enabled);
+		}
+
+		// A click in the world at the object (GameFood reads the mouse button and the 2D colliders under it).
+		static void ClickWorld(GameObject go)
+		{
+			Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+			Assert.True(p.x > 0 && p.x < Screen.width && p.y > 0 && p.y < Screen.height, go.name + " is off screen");
+			Engine.SetMousePosition(p);
+			Engine.SetMouseButton(0, true);
+			Engine.Step();
+			Engine.SetMouseButton(0, false);
+			Engine.Step();
+		}
+
+		[Fact]
+		public void ServingGameCountsTheDishesServedUntilAWrongOneThenRewardsAndGoesBackToWork()
+		{
+			LogIn("ana@example.com", "ana123");
+			Until(() => Application.loadedLevelName == "House");
+			Application.LoadLevel("MiniGame");
+			Until(() => Object.FindObjectOfType<PopUp>() != null);
+			Assert.Equal(5, Object.FindObjectsOfType<GameNPC>().Length);
+			Assert.NotNull(GameObject.Find("SceneRoot/Furniture/pizza").GetComponent<GameFood>());
+			UICamera.Notify(Object.FindObjectOfType<PopUp>().transform.Find("Yes").gameObject, "OnClick", null);
+
+			for (int served = 0; served < 3; served++)
+			{
+				Until(() => Object.FindObjectsOfType<GameNPC>().Any(n => n.mainGO.activeSelf), 10f);
+				GameNPC npc = Object.FindObjectsOfType<GameNPC>().First(n => n.mainGO.activeSelf);
+				ClickWorld(GameObject.Find("SceneRoot/Furniture/" + npc.messageText.text));
+				Assert.False(npc.mainGO.activeSelf);
+			}
+			string[] asked = Object.FindObjectsOfType<GameNPC>().Where(n => n.mainGO.activeSelf).Select(n => n.messageText.text).ToArray();
+			ClickWorld(GameObject.Find("SceneRoot/Furniture").transform.Cast<Transform>().First(f => f.GetComponent<GameFood>() != null && !asked.Contains(f.name)).gameObject);
+			Until(() => Shown("Panel/GameReward(Clone)"));
+			Assert.Equal(new[] { "Juego Finalizado", "Has servido correctamente 3 platos." }, new[] { "Title", "Text" }.Select(l => Label("Panel/GameReward(Clone)/" + l)));
+			Assert.Equal(new[] { true, false, false }, new[] { "Star1", "Star2", "Star3" }.Select(s => GameObject.Find("Panel/GameReward(Clone)/" + s).GetComponent<UISprite>().enabled));
+
+			Do("click Panel/GameReward(Clone)/Close");
+			Until(() => Application.loadedLevelName == "Work");
+		}
+	}
+}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,23 +10,10 @@ namespace Tests
 	{
 		const string Shop = "House/Panel/AvatarShop/Window/Grid/";
 
-		static GameObject GoHome(string email, string password)
-		{
-			LogIn(email, password);
-			Engine.RunUntil(() => GameObject.FindGameObjectWithTag("Player") != null, 30f);
-			Engine.Step();
-			return GameObject.FindGameObjectWithTag("Player");
-		}
-
 		static bool Shown(GameObject avatar, string part)
 		{
 			Transform t = avatar.transform.Find("Skeleton/root/Body/" + part);
 			return t != null && t.gameObject.activeSelf;
-		}
-
-		static Dictionary<string, object> Profile(GameServerHost s, int id)
-		{
-			return s.State.List("players").Cast<Dictionary<string, object>>().First(p => System.Convert.ToInt32(p["user_id"]) == id);
 		}
 
 		[Fact]
@@ -115,22 +101,6 @@ namespace Tests
 		[Fact]
 		public void AvatarShopListsClothesBuysOneAndPutsOnWhatIsOwned()
 		{
-			Dictionary<string, object> profile = Profile(server, 1);
-			object[] saved = { profile["coins"], profile["inventory"], profile["appareance_sets"], profile["experience"] };
-			profile["inventory"] = new List<object>((List<object>)saved[1]);
-			profile["appareance_sets"] = new List<object>((List<object>)saved[2]);
-			try { BuyAndWear(); }
-			finally
-			{
-				profile["coins"] = saved[0];
-				profile["inventory"] = saved[1];
-				profile["appareance_sets"] = saved[2];
-				profile["experience"] = saved[3];
-			}
-		}
-
-		void BuyAndWear()
-		{
 			GameObject ana = GoHome("ana@example.com", "ana123");
 			int coins = User.GetWallet()[0];
 			Do("click House/Panel/BottomHUD/Btn_Clothes");
@@ -149,15 +119,15 @@ namespace Tests
 			Do("click " + Shop + "23");
 			Do("click " + Shop + "23/BuyButton");
 			Assert.Equal(coins - 500, User.GetWallet()[0]);
-			Assert.Equal((long)(coins - 500), Profile(server, 1)["coins"]);
-			Assert.Contains(23L, (List<object>)Profile(server, 1)["inventory"]);
+			Assert.Equal((long)(coins - 500), Player(1)["coins"]);
+			Assert.Contains(23L, (List<object>)Player(1)["inventory"]);
 			Assert.NotNull(GameObject.Find(Shop + "23/BoughtIcon"));
 
 			Do("click " + Shop + "23");
 			Assert.True(Shown(ana, "torso/CONF_Torso/shirt_gamer"));
 			Assert.False(Shown(ana, "torso/CONF_Torso/dress_red"));
 			Assert.True(Shown(ana, "hairF/hair_long"));
-			List<object> worn = (List<object>)Profile(server, 1)["appareance_sets"];
+			List<object> worn = (List<object>)Player(1)["appareance_sets"];
 			Assert.Contains(23L, worn);
 			Assert.DoesNotContain(22L, worn);
 

@@ -15,25 +15,8 @@ namespace Tests
 
 		public DiaryTests()
 		{
-			LogIn("ana@example.com", "ana123");
-			Engine.RunUntil(() => Application.loadedLevelName == "House", 30f);
+			GoHome("ana@example.com", "ana123");
 			Do("wait 0.5");
-		}
-
-		static bool Shown(string path)
-		{
-			return GameObject.Find(path) != null;
-		}
-
-		static void Click(Component c)
-		{
-			UICamera.Notify(c.gameObject, "OnClick", null);
-			Do("wait 0.5");
-		}
-
-		Dictionary<string, object> Progress(int mission)
-		{
-			return server.State.List("progress").Cast<Dictionary<string, object>>().First(p => System.Convert.ToInt32(p["user_id"]) == 1 && System.Convert.ToInt32(p["mission_id"]) == mission);
 		}
 
 		static void OpenMission(string card)

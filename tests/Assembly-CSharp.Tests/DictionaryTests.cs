@@ -12,8 +12,7 @@ namespace Tests
 
 		public DictionaryTests()
 		{
-			LogIn("ana@example.com", "ana123");
-			Engine.RunUntil(() => Application.loadedLevelName == "House", 30f);
+			GoHome("ana@example.com", "ana123");
 			Do("wait 0.5");
 		}
 
@@ -23,19 +22,9 @@ namespace Tests
 			Do("wait 0.1");
 		}
 
-		static bool Shown(string path)
-		{
-			return GameObject.Find(path) != null;
-		}
-
 		static List<string> Words(string grid)
 		{
 			return GameObject.Find(grid).GetComponentsInChildren<DictionaryHUDWordSelector>().Where(w => w.Word != null).Select(w => w.Word.word).ToList();
-		}
-
-		Dictionary<string, object> Progress(int mission)
-		{
-			return server.State.List("progress").Cast<Dictionary<string, object>>().First(p => System.Convert.ToInt32(p["user_id"]) == 1 && System.Convert.ToInt32(p["mission_id"]) == mission);
 		}
 
 		List<object> Practiced()

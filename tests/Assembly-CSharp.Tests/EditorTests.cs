@@ -14,16 +14,6 @@ namespace Tests
 	{
 		const string Ed = "Canvas/MissionEditor/";
 
-		// Logs in through the Login screen's editor button ("MissionEditor" or "SceneEditor").
-		static void EditorLogIn(string button)
-		{
-			Application.LoadLevel("Login");
-			Engine.Step();
-			Do("type LoginUI/Panel/LoginMenu/LoginPanel/Name ana@example.com");
-			Do("type LoginUI/Panel/LoginMenu/LoginPanel/Password ana123");
-			Do("click LoginUI/Panel/LoginMenu/LoginPanel/" + button);
-		}
-
 		// A uGUI click on the object (a Button or a Toggle), then frames until the requests are answered.
 		static void Press(GameObject go)
 		{
@@ -57,7 +47,7 @@ namespace Tests
 		[Fact]
 		public void MissionEditorLoadsAMissionEditsItsActionsSavesAndPlaysIt()
 		{
-			EditorLogIn("MissionEditor");
+			LogIn("ana@example.com", "ana123", "MissionEditor");
 			Assert.Equal("MissionEditor", Application.loadedLevelName);
 
 			Type(Ed + "Mission", "1");
@@ -139,7 +129,7 @@ namespace Tests
 		[Fact]
 		public void HouseMapEditorMakesAMapPaintsItMarksAWalkableTileSavesResizesAndLoadsIt()
 		{
-			EditorLogIn("SceneEditor");
+			LogIn("ana@example.com", "ana123", "SceneEditor");
 			Assert.Equal("SceneEditor", Application.loadedLevelName);
 			Assert.Null(GameObject.Find(Se + "Toggles"));
 
@@ -212,7 +202,7 @@ namespace Tests
 		[Fact]
 		public void AnExerciseKeepsItsDataGroupsThroughTheEditorAndMoreOrLessChangesThem()
 		{
-			EditorLogIn("MissionEditor");
+			LogIn("ana@example.com", "ana123", "MissionEditor");
 			Type(Ed + "Mission", "1");
 			Press(Ed + "Load");
 			Transform multi = Actions.GetChild(6);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -52,18 +54,91 @@ namespace Tests
 		}
 
 		// Logs in through the Login screen as the player does; the login routes to the player's scene.
-		protected static void LogIn(string email, string password)
+		// The button may be one of the Login panel's editor buttons ("MissionEditor", "SceneEditor").
+		protected static void LogIn(string email, string password, string button = "Login")
 		{
 			Application.LoadLevel("Login");
 			Engine.Step();
 			Do("type LoginUI/Panel/LoginMenu/LoginPanel/Name " + email);
 			Do("type LoginUI/Panel/LoginMenu/LoginPanel/Password " + password);
-			Do("click LoginUI/Panel/LoginMenu/LoginPanel/Login");
+			Do("click LoginUI/Panel/LoginMenu/LoginPanel/" + button);
 		}
+
+		// Logs in and waits for the house map and the player's avatar.
+		protected static GameObject GoHome(string email, string password)
+		{
+			LogIn(email, password);
+			Engine.RunUntil(() => GameObject.FindGameObjectWithTag("Player") != null, 30f);
+			Engine.Step();
+			return GameObject.FindGameObjectWithTag("Player");
+		}
+
+		// A new player, registered and logged in by the Register popup, which starts the onboarding (mission -1).
+		protected static void RegisterNewPlayer()
+		{
+			const string Menu = "LoginUI/Panel/LoginMenu/";
+			Application.LoadLevel("Login");
+			Engine.Step();
+			Do("click " + Menu + "LoginPanel/Register");
+			Do("type " + Menu + "RegisterPanel/Name " + Guid.NewGuid().ToString("N") + "@example.com");
+			Do("type " + Menu + "RegisterPanel/Password pw1234");
+			Do("type " + Menu + "RegisterPanel/Password2 pw1234");
+			Do("click " + Menu + "RegisterPanel/Register");
+			Do("click PopUp/Yes");
+			Until(() => Application.loadedLevelName == "Mission" && User.GetMissionID() == -1);
+		}
+
+		protected static void Until(Func<bool> condition, float seconds = 30f)
+		{
+			Engine.RunUntil(condition, seconds);
+			Assert.True(condition(), "timed out");
+		}
+
+		protected static bool Shown(string path) { return GameObject.Find(path) != null; }
 
 		protected static string Label(string path)
 		{
 			return GameObject.Find(path).GetComponent<UILabel>().text;
+		}
+
+		protected static string Text(Component parent, string child) { return parent.transform.Find(child).GetComponent<UILabel>().text; }
+
+		// An NGUI click on the object (or its child), then a second of game time.
+		protected static void Click(Component c, string child = null)
+		{
+			UICamera.Notify(child == null ? c.gameObject : c.transform.Find(child).gameObject, "OnClick", null);
+			Engine.Run(1f);
+		}
+
+		// A click in the world at the object (the game reads the mouse button and the colliders under it).
+		protected static void ClickWorld(GameObject go)
+		{
+			Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+			Assert.True(p.x > 0 && p.x < Screen.width && p.y > 0 && p.y < Screen.height, go.name + " is off screen");
+			Engine.SetMousePosition(p);
+			Engine.SetMouseButton(0, true);
+			Engine.Step();
+			Engine.SetMouseButton(0, false);
+			Engine.Step();
+		}
+
+		protected static string PopUpText() { return Utils.popupInstance.GetComponent<PopUp>().messageLabel.text; }
+
+		// A button ("Yes", "No") of the popup on top (the one shown last).
+		protected static void AnswerPopUp(string button)
+		{
+			UICamera.Notify(Utils.popupInstance.transform.Find(button).gameObject, "OnClick", null);
+			Do("wait 0.2");
+		}
+
+		// A player's profile on the server; without an id, the logged-in player's.
+		protected Dictionary<string, object> Player(int id) { return server.State.Player(id); }
+		protected Dictionary<string, object> Player() { return Player(User.GetPlayerID()); }
+
+		// The logged-in player's progress in a mission on the server (null before the first).
+		protected Dictionary<string, object> Progress(int mission)
+		{
+			return server.State.List("progress").Cast<Dictionary<string, object>>().FirstOrDefault(p => Convert.ToInt32(p["user_id"]) == User.GetPlayerID() && Convert.ToInt32(p["mission_id"]) == mission);
 		}
 
 		public virtual void Dispose()

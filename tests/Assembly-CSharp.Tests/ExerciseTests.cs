@@ -22,8 +22,7 @@ namespace Tests
 
 		public ExerciseTests()
 		{
-			LogIn("ana@example.com", "ana123");
-			Engine.RunUntil(() => Application.loadedLevelName == "House", 30f);
+			GoHome("ana@example.com", "ana123");
 			Engine.Run(1f);
 			listener = new GameObject("Action").AddComponent<Listener>();
 		}
@@ -59,14 +58,7 @@ namespace Tests
 			return exercise;
 		}
 
-		static void Click(Component c, string child = null)
-		{
-			UICamera.Notify(child == null ? c.gameObject : c.transform.Find(child).gameObject, "OnClick", null);
-			Engine.Run(1f);
-		}
-
 		static bool Shown(Component panel, string child) { Transform t = panel.transform.Find(child); return t != null && t.gameObject.activeInHierarchy; }
-		static string Text(Component panel, string child) { return panel.transform.Find(child).GetComponent<UILabel>().text; }
 		static Transform[] Children(Component panel, string child) { return panel.transform.Find(child).Cast<Transform>().ToArray(); }
 
 		void AssertFinished(Component panel, int correct, int incorrect, bool perfect)

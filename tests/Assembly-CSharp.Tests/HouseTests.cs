@@ -11,15 +11,6 @@ namespace Tests
 	{
 		const string Hud = "House/Panel/";
 
-		// Logs in and waits for the house map and the player's avatar.
-		static GameObject GoHome(string email, string password)
-		{
-			LogIn(email, password);
-			Engine.RunUntil(() => GameObject.FindGameObjectWithTag("Player") != null, 30f);
-			Engine.Step();
-			return GameObject.FindGameObjectWithTag("Player");
-		}
-
 		static int[] Cell(GameObject go)
 		{
 			return Utils.WorldToISOCell(go.transform.position);

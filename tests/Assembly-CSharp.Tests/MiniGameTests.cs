@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Obj = System.Collections.Generic.Dictionary<string, object>;
 
 namespace Tests
 {
@@ -10,33 +9,10 @@ namespace Tests
 	// serving game in its own scene, played by a newly registered player.
 	public class MiniGameTests : EngineTest
 	{
-		static void Until(System.Func<bool> condition, float seconds = 30f)
-		{
-			Engine.RunUntil(condition, seconds);
-			Assert.True(condition(), "timed out");
-		}
-
-		static bool Shown(string path) { return GameObject.Find(path) != null; }
-
-		// A new player (registered and logged in by the popup, which starts the onboarding).
-		static void Register()
-		{
-			const string Menu = "LoginUI/Panel/LoginMenu/";
-			Application.LoadLevel("Login");
-			Engine.Step();
-			Do("click " + Menu + "LoginPanel/Register");
-			Do("type " + Menu + "RegisterPanel/Name " + System.Guid.NewGuid().ToString("N") + "@example.com");
-			Do("type " + Menu + "RegisterPanel/Password pw1234");
-			Do("type " + Menu + "RegisterPanel/Password2 pw1234");
-			Do("click " + Menu + "RegisterPanel/Register");
-			Do("click PopUp/Yes");
-			Until(() => Application.loadedLevelName == "Mission" && User.GetMissionID() == -1);
-		}
-
 		// The coffee shop from the map: its barista's welcome, then the mini-game hotspots over its customers.
 		static ActionInteractionGame[] CoffeeShop()
 		{
-			Register();
+			RegisterNewPlayer();
 			User.SetMissionID(10007);
 			Application.LoadLevel("Mission");
 			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
@@ -45,14 +21,7 @@ namespace Tests
 			return GameObject.Find("Panel").GetComponentsInChildren<ActionInteractionGame>();
 		}
 
-		Obj Player() { return server.State.List("players").Cast<Obj>().First(p => System.Convert.ToInt32(p["user_id"]) == User.GetPlayerID()); }
 		static int Int(object o) { return System.Convert.ToInt32(o); }
-
-		static void Click(Component c, string child = null)
-		{
-			UICamera.Notify(child == null ? c.gameObject : c.transform.Find(child).gameObject, "OnClick", null);
-			Engine.Run(1f);
-		}
 
 		const string H = "Panel/MiniGame_HangMan(Clone)/";
 
@@ -182,18 +151,6 @@ namespace Tests
 			Do("click " + F + "End/Exit");
 			Assert.False(Shown(F));
 			Assert.True(hotspots[0].GetComponent<BoxCollider>().enabled);
-		}
-
-		// A click in the world at the object (GameFood reads the mouse button and the 2D colliders under it).
-		static void ClickWorld(GameObject go)
-		{
-			Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
-			Assert.True(p.x > 0 && p.x < Screen.width && p.y > 0 && p.y < Screen.height, go.name + " is off screen");
-			Engine.SetMousePosition(p);
-			Engine.SetMouseButton(0, true);
-			Engine.Step();
-			Engine.SetMouseButton(0, false);
-			Engine.Step();
 		}
 
 		[Fact]

@@ -12,35 +12,13 @@ namespace Tests
 	// Jobs F1-F26: the Mission scene as the login, the diary or the map start it, run against the seeded missions.
 	public class MissionTests : EngineTest
 	{
-		static bool Shown(string path) { return GameObject.Find(path) != null; }
-
-		static void Until(System.Func<bool> condition, float seconds = 30f)
-		{
-			Engine.RunUntil(condition, seconds);
-			Assert.True(condition(), "timed out");
-		}
-
 		const string Form = "Panel/ActionTutorial(Clone)/";
-
-		// A player who has just registered: the login puts them in the onboarding mission (-1).
-		static void Register()
-		{
-			const string Menu = "LoginUI/Panel/LoginMenu/";
-			Application.LoadLevel("Login");
-			Engine.Step();
-			Do("click " + Menu + "LoginPanel/Register");
-			Do("type " + Menu + "RegisterPanel/Name " + System.Guid.NewGuid().ToString("N") + "@example.com");
-			Do("type " + Menu + "RegisterPanel/Password pw1234");
-			Do("type " + Menu + "RegisterPanel/Password2 pw1234");
-			Do("click " + Menu + "RegisterPanel/Register");
-			Do("click PopUp/Yes");
-			Until(() => Shown(Form + "Name"));
-		}
 
 		// A new player who has given their name in the onboarding, then starts a mission (as the diary or the map does).
 		static void Play(int mission, int activity)
 		{
-			Register();
+			RegisterNewPlayer();
+			Until(() => Shown(Form + "Name"));
 			Do("type " + Form + "Name/Input Eva");
 			Do("click " + Form + "Accept");
 			Until(() => Shown(Form + "Sex"));
@@ -73,17 +51,13 @@ namespace Tests
 			SavWav.Save(Path.Combine(folder, hash + "_1.wav"), new float[16000], 16000);
 		}
 
-		Obj Player() { return server.State.List("players").Cast<Obj>().First(p => System.Convert.ToInt32(p["user_id"]) == User.GetPlayerID()); }
-		Obj Progress(int mission)
-		{
-			return server.State.List("progress").Cast<Obj>().FirstOrDefault(p => System.Convert.ToInt32(p["user_id"]) == User.GetPlayerID() && System.Convert.ToInt32(p["mission_id"]) == mission);
-		}
 		static int Int(Obj o, string key) { return System.Convert.ToInt32(o[key]); }
 
 		[Fact]
 		public void OnboardingAsksNameSexAndLanguageThenHandsOverToTheTutorial()
 		{
-			Register();
+			RegisterNewPlayer();
+			Until(() => Shown(Form + "Name"));
 			Assert.False(Shown("Btn_Exit"));
 			Assert.NotNull(GameObject.Find("SceneRoot/Furniture/hostess"));
 			Assert.Equal("¡Hola! Soy tu anfitriona. ¿Cómo te llamas?", Label("Panel/MissionSpeechBubble(Clone)/Message"));

@@ -13,25 +13,9 @@ namespace Tests
 		const string Chat = "MultiplayerHub/Panel/ChatHUD/";
 		const string Profile = "MultiplayerHub/Panel/ProfileMultiplayer(Clone)/ProfileMultiplayerHUD/";
 
-		// What the tests change on the server for the three players is put back: each test starts from the seed's social lists.
-		readonly Dictionary<int, Dictionary<string, object>> saved = new[] { 1, 2, 3 }.ToDictionary(i => i, i => Social(TestServer.Host.State.Player(i)));
-
-		static Dictionary<string, object> Social(Dictionary<string, object> player)
-		{
-			return new[] { "friends", "blocked_users", "voted_users", "votes", "experience" }.ToDictionary(k => k, k => player[k] is List<object> l ? new List<object>(l) : player[k]);
-		}
-
-		public override void Dispose()
-		{
-			foreach (var p in saved)
-				foreach (var v in Social(p.Value)) Player(p.Key)[v.Key] = v.Value;
-			base.Dispose();
-		}
-
 		static void EnterHub()
 		{
-			LogIn("ana@example.com", "ana123");
-			Engine.RunUntil(() => Application.loadedLevelName == "House", 30f);
+			GoHome("ana@example.com", "ana123");
 			Do("wait 1");
 			Do("click House/Panel/TopRightHUD/Btn_Map");
 			Do("click House/Panel/Map/Map/MapImage/Buttons/Lounge");
@@ -65,22 +49,7 @@ namespace Tests
 			Do("wait 0.2");
 		}
 
-		static string PopUpText { get { return Utils.popupInstance.transform.Find("Message").GetComponent<UILabel>().text; } }
-
-		static void Answer(string button)
-		{
-			UICamera.Notify(Utils.popupInstance.transform.Find(button).gameObject, "OnClick", null);
-			Do("wait 0.2");
-		}
-
 		static PhotonNetwork.SentRpc Sent(string method) { return PhotonNetwork.SentRpcs.Last(r => r.method == method); }
-
-		static bool Shown(string path) { return GameObject.Find(path) != null; }
-
-		static Dictionary<string, object> Player(int id)
-		{
-			return TestServer.Host.State.Player(id);
-		}
 
 		static List<long> Ids(Dictionary<string, object> player, string key) { return ((List<object>)player[key]).Select(x => (long)x).ToList(); }
 
@@ -135,8 +104,8 @@ namespace Tests
 			Assert.Equal(2, Object.FindObjectOfType<ChatHUD>().generalScrollTable.transform.childCount);
 
 			dani.ReceiveRpc("RequestPrivateChatRPC", dani.owner, "Dani", 3, 2);
-			Assert.Equal("Dani Private_Chat_Requested_Text", PopUpText);
-			Answer("Yes");
+			Assert.Equal("Dani Private_Chat_Requested_Text", PopUpText());
+			AnswerPopUp("Yes");
 			Assert.Equal(dani.owner, Sent("AcceptPrivateChatRPC").targetPlayer);
 			Assert.Equal("Dani", Label(Chat + "Selector/PrivateButton/Label"));
 			ExitGames.Client.Photon.Chat.ChatClient.DeliverPrivate("Dani", "Ana", "Un secreto");
@@ -171,10 +140,10 @@ namespace Tests
 			Do("click " + Profile + "GeneralTab/PositiveVote");
 			Assert.Equal(votes + 1, (long)Player(3)["votes"]);
 			Assert.Contains(3L, Ids(Player(1), "voted_users"));
-			Assert.Equal("Profile_Multiplayer_Positive_Vote_Sent Dani", PopUpText);
+			Assert.Equal("Profile_Multiplayer_Positive_Vote_Sent Dani", PopUpText());
 			Assert.Equal(dani.owner, Sent("ReciveVoteRPC").targetPlayer);
 			Assert.True(Shown(Profile + "GeneralTab/PositiveVoteDisabled"));
-			Answer("Yes");
+			AnswerPopUp("Yes");
 
 			Do("click " + Profile + "GeneralTab/Block");
 			Do("click " + Profile + "BlockTab/BlockUser");
@@ -197,17 +166,17 @@ namespace Tests
 			EnterHub();
 			PhotonView dani = Dani(), ben = Join("Ben", 3, 2, Gender.MALE, new Vector3(-3f, 0f, 0f));
 			ben.ReceiveRpc("RequestFriendshipRPC", ben.owner, "Ben", 2, "Hola", 3);
-			Assert.Equal("Ben Profile_Multiplayer_Friendship_Request_Description\n\nHola", PopUpText);
+			Assert.Equal("Ben Profile_Multiplayer_Friendship_Request_Description\n\nHola", PopUpText());
 			dani.ReceiveRpc("RequestFriendshipRPC", dani.owner, "Dani", 3, "", 2);
 			Assert.Equal(dani.owner, Sent("BusyFriendshipRequestRPC").targetPlayer);
-			Answer("Yes");
+			AnswerPopUp("Yes");
 			Assert.Contains(2L, Ids(Player(1), "friends"));
 			Assert.Contains(1L, Ids(Player(2), "friends"));
 			Assert.Equal(ben.owner, Sent("AcceptFriendshipRequestRPC").targetPlayer);
 
 			ClickOn(ben);
 			Do("click " + Profile + "GeneralTab/RemoveFriendship");
-			Answer("Yes");
+			AnswerPopUp("Yes");
 			Assert.DoesNotContain(2L, Ids(Player(1), "friends"));
 			Assert.Equal(ben.owner, Sent("RemoveFriendshipRPC").targetPlayer);
 			Do("click " + Profile + "GeneralTab/Friendship");
@@ -215,13 +184,13 @@ namespace Tests
 			Do("click " + Profile + "FriendshipTab/Request");
 			Assert.Equal(new object[] { "Ana", 1, "¿Amigos?", 1 }, Sent("RequestFriendshipRPC").args);
 			ben.ReceiveRpc("AcceptFriendshipRequestRPC", ben.owner, "Ben", 2);
-			Assert.Equal("Ben Profile_Multiplayer_Friendship_Request_Accepted", PopUpText);
+			Assert.Equal("Ben Profile_Multiplayer_Friendship_Request_Accepted", PopUpText());
 			Assert.True(Shown(Profile + "GeneralTab/RemoveFriendship"));
 
 			dani.ReceiveRpc("ReciveVoteRPC", dani.owner, "Dani");
-			Assert.Equal("Dani Profile_Multiplayer_Positive_Vote_Received", PopUpText);
+			Assert.Equal("Dani Profile_Multiplayer_Positive_Vote_Received", PopUpText());
 			dani.ReceiveRpc("RemoveFriendshipRPC", dani.owner, "Dani", 3);
-			Assert.Equal("Dani Profile_Multiplayer_Friendship_Removed_Message", PopUpText);
+			Assert.Equal("Dani Profile_Multiplayer_Friendship_Removed_Message", PopUpText());
 			Assert.DoesNotContain(3, User.GetFriendList());
 		}
 
@@ -235,7 +204,7 @@ namespace Tests
 			Do("click " + Profile + "GeneralTab/Play");
 			Do("click " + Profile + "PlayTab/HangMan");
 			Assert.Equal(dani.owner, Sent("RequestHangManMatchRPC").targetPlayer);
-			Assert.Equal("Profile_Multiplayer_Play_Requested_Match Dani", PopUpText);
+			Assert.Equal("Profile_Multiplayer_Play_Requested_Match Dani", PopUpText());
 			dani.ReceiveRpc("AcceptHangManMatchRPC", dani.owner, "Dani", 2, "casa", "Donde vives");
 			Do("wait 0.1");
 			Assert.False(Shown(Profile));
@@ -257,8 +226,8 @@ namespace Tests
 			Assert.False(Shown(Hang));
 
 			dani.ReceiveRpc("RequestGuessWhoMatchRPC", dani.owner, "Dani", 3, 2);
-			Assert.Equal("Dani Profile_Multiplayer_Play_Request", PopUpText);
-			Answer("Yes");
+			Assert.Equal("Dani Profile_Multiplayer_Play_Request", PopUpText());
+			AnswerPopUp("Yes");
 			Assert.Equal(new object[] { "Ana", 1, "Minigames/GuessWho/GameInfo/Town" }, Sent("AcceptGuessWhoMatchRPC").args);
 			Do("click " + Guess + "StartScreen/Play");
 			Do("click " + Guess + "SelectionScreen/Characters/C0");
@@ -306,13 +275,13 @@ namespace Tests
 			EnterHub();
 			PhotonView dani = Dani();
 			dani.ReceiveRpc("RequestPrivateChatRPC", dani.owner, "Dani", 3, 2);
-			Answer("Yes");
+			AnswerPopUp("Yes");
 			Do("click " + Chat + "Send");
 			Assert.Null(Object.FindObjectOfType<ChatHUDMessage>());
 
 			PhotonNetwork.RemoveRemotePlayer(2);
 			Do("wait 0.1");
-			Assert.Equal("Dani Private_Chat_Closed_Text", PopUpText);
+			Assert.Equal("Dani Private_Chat_Closed_Text", PopUpText());
 			Assert.True(Shown(Chat + "Selector/PrivateDisabled") && !Shown(Chat + "Selector/PrivateButton"));
 		}
 

@@ -14,31 +14,18 @@ namespace Tests
 		const string Phone = "MobilePanel/Anchor/Phone/";
 		const string Inbox = Phone + "Messages/";
 
-		public PhoneTests() { Reseed(); }
-
 		// Each job runs without a logged error or exception.
 		public override void Dispose()
 		{
 			string errors = string.Join("\n", Engine.LogErrors);
 			base.Dispose();
-			Reseed();
 			Assert.Equal("", errors);
-		}
-
-		// The shared server stand-in gets back the seed's messages and players, which these jobs change.
-		void Reseed()
-		{
-			State seed = new State(Path.Combine(Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location), "seed.json"));
-			lock (server.State)
-				foreach (string key in new[] { "messages", "players" })
-					server.State.Data[key] = seed.Data[key];
 		}
 
 		// Ana logs in and lands in her house.
 		static void Home()
 		{
-			LogIn("ana@example.com", "ana123");
-			Engine.RunUntil(() => Application.loadedLevelName == "House", 30f);
+			GoHome("ana@example.com", "ana123");
 			Do("wait 1");
 			Assert.Equal("House", Application.loadedLevelName);
 		}
@@ -59,14 +46,10 @@ namespace Tests
 			Do("wait 1");
 		}
 
-		static bool Shown(string path) { return GameObject.Find(path) != null; }
-
 		static List<T> Rows<T>(string table) where T : Component
 		{
 			return GameObject.Find(table).transform.Cast<Transform>().Select(t => t.GetComponent<T>()).ToList();
 		}
-
-		static string Text(Component c, string child) { return c.transform.Find(child).GetComponent<UILabel>().text; }
 
 		Obj Message(string id) { return server.State.List("messages").Cast<Obj>().FirstOrDefault(m => J.S(m["_id"]) == id); }
 

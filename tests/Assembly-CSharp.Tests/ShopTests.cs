@@ -11,22 +11,6 @@ namespace Tests
 	{
 		const string Hud = "House/Panel/";
 		const string Shop = Hud + "FurnitureShop/";
-		readonly Dictionary<string, object> saved;
-
-		public ShopTests()
-		{
-			// Purchases change Ana's profile on the shared server stand-in: each test puts it back.
-			saved = (Dictionary<string, object>)J.Clone(server.State.Data);
-		}
-
-		public override void Dispose()
-		{
-			base.Dispose();
-			lock (server.State)
-				foreach (KeyValuePair<string, object> kv in saved)
-					server.State.Data[kv.Key] = kv.Value;
-		}
-
 		Dictionary<string, object> Ana { get { return server.State.Player(1); } }
 		int AnaInt(string key) { return Convert.ToInt32(Ana[key]); }
 		List<int> AnaList(string key) { return J.Ints(Ana[key]); }
@@ -34,8 +18,7 @@ namespace Tests
 
 		static void GoHome()
 		{
-			LogIn("ana@example.com", "ana123");
-			Engine.RunUntil(() => GameObject.FindGameObjectWithTag("Player") != null, 30f);
+			GoHome("ana@example.com", "ana123");
 			Do("wait 0.5");
 		}
 
@@ -50,11 +33,6 @@ namespace Tests
 			Assert.True(Engine.RunUntil(condition, 30f));
 			Do("wait 0.1");
 		}
-
-		static string PopUpText() { return Utils.popupInstance.GetComponent<PopUp>().messageLabel.text; }
-
-		// The Yes of the popup on top (the one shown last).
-		static void Yes() { Click(Utils.popupInstance.transform.Find("Yes").gameObject); }
 
 		static string[] Names(string grid)
 		{
@@ -240,12 +218,12 @@ namespace Tests
 			Do("click " + Hud + "DollarForBills/Buy1");
 			server.State.CompletePurchase(1, 0, "Denied");
 			Until(() => PopUpText() == "PayPalFailedMessage");
-			Yes();
+			AnswerPopUp("Yes");
 			Assert.Null(GameObject.Find(Hud + "DollarForBills"));
 
 			Do("click " + Hud + "CoinsCount/Bar/AddNotes");
 			Do("click " + Hud + "DollarForBills/Buy1");
-			Yes();   // the PayPal popup's cancel
+			AnswerPopUp("Yes");   // the PayPal popup's cancel
 			server.State.CompletePurchase(1, 0);
 			Do("wait 5");
 			Assert.Equal(12, User.GetWallet()[1]);
@@ -269,7 +247,7 @@ namespace Tests
 			server.State.CompletePurchase(1, 7);
 			Until(() => PopUpText() == "PayPalSuccessMessage2");
 			Assert.Contains(9, J.Ints(server.State.Account(1)["courses"]));
-			Yes();
+			AnswerPopUp("Yes");
 			Assert.Null(GameObject.Find(Hud + "BuyCoursePanel"));
 			Until(() => GameObject.FindGameObjectWithTag("Player") != null);
 		}
@@ -312,10 +290,7 @@ namespace Tests
 		public void TappingTheFridgeOpensTheFoodShopKeepingOnlyTheWalletOnTheHud()
 		{
 			GoHome();
-			Engine.SetMousePosition(Camera.main.WorldToScreenPoint(Tile("Nevera_2").transform.position));
-			Engine.SetMouseButton(0, true);
-			Engine.Step();
-			Engine.SetMouseButton(0, false);
+			ClickWorld(Tile("Nevera_2"));
 			Do("wait 0.5");
 
 			Assert.NotNull(GameObject.Find(Hud + "FoodShopHUD/FoodShop/Grid/Itemfilete"));

@@ -16,8 +16,7 @@ namespace Tests
 
 		void EnterLobby()
 		{
-			LogIn("ana@example.com", "ana123");
-			Engine.RunUntil(() => Application.loadedLevelName == "House", 30f);
+			GoHome("ana@example.com", "ana123");
 			Do("wait 1");
 			Application.LoadLevel("SocialActivity"); // as the diary's social activity button (MissionDiaryHUDTabBase.OnSeeInfoPressed)
 			Engine.RunUntil(() => PhotonNetwork.inRoom, 30f);
@@ -44,15 +43,6 @@ namespace Tests
 			Do("click " + Lobby + "Groups/Ana/Open");
 			Do("click " + Lobby + "Groups/Ana/Close/Play");
 		}
-
-		// The voice groups these tests make are taken away again: each test starts with no group on the LTM.
-		public override void Dispose()
-		{
-			server.State.Map("voice_groups").Remove("201");
-			base.Dispose();
-		}
-
-		static bool Shown(string path) { return GameObject.Find(path) != null; }
 
 		[Fact]
 		public void LobbyCreatesAGroupThatAnotherPlayerJoinsAndItsOwnerStartsIt()

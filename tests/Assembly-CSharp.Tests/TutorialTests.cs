@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using Obj = System.Collections.Generic.Dictionary<string, object>;
@@ -12,25 +11,8 @@ namespace Tests
 	{
 		const string Popup = "House/Panel/PopUp/";
 
-		static void Until(System.Func<bool> condition, float seconds = 30f)
-		{
-			Engine.RunUntil(condition, seconds);
-			Assert.True(condition(), "timed out");
-		}
-
-		static bool Shown(string path) { return GameObject.Find(path) != null; }
-
-		Obj Lola() { return server.State.List("players").Cast<Obj>().Single(p => System.Convert.ToInt32(p["user_id"]) == 4); }
+		Obj Lola() { return Player(4); }
 		int Checkpoint() { return System.Convert.ToInt32(Lola()["tutorial_checkpoint"]); }
-
-		static void ClickWorld(GameObject go)
-		{
-			Engine.SetMousePosition(Camera.main.WorldToScreenPoint(go.transform.position));
-			Engine.SetMouseButton(0, true);
-			Engine.Step();
-			Engine.SetMouseButton(0, false);
-			Engine.Step();
-		}
 
 		[Fact]
 		public void LoginRunsTheTutorialSavingCheckpointsAndFinishesItInMissionOne()

@@ -92,7 +92,7 @@ namespace UnityEngine
 		static void WaitForWork()
 		{
 			if (Busy <= 0) return;
-			lock (s_BusyLock) if (Busy > 0) Monitor.Wait(s_BusyLock, 5);
+			lock (s_BusyLock) if (Busy > 0) Monitor.Wait(s_BusyLock, 20);
 		}
 
 		/// <summary>Destroys every object (DontDestroyOnLoad ones too), clears caches, time, scene and LogErrors; reloads PlayerPrefs.</summary>

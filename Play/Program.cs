@@ -22,7 +22,7 @@ public static class Program
 		Settle();
 		Console.WriteLine(Show());
 		string line;
-		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+		while ((line = Console.ReadLine()) != null)
 		{
 			string reply = Command(line.Trim());
 			if (reply == null)

@@ -99,7 +99,6 @@ public sealed class State
 	public Obj Mission(int id) { return J.O(Map("missions").GetValueOrDefault(id.ToString())); }
 	public Obj House(string name) { return J.O(Map("houses").GetValueOrDefault(name ?? "")); }
 	public Obj Home(int userId) { return J.O(Map("homes").GetValueOrDefault(userId.ToString())); }
-	public Obj ShopItem(int itemId) { return Find(List("shopitems"), "item_id", itemId); }
 
 	// LTM login name: the e-mail or the first name, either case.
 	public Obj AccountByLogin(string login)

@@ -15,8 +15,6 @@ namespace UnityEngine
 		public static string loadedLevelName { get; private set; } = "";
 		public static int loadedLevel { get; private set; }
 		public static bool isLoadingLevel { get { return s_Pending != null; } }
-		public static bool runInBackground { get; set; }
-		public static bool isEditor { get { return false; } }
 
 		public static string persistentDataPath
 		{
@@ -33,13 +31,6 @@ namespace UnityEngine
 		public static void LoadLevel(int index) { LoadLevel(index >= 0 && index < Engine.SceneNames.Count ? Engine.SceneNames[index] : index.ToString()); }
 
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); Engine.OpenedURLs.Add(url); }
-
-		public static void Quit()
-		{
-			if (Engine.QuitRequested) return;
-			Engine.QuitRequested = true;
-			Engine.Broadcast("OnApplicationQuit", null);
-		}
 
 		internal static void RunPendingLoad()
 		{

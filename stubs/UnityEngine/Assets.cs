@@ -6,24 +6,20 @@ namespace UnityEngine
 {
 	public partial class ScriptableObject : Object
 	{
-		public ScriptableObject() { }
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 		public static ScriptableObject CreateInstance(System.Type type) { return (ScriptableObject)System.Activator.CreateInstance(type, true); }
 	}
 
 	public partial class TextAsset : Object
 	{
 		byte[] m_Bytes = new byte[0];
-		public TextAsset() { }
 		public string text { get { return new UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return m_Bytes; } }
 		internal TextAsset(byte[] data) { m_Bytes = data; }
 	}
 
-	public partial class Texture : Object { public Texture() { } }
+	public partial class Texture : Object { }
 	public partial class Texture2D : Texture { public Texture2D() { } }
 	public partial class Sprite : Object { public Sprite() { } }
 	public partial class AudioClip : Object { public AudioClip() { } }
-	public partial class Font : Object { public Font() { } }
+	public partial class Font : Object { }
 	public partial class Material : Object { public Material() { } }
 }

@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public sealed class SleepTimeout
 	{
 		public const int NeverSleep = -1, SystemSetting = -2;
@@ -15,25 +13,20 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 1280, height = 720;
-		public static float dpi = 96f;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
 	}
 
 	public class Camera : Behaviour
 	{
 		public bool orthographic = true;
-		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public int cullingMask = -1;
 		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0);
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture;
-		float m_Aspect = -1;
 
-		public static Camera current { get { return main; } }
 		public static Camera[] allCameras
 		{
-			get { return Object.FindObjectsOfType<Camera>().Where(c => c != null && c.enabled && c.gameObject.activeInHierarchy).OrderBy(c => c.depth).ToArray(); }
+			get { return Object.FindObjectsOfType<Camera>().Where(c => c != null && c.enabled && c.gameObject.activeInHierarchy).ToArray(); }
 		}
 		public static Camera main
 		{
@@ -47,16 +40,8 @@ namespace UnityEngine
 				Rect r = targetTexture != null ? new Rect(0, 0, targetTexture.width, targetTexture.height) : new Rect(0, 0, Screen.width, Screen.height);
 				return new Rect(r.width * rect.x, r.height * rect.y, r.width * rect.width, r.height * rect.height);
 			}
-			set
-			{
-				float w = targetTexture != null ? targetTexture.width : Screen.width, h = targetTexture != null ? targetTexture.height : Screen.height;
-				rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
-			}
 		}
-		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
-		public float aspect { get { return m_Aspect > 0 ? m_Aspect : (pixelRect.height > 0 ? pixelRect.width / pixelRect.height : 1f); } set { m_Aspect = value; } }
-		public void ResetAspect() { m_Aspect = -1; }
+		public float aspect { get { return pixelRect.height > 0 ? pixelRect.width / pixelRect.height : 1f; } }
 
 		// half extents of the view at a distance z in front of the camera
 		Vector2 Half(float z)
@@ -88,10 +73,10 @@ namespace UnityEngine
 		}
 		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
 
-		/// <summary>No renderer here: the target (or the screen) is cleared to the background colour.</summary>
+		/// <summary>No renderer here: the target is cleared to black (the skybox's place).</summary>
 		public void Render()
 		{
-			if (targetTexture != null) targetTexture.Fill(clearFlags == CameraClearFlags.SolidColor ? backgroundColor : Color.black);
+			if (targetTexture != null) targetTexture.Fill(Color.black);
 		}
 	}
 }

@@ -30,8 +30,6 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> s_Running = new List<Coroutine>();
 
 		internal MonoBehaviour m_Owner;
-		internal IEnumerator m_Root;
-		internal string m_Method;
 		internal bool m_Done;
 		readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		Wait m_Wait;
@@ -41,7 +39,7 @@ namespace UnityEngine
 
 		Coroutine() { }
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if ((object)owner.m_GameObject != null && !owner.m_GameObject.activeInHierarchy)
@@ -49,7 +47,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { m_Owner = owner, m_Root = routine, m_Method = method };
+			var c = new Coroutine { m_Owner = owner };
 			c.m_Stack.Push(routine);
 			s_Running.Add(c);
 			c.Advance();

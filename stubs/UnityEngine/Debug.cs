@@ -7,15 +7,9 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Error(message == null ? "Null" : message.ToString()); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { Error(string.Format(format, args)); }
 		public static void LogException(Exception exception) { Error(exception == null ? "Null" : exception.ToString()); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 
 		static void Error(string text)
 		{

@@ -20,10 +20,8 @@ namespace UnityEngine
 		public static event Action<string> SceneLoading;
 		/// <summary>Scene names in build order (Application.loadedLevel = index of the loaded name).</summary>
 		public static readonly List<string> SceneNames = new List<string>();
-		public static bool QuitRequested { get; internal set; }
 		/// <summary>Messages of Debug.LogError and Debug.LogException since the last Reset.</summary>
 		public static readonly List<string> LogErrors = new List<string>();
-		public static bool InFrame { get; private set; }
 
 		internal static event Action FrameStarted, FrameEnded, ResetHooks;
 
@@ -41,29 +39,24 @@ namespace UnityEngine
 		// --- the frame loop ---
 		public static void Step()
 		{
-			InFrame = true;
-			try
+			Time.Advance();
+			FrameStarted?.Invoke();
+			for (int pass = 0; pass < 10; pass++)
 			{
-				Time.Advance();
-				FrameStarted?.Invoke();
-				for (int pass = 0; pass < 10; pass++)
-				{
-					var toStart = s_Behaviours.Where(b => !b.m_Started && b.m_EnabledSent && !b.m_Destroyed).ToArray();
-					if (toStart.Length == 0) break;
-					foreach (var b in toStart) if (!b.m_Started && b.m_EnabledSent && !b.m_Destroyed) { b.m_Started = true; Send(b, "Start"); }
-				}
-				SendToRunning("Update");
-				Coroutine.Tick(false);
-				RunInvokes();
-				SendToRunning("LateUpdate");
-				Coroutine.Tick(true);
-				RunDestroys();
-				Application.RunPendingLoad();
-				s_Objects.RemoveAll(g => g.m_Destroyed);
-				s_Behaviours.RemoveAll(b => b.m_Destroyed);
-				FrameEnded?.Invoke();
+				var toStart = s_Behaviours.Where(b => !b.m_Started && b.m_EnabledSent && !b.m_Destroyed).ToArray();
+				if (toStart.Length == 0) break;
+				foreach (var b in toStart) if (!b.m_Started && b.m_EnabledSent && !b.m_Destroyed) { b.m_Started = true; Send(b, "Start"); }
 			}
-			finally { InFrame = false; }
+			SendToRunning("Update");
+			Coroutine.Tick(false);
+			RunInvokes();
+			SendToRunning("LateUpdate");
+			Coroutine.Tick(true);
+			RunDestroys();
+			Application.RunPendingLoad();
+			s_Objects.RemoveAll(g => g.m_Destroyed);
+			s_Behaviours.RemoveAll(b => b.m_Destroyed);
+			FrameEnded?.Invoke();
 		}
 		static void SendToRunning(string message)
 		{
@@ -109,7 +102,6 @@ namespace UnityEngine
 			Resources.ClearCache();
 			Time.Reset();
 			Application.ResetState();
-			QuitRequested = false;
 			ResetHooks?.Invoke();
 			PlayerPrefs.Load();
 			lock (LogErrors) LogErrors.Clear();
@@ -198,10 +190,8 @@ namespace UnityEngine
 
 		internal static void AddInvoke(MonoBehaviour mb, string name, float time, float repeat)
 		{ s_Invokes.Add(new PendingInvoke { mb = mb, name = name, due = Time.s_Time + time - 1e-4, repeat = repeat }); }
-		internal static void CancelInvoke(MonoBehaviour mb, string name)
-		{ foreach (var i in s_Invokes) if (ReferenceEquals(i.mb, mb) && (name == null || i.name == name)) i.cancelled = true; }
-		internal static bool IsInvoking(MonoBehaviour mb, string name)
-		{ return s_Invokes.Any(i => !i.cancelled && ReferenceEquals(i.mb, mb) && (name == null || i.name == name)); }
+		internal static void CancelInvoke(MonoBehaviour mb)
+		{ foreach (var i in s_Invokes) if (ReferenceEquals(i.mb, mb)) i.cancelled = true; }
 		static void RunInvokes()
 		{
 			foreach (var i in s_Invokes.ToArray())
@@ -261,25 +251,16 @@ namespace UnityEngine
 
 		internal static void LogScriptException(Exception e) { if (!s_Resetting) Debug.LogException(e); }
 
-		// mode 0: the object itself, 1: it and its parents, 2: it and its active children.
-		internal static void SendMessage(GameObject go, string name, object value, bool hasValue, SendMessageOptions options, int mode)
+		internal static void SendMessage(GameObject go, string name, object value, bool hasValue, SendMessageOptions options)
 		{
-			var targets = new List<GameObject>();
-			if (mode == 1) for (var t = go.m_Transform; (object)t != null; t = t.m_Parent) targets.Add(t.m_GameObject);
-			else if (mode == 2) Collect(go, targets);
-			else targets.Add(go);
 			bool received = false;
-			foreach (var g in targets)
+			foreach (var c in go.m_Components.ToArray())
 			{
-				if (mode == 2 && !ReferenceEquals(g, go) && !g.activeInHierarchy) continue;
-				foreach (var c in g.m_Components.ToArray())
-				{
-					if (!(c is MonoBehaviour mb) || mb.m_Destroyed) continue;
-					var m = FindMethod(mb.GetType(), name, hasValue);
-					if (m == null) continue;
-					received = true;
-					Call(mb, m, value);
-				}
+				if (!(c is MonoBehaviour mb) || mb.m_Destroyed) continue;
+				var m = FindMethod(mb.GetType(), name, hasValue);
+				if (m == null) continue;
+				received = true;
+				Call(mb, m, value);
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + name + " has no receiver! (" + go.name + ")");

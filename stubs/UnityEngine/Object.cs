@@ -15,7 +15,6 @@ namespace UnityEngine
 		Object NameOwner { get { var c = this as Component; return (object)c != null && (object)c.m_GameObject != null ? c.m_GameObject : this; } }
 		public string name { get { return NameOwner.m_Name; } set { NameOwner.m_Name = value ?? ""; } }
 
-		public int GetInstanceID() { return m_Id; }
 		public override int GetHashCode() { return m_Id; }
 		public override bool Equals(object other) { return (other == null || other is Object) && this == (Object)other; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }

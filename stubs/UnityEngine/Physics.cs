@@ -1,18 +1,15 @@
 // Stand-in for Unity's physics queries: colliders are shapes on their transforms (2D: world polygons; 3D: world boxes),
-// Physics2D/Physics answer point and ray tests over the enabled colliders of active objects. Rigidbody2D only spins and
-// slides by its own velocity and drag (no gravity, no collision response).
+// Physics2D/Physics answer point and ray tests over the enabled colliders of active objects. Rigidbody2D only spins by
+// its own angular velocity and drag (no gravity, no collision response).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode2D { Force = 0, Impulse = 1 }
-
 	public abstract class Collider2D : Behaviour
 	{
 		public Vector2 offset;
-		public bool isTrigger;
 		internal abstract Vector2[] LocalShape();
 		internal Vector2[] WorldShape()
 		{
@@ -32,7 +29,6 @@ namespace UnityEngine
 				return b;
 			}
 		}
-		public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 		public bool OverlapPoint(Vector2 p) { return Geo.Inside(WorldShape(), p); }
 		public bool IsTouching(Collider2D other) { return other != null && Live && other.Live && Geo.Touch(WorldShape(), other.WorldShape()); }
 	}
@@ -44,17 +40,6 @@ namespace UnityEngine
 		{
 			float x = size.x / 2, y = size.y / 2;
 			return new[] { new Vector2(-x, -y), new Vector2(x, -y), new Vector2(x, y), new Vector2(-x, y) };
-		}
-	}
-
-	public class CircleCollider2D : Collider2D
-	{
-		public float radius = 0.5f;
-		internal override Vector2[] LocalShape()
-		{
-			var s = new Vector2[24];
-			for (int i = 0; i < 24; i++) s[i] = new Vector2(Mathf.Cos(i * Mathf.PI / 12), Mathf.Sin(i * Mathf.PI / 12)) * radius;
-			return s;
 		}
 	}
 
@@ -76,22 +61,16 @@ namespace UnityEngine
 	public class Rigidbody2D : Component
 	{
 		static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
-		public Vector2 velocity;
-		public float angularVelocity, mass = 1f, drag, angularDrag = 0.05f, gravityScale = 1f;
-		public bool isKinematic, fixedAngle, simulated = true;
-		float m_Inertia;
+		public float angularVelocity, mass = 1f, angularDrag = 0.05f, gravityScale = 1f;
 		public float inertia
 		{
 			get
 			{
-				if (m_Inertia > 0) return m_Inertia;
 				float r = 0.5f;
 				foreach (Collider2D c in GetComponentsInChildren<Collider2D>()) { Vector3 e = c.bounds.extents; r = Math.Max(r, Math.Max(e.x, e.y)); }
 				return 0.5f * mass * r * r;
 			}
-			set { m_Inertia = value; }
 		}
-		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 		public float rotation { get { return transform.rotation.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0, 0, value); } }
 		public Rigidbody2D()
 		{
@@ -99,24 +78,16 @@ namespace UnityEngine
 			lock (bodies) bodies.Add(this);
 		}
 		static void Clear() { lock (bodies) bodies.Clear(); }
-		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force) { if (!isKinematic) velocity += f / mass * (mode == ForceMode2D.Force ? Time.deltaTime : 1f); }
-		public void AddTorque(float t, ForceMode2D mode = ForceMode2D.Force)
-		{
-			if (isKinematic || fixedAngle) return;
-			angularVelocity += t / inertia * Mathf.Rad2Deg * (mode == ForceMode2D.Force ? Time.deltaTime : 1f);
-		}
+		public void AddTorque(float t) { angularVelocity += t / inertia * Mathf.Rad2Deg * Time.deltaTime; }
 		static void StepAll()
 		{
 			Rigidbody2D[] all; lock (bodies) { bodies.RemoveAll(b => (object)b == null || b == null); all = bodies.ToArray(); }
 			float dt = Time.deltaTime;
 			foreach (Rigidbody2D b in all)
 			{
-				if (!b.simulated || b.isKinematic || !b.m_GameObject.m_Live || !b.gameObject.activeInHierarchy || dt <= 0) continue;
-				b.velocity *= 1f / (1f + dt * b.drag);
+				if (!b.m_GameObject.m_Live || !b.gameObject.activeInHierarchy || dt <= 0) continue;
 				b.angularVelocity *= 1f / (1f + dt * b.angularDrag);
-				if (b.velocity.sqrMagnitude < 1e-4f) b.velocity = Vector2.zero;       // sleep thresholds as Unity's defaults
-				if (Math.Abs(b.angularVelocity) < 2f) b.angularVelocity = 0;
-				if (b.velocity != Vector2.zero) b.position = b.position + b.velocity * dt;
+				if (Math.Abs(b.angularVelocity) < 2f) b.angularVelocity = 0;       // sleep threshold as Unity's default
 				if (b.angularVelocity != 0) b.rotation = b.rotation + b.angularVelocity * dt;
 			}
 		}
@@ -124,18 +95,14 @@ namespace UnityEngine
 
 	public struct RaycastHit2D
 	{
-		public Vector2 centroid, point, normal;
-		public float distance, fraction;
+		public float distance;
 		public Collider2D collider;
-		public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public static implicit operator bool(RaycastHit2D h) { return h.collider != null; }
 	}
 
 	public static class Physics2D
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~4, AllLayers = -1;
-		public static bool queriesStartInColliders = true;
+		public const int DefaultRaycastLayers = ~4;
 
 		internal static IEnumerable<Collider2D> Live(int mask, float minDepth, float maxDepth)
 		{
@@ -146,31 +113,11 @@ namespace UnityEngine
 				if (z >= minDepth && z <= maxDepth) yield return c;
 			}
 		}
-		public static Collider2D OverlapPoint(Vector2 p, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-		{
-			Collider2D[] all = OverlapPointAll(p, layerMask, minDepth, maxDepth); return all.Length > 0 ? all[0] : null;
-		}
 		public static Collider2D[] OverlapPointAll(Vector2 p, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
 		{
 			return Live(layerMask, minDepth, maxDepth).Where(c => c.OverlapPoint(p)).OrderBy(c => c.transform.position.z).ToArray();
 		}
  
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-		{
-			RaycastHit2D[] all = RaycastAll(origin, direction, distance, layerMask, minDepth, maxDepth); return all.Length > 0 ? all[0] : default(RaycastHit2D);
-		}
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-		{
-			Vector2 d = direction.normalized; var hits = new List<RaycastHit2D>();
-			foreach (Collider2D c in Live(layerMask, minDepth, maxDepth))
-			{
-				Vector2[] w = c.WorldShape(); float t; Vector2 n;
-				if (queriesStartInColliders && Geo.Inside(w, origin)) { t = 0; n = -d; }
-				else if (!Geo.RayHit(w, origin, d, out t, out n) || t > distance) continue;
-				hits.Add(new RaycastHit2D { collider = c, point = origin + d * t, normal = n, distance = t, fraction = float.IsInfinity(distance) ? t : t / distance, centroid = origin + d * t });
-			}
-			return hits.OrderBy(h => h.distance).ToArray();
-		}
 		public static RaycastHit2D GetRayIntersection(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			RaycastHit2D[] all = GetRayIntersectionAll(ray, distance, layerMask); return all.Length > 0 ? all[0] : default(RaycastHit2D);
@@ -185,7 +132,7 @@ namespace UnityEngine
 				else if (Math.Abs(ray.origin.z - z) > 1e-4f) continue;
 				if (t < 0 || t > distance) continue;
 				Vector3 p = ray.GetPoint(t);
-				if (c.OverlapPoint(p)) hits.Add(new RaycastHit2D { collider = c, point = p, normal = -(Vector2)ray.direction, distance = t, centroid = p });
+				if (c.OverlapPoint(p)) hits.Add(new RaycastHit2D { collider = c, distance = t });
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
@@ -216,27 +163,13 @@ namespace UnityEngine
 					if (Segments(a[i], a[(i + 1) % a.Length], b[j], b[(j + 1) % b.Length])) return true;
 			return Inside(a, b[0]) || Inside(b, a[0]);
 		}
-		public static bool RayHit(Vector2[] poly, Vector2 o, Vector2 d, out float best, out Vector2 normal)
-		{
-			best = float.PositiveInfinity; normal = Vector2.zero;
-			for (int i = 0; i < poly.Length; i++)
-			{
-				Vector2 a = poly[i], s = poly[(i + 1) % poly.Length] - a; float den = Cross(d, s);
-				if (Math.Abs(den) < 1e-9f) continue;
-				float t = Cross(a - o, s) / den, u = Cross(a - o, d) / den;
-				if (t >= 0 && u >= 0 && u <= 1 && t < best) { best = t; normal = new Vector2(s.y, -s.x).normalized; if (Vector2.Dot(normal, d) > 0) normal = -normal; }
-			}
-			return !float.IsInfinity(best);
-		}
 	}
 
 	// 3D
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public abstract class Collider : Component
@@ -258,9 +191,7 @@ namespace UnityEngine
 		{
 			float t; hit = default(RaycastHit);
 			if (!bounds.IntersectRay(ray, out t) || t > maxDistance) return false;
-			Vector3 p = ray.GetPoint(t), c = bounds.center, e = bounds.extents, n = Vector3.zero; float best = -1;
-			for (int i = 0; i < 3; i++) { float f = e[i] > 0 ? Math.Abs(p[i] - c[i]) / e[i] : 1; if (f > best) { best = f; n = Vector3.zero; n[i] = Math.Sign(p[i] - c[i]); } }
-			hit = new RaycastHit { point = p, distance = t, collider = this, normal = n };
+			hit = new RaycastHit { distance = t, collider = this };
 			return true;
 		}
 	}
@@ -271,16 +202,9 @@ namespace UnityEngine
 		internal override Bounds LocalBounds() { return new Bounds(center, size); }
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		internal override Bounds LocalBounds() { return new Bounds(center, Vector3.one * radius * 2); }
-	}
-
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~4, AllLayers = -1;
+		public const int DefaultRaycastLayers = ~4;
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			var hits = new List<RaycastHit>();
@@ -292,13 +216,9 @@ namespace UnityEngine
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 dir, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(new Ray(origin, dir), maxDistance, layerMask); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			RaycastHit[] all = RaycastAll(ray, maxDistance, layerMask); hit = all.Length > 0 ? all[0] : default(RaycastHit); return all.Length > 0;
 		}
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(ray, out h, maxDistance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, dir), out hit, maxDistance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 dir, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(new Ray(origin, dir), out h, maxDistance, layerMask); }
 	}
 }

@@ -33,9 +33,7 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Remove(key); D.f[key] = value; Save(); }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return D.s.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return D.i.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { return D.f.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static bool HasKey(string key) { return D.s.ContainsKey(key) || D.i.ContainsKey(key) || D.f.ContainsKey(key); }
 		public static void DeleteKey(string key) { Remove(key); Save(); }

@@ -1,4 +1,4 @@
-// Minimal PNG codec for the Texture2D stand-in (EncodeToPNG/LoadImage): 8-bit gray/RGB/palette/alpha, no interlace.
+// Stand-in for the PNG codec behind Texture2D.EncodeToPNG/LoadImage: 8-bit gray/RGB/palette/alpha, no interlace.
 // Pixels are Unity-ordered (row 0 = bottom).
 using System;
 using System.IO;

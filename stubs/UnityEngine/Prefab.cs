@@ -8,7 +8,7 @@
 // a reference is a path inside the prefab ("" = the root, "A/B" = a descendant: its GameObject, Transform or component of the
 // field's type), { "prefab": "Path" } for another prefab asset, { "asset": "Path" } for anything Resources loads.
 // A field may be public or [SerializeField] private, also in base classes; a settable property is accepted too (Transform's
-// localPosition/localEulerAngles/localScale, engine components). An unknown type or field throws, naming the prefab.
+// localPosition/localScale, engine components). An unknown type or field throws, naming the prefab.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -43,7 +43,6 @@ namespace UnityEngine
 			return p;
 		}
 
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
@@ -59,7 +58,6 @@ namespace UnityEngine
 		}
 
 		public static Object GetBuiltinResource(Type type, string path) { return Load("Builtin/" + Path.GetFileNameWithoutExtension(path), type); }
-		public static void UnloadUnusedAssets() { }
 
 		internal static void ClearCache() { s_Cache.Clear(); }
 		internal static void Cache(string file, Object o) { s_Cache["file:" + file] = o; }

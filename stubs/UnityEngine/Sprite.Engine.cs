@@ -2,20 +2,16 @@
 // is 100 x 100 pixels at 100 per unit, pivot in the centre, on a blank texture of its own name.
 namespace UnityEngine
 {
-	public enum SpriteMeshType { FullRect = 0, Tight = 1 }
-
 	public partial class Sprite
 	{
 		Texture2D m_Texture;
 		Rect m_Rect = new Rect(0, 0, 100, 100);
 		Vector2 m_Pivot = new Vector2(50, 50);
 		float m_PixelsPerUnit = 100f;
-		public Vector4 border;
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude = 0, SpriteMeshType meshType = SpriteMeshType.Tight, Vector4 border = default(Vector4))
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), m_PixelsPerUnit = pixelsPerUnit > 0 ? pixelsPerUnit : 100f, border = border };
+			return new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), m_PixelsPerUnit = pixelsPerUnit > 0 ? pixelsPerUnit : 100f };
 		}
 
 		public Texture2D texture
@@ -27,11 +23,6 @@ namespace UnityEngine
 			}
 		}
 		public Rect rect { get { return m_Rect; } }
-		public Rect textureRect { get { return m_Rect; } }
-		public Vector2 textureRectOffset { get { return Vector2.zero; } }
-		public Vector2 pivot { get { return m_Pivot; } }
-		public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
-		public bool packed { get { return false; } }
 		/// <summary>Local bounds in world units around the pivot.</summary>
 		public Bounds bounds
 		{

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
 
 	public partial class Texture
 	{
@@ -18,33 +18,17 @@ namespace UnityEngine
 	public partial class Texture2D
 	{
 		public TextureFormat format = TextureFormat.RGBA32;
-		public int mipmapCount { get { return 1; } }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { m_Width = width; m_Height = height; this.format = format; }
 
-		public Color GetPixel(int x, int y) { return Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)]; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) Pixels[y * m_Width + x] = c; }
-		public Color[] GetPixels() { return GetPixels(0, 0, m_Width, m_Height); }
-		public Color[] GetPixels(int x, int y, int w, int h)
-		{
-			var r = new Color[w * h];
-			for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = GetPixel(x + i, y + j);
-			return r;
-		}
-		public Color32[] GetPixels32() { return (Color32[])Pixels.Clone(); }
 		public void SetPixels(Color[] colors) { SetPixels(0, 0, m_Width, m_Height, colors); }
 		public void SetPixels(int x, int y, int w, int h, Color[] colors)
 		{
 			if (colors == null || colors.Length < w * h) throw new ArgumentException("Array size must be at least width*height");
 			for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, colors[j * w + i]);
 		}
-		public void SetPixels32(Color32[] colors)
-		{
-			if (colors == null || colors.Length < m_Width * m_Height) throw new ArgumentException("Array size must be at least width*height");
-			Array.Copy(colors, Pixels, m_Width * m_Height);
-		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 		public bool Resize(int w, int h) { m_Width = w; m_Height = h; m_Pixels = null; return true; }
 
 		/// <summary>Copies from RenderTexture.active, or from the screen (nothing is drawn: the main camera's background).</summary>
@@ -77,13 +61,7 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		public static RenderTexture active;
-		public int depth;
-		bool m_Created;
-		public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; this.depth = depth; }
-		public bool Create() { m_Created = true; return true; }
-		public void Release() { m_Created = false; m_Pixels = null; }
-		public bool IsCreated() { return m_Created; }
-		public void DiscardContents() { m_Pixels = null; }
-		internal void Fill(Color c) { m_Created = true; Color32 v = c; Color32[] p = Pixels; for (int i = 0; i < p.Length; i++) p[i] = v; }
+		public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; }
+		internal void Fill(Color c) { Color32 v = c; Color32[] p = Pixels; for (int i = 0; i < p.Length; i++) p[i] = v; }
 	}
 }

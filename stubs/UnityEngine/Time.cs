@@ -1,17 +1,14 @@
-// Stand-in for UnityEngine.Time: virtual time; each Engine.Step is one frame of 1/30 s (scaled by timeScale).
-// realtimeSinceStartup and unscaledTime are virtual too (unscaled), so tweens and timers are deterministic.
+// Stand-in for UnityEngine.Time: virtual time; each Engine.Step is one frame of 1/30 s.
+// unscaledTime is virtual too, so tweens and timers are deterministic.
 namespace UnityEngine
 {
 	public static class Time
 	{
 		internal static double s_Time, s_Unscaled;
 		public static float time { get { return (float)s_Time; } }
-		public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
+		public static float deltaTime { get { return Engine.FrameTime; } }
 		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
 		public static float unscaledTime { get { return (float)s_Unscaled; } }
-		public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-		public static float fixedDeltaTime { get { return Engine.FrameTime; } set { } }
-		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 
 		internal static void Advance()
@@ -20,6 +17,6 @@ namespace UnityEngine
 			s_Time += deltaTime;
 			s_Unscaled += Engine.FrameTime;
 		}
-		internal static void Reset() { s_Time = s_Unscaled = 0; frameCount = 0; timeScale = 1f; }
+		internal static void Reset() { s_Time = s_Unscaled = 0; frameCount = 0; }
 	}
 }

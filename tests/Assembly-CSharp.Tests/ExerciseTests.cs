@@ -213,6 +213,9 @@ namespace Tests
 			ExerciseSortingWords ex = Place<ExerciseSortingWords>("ExerciseSortingWords", 2, 22);
 			Click(ex, "StartButton");
 			Assert.Equal("Ana, ordena la pregunta", Text(ex, "Title"));
+			Transform tile = Find(ex, "Exercise/WordsPool", "Label", "de embarque?");   // each tile fits its phrase
+			Assert.Equal(tile.Find("Label").GetComponent<UILabel>().width + 40, tile.Find("Background").GetComponent<UISprite>().width);
+			Assert.NotEqual(tile.Find("Background").GetComponent<UISprite>().width, Find(ex, "Exercise/WordsPool", "Label", "la puerta").Find("Background").GetComponent<UISprite>().width);
 			foreach (string w in new[] { "la puerta", "¿Dónde está", "de embarque?" })
 				Tap(ex, "Exercise/WordsPool", w);
 			Click(ex, "ValidateButton");

@@ -56,15 +56,9 @@ namespace Tests
 			Do("click " + Hud + "BottomHUD/Btn_Missions");
 			Assert.Null(GameObject.Find(Hud + "BottomHUD/Btn_Missions"));
 			Assert.Equal("En el aeropuerto", Label("MissionBriefing(Clone)/Name"));
-			Do("click MissionBriefing(Clone)/Close");
-			Assert.Null(GameObject.Find("MissionBriefing(Clone)"));
+			Do("click MissionBriefing(Clone)/Close");   // the briefing itself: DiaryTests (E15)
 			Assert.NotNull(GameObject.Find(Hud + "BottomHUD/Btn_Missions"));
 
-			Do("click " + Hud + "BottomHUD/Btn_Missions");
-			Do("click MissionBriefing(Clone)/Next");
-			Assert.Equal("Mission", Application.loadedLevelName);
-
-			GoHome("ana@example.com", "ana123");
 			PlayerPrefs.SetInt("VisitUser", 3);
 			Do("click " + Hud + "TopRightHUD/Btn_Settings");
 			Do("click " + Hud + "PopUp/Yes");
@@ -241,7 +235,8 @@ namespace Tests
 
 			Assert.Equal(new[] { 4, 2 }, Cell(player));
 			Assert.Equal(0.25f, GameObject.Find(Hud + "TopLeftHUD/Entertainment").GetComponent<UIProgressBar>().value, 2);
-			Assert.NotEqual(new Color(1, 0, 0, 1), GameObject.Find(Hud + "TopLeftHUD/Entertainment/Fill").GetComponent<UISprite>().color);
+			Color fill = GameObject.Find(Hud + "TopLeftHUD/Entertainment/Fill").GetComponent<UISprite>().color;
+			Assert.Equal(new[] { 1f, 0.4f, 0f }, new[] { fill.r, (float)System.Math.Round(fill.g, 2), fill.b });   // halfway from empty (red) to medium
 
 			Object.DestroyImmediate(GameObject.Find("SceneRoot/Furniture/Furniture_CajaRadio_62"));
 			Do("click " + Hud + "BottomHUD/Btn_Fun");
@@ -261,7 +256,9 @@ namespace Tests
 		class FinishListener : MonoBehaviour
 		{
 			public int finished;
+			public string tab;
 			void OnFinish() { finished++; }
+			void OnTabSelected(string name) { tab = name; }
 		}
 
 		[Fact]
@@ -302,8 +299,10 @@ namespace Tests
 			Assert.Null(GameObject.Find(Hud + "TopLeftHUD/Portrait"));
 		}
 
+		// B12's helpers that the program joins elsewhere are driven there: MatchSpriteToLabelSize (ExerciseTests, phrase tiles),
+		// ColorizeProgressBar (the dance), TimeCounter (ShopTests, on-fire), AttachPanelToPanel (MissionTests, onboarding).
 		[Fact]
-		public void UiHelpersFollowResizeColourCropAndCountDown()
+		public void UiHelpersFollowCropFlipAndReportTheTab()
 		{
 			GameObject player = GoHome("ana@example.com", "ana123");
 			GameObject panel = GameObject.Find("House/Panel");
@@ -318,16 +317,6 @@ namespace Tests
 			Engine.Run(3f);
 			Assert.NotEqual(before, bubble.transform.position);
 
-			GameObject sized = Child(panel);
-			UILabel label = sized.AddComponent<UILabel>();
-			label.text = "hola";
-			MatchSpriteToLabelSize match = sized.AddComponent<MatchSpriteToLabelSize>();
-			match.Label = label;
-			match.Sprite = Child(sized).AddComponent<UISprite>();
-			match.paddingX = 10;
-			match.RefreshNow();
-			Assert.Equal(label.width + 10, match.Sprite.width);
-
 			GameObject cropped = Child(panel);
 			UI2DSprite picture = Child(cropped).AddComponent<UI2DSprite>();
 			picture.sprite2D = Resources.Load<Sprite>("Sprites/Photo");
@@ -337,15 +326,30 @@ namespace Tests
 			Assert.Equal(25f, picture.sprite2D.rect.width);
 			Assert.Equal(50, picture.width);
 
-			TimeCounter counter = Child(panel).AddComponent<TimeCounter>();
-			counter.minutesLabel = Child(panel).AddComponent<UILabel>();
-			counter.secondsLabel = Child(panel).AddComponent<UILabel>();
-			counter.StartCounter(62, null);
+			// a card turned half round shows its back face, and keeps showing it
+			GameObject card = Child(panel);
+			FlipOnY flip = card.AddComponent<FlipOnY>();
+			flip.targetTransform = card.transform;
+			flip.positiveFace = Child(card);
+			flip.negativeFace = Child(card);
+			flip.negativeFace.SetActive(false);
 			Engine.Step();
-			Assert.Equal("01", counter.minutesLabel.text);
-			Assert.Equal("01", counter.secondsLabel.text);
-			Engine.Run(62f);
-			Assert.Equal("00", counter.secondsLabel.text);
+			flip.FlipNow(0.2f, 180f);
+			Engine.Run(1f);
+			for (int i = 0; i < 3; i++, Engine.Step())
+				Assert.True(flip.negativeFace.activeSelf && !flip.positiveFace.activeSelf, "frame " + i);
+
+			// a tab's toggle names its tab (its parent, less a two-character prefix) to the listener
+			FinishListener listener = new GameObject("Listener").AddComponent<FinishListener>();
+			GameObject toggle = Child(Child(panel));
+			toggle.transform.parent.name = "01Houses";
+			toggle.AddComponent<UIToggle>();
+			ToggleTab tab = toggle.AddComponent<ToggleTab>();
+			tab.targetListener = listener.gameObject;
+			toggle.GetComponent<UIToggle>().onChange.Add(new EventDelegate(tab.OnToggleChanged));
+			Engine.Step();
+			Do("click House/Panel/01Houses/Widget");
+			Assert.Equal("houses", listener.tab);
 		}
 
 		[Fact]

@@ -87,6 +87,9 @@ namespace Tests
 			Do("type " + Menu + "RecoverPanel/Email ");
 			Do("click " + Menu + "RecoverPanel/Recover");
 			Assert.Equal("Login_Alert_Name_Or_Email_Empty", Label(Menu + "AlertPanel/Label"));
+			Do("type " + Menu + "RecoverPanel/Email nadie@example.com");
+			Do("click " + Menu + "RecoverPanel/Recover");
+			Assert.Equal("Login_Alert_Recover_Error", Label(Menu + "AlertPanel/Label"));
 
 			Do("type " + Menu + "RecoverPanel/Email dani@example.com");
 			Do("click " + Menu + "RecoverPanel/Recover");

@@ -170,9 +170,11 @@ namespace Tests
 				GameNPC npc = Object.FindObjectsOfType<GameNPC>().First(n => n.mainGO.activeSelf);
 				ClickWorld(GameObject.Find("SceneRoot/Furniture/" + npc.messageText.text));
 				Assert.False(npc.mainGO.activeSelf);
+				Assert.Contains(Object.FindObjectsOfType<GamePoints>(), p => p.value_label.text == "1");
 			}
 			string[] asked = Object.FindObjectsOfType<GameNPC>().Where(n => n.mainGO.activeSelf).Select(n => n.messageText.text).ToArray();
 			ClickWorld(GameObject.Find("SceneRoot/Furniture").transform.Cast<Transform>().First(f => f.GetComponent<GameFood>() != null && !asked.Contains(f.name)).gameObject);
+			Assert.Contains(Object.FindObjectsOfType<GamePoints>(), p => p.value_label.text == "-1");
 			Until(() => Shown("Panel/GameReward(Clone)"));
 			Assert.Equal(new[] { "Juego Finalizado", "Has servido correctamente 3 platos." }, new[] { "Title", "Text" }.Select(l => Label("Panel/GameReward(Clone)/" + l)));
 			Assert.Equal(new[] { true, false, false }, new[] { "Star1", "Star2", "Star3" }.Select(s => GameObject.Find("Panel/GameReward(Clone)/" + s).GetComponent<UISprite>().enabled));

@@ -58,6 +58,11 @@ namespace Tests
 		{
 			RegisterNewPlayer();
 			Until(() => Shown(Form + "Name"));
+			Transform form = GameObject.Find("Panel/ActionTutorial(Clone)").transform;
+			UISprite bubble = GameObject.FindGameObjectWithTag("permanentbubbles").GetComponent<UISprite>();
+			Engine.Run(0.5f);   // the form stands at the bubble's right side: its right edge less 16% of its width
+			Assert.Equal(bubble.transform.position.x + bubble.width * (0.5f - 0.16f), form.position.x, 0);
+			Assert.Equal(bubble.transform.position.y, form.position.y, 0);
 			Assert.False(Shown("Btn_Exit"));
 			Assert.NotNull(GameObject.Find("SceneRoot/Furniture/hostess"));
 			Assert.Equal("¡Hola! Soy tu anfitriona. ¿Cómo te llamas?", Label("Panel/MissionSpeechBubble(Clone)/Message"));
@@ -243,6 +248,8 @@ namespace Tests
 			Do("click Panel/MissionSpeechBubble(Clone)/Next");
 			Do("click Panel/InteractionTourism(Clone)");
 			Assert.Equal(new[] { "University of Cambridge", "New York City" }, Texts("TourismPanel(Clone)/Window/Table"));
+			Click(GameObject.Find("TourismPanel(Clone)/Window/Table").GetComponentsInChildren<TourismPanelEntry>()[1]);   // J9
+			Assert.Equal(new[] { "http://www1.nyc.gov/" }, Engine.OpenedURLs);
 			Assert.False(GameObject.Find("Panel/InteractionTourism(Clone)").GetComponent<BoxCollider>().enabled);
 			Do("click TourismPanel(Clone)/Window/Close");
 			Assert.False(Shown("TourismPanel(Clone)"));

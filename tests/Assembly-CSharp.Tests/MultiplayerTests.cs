@@ -329,6 +329,20 @@ namespace Tests
 			Assert.True(Shown("Panel/FriendList(Clone)/Game1/Background") && !Shown("Panel/FriendList(Clone)/Facebook0/Background"));
 			Do("click Panel/FriendList(Clone)/Close");
 			Assert.False(Shown("Panel/FriendList(Clone)"));
+
+			// the friends panel: a selected friend shows his visit box, the others their photo
+			FriendHUD friends = panel.AddComponent<FriendHUD>();
+			FriendHUDEntry friend = new GameObject("Friend").AddComponent<FriendHUDEntry>();
+			friends.facebookFriends = new[] { entry.gameObject, friend.gameObject };
+			foreach (FriendHUDEntry e in new[] { entry, friend })
+			{
+				e.friendPanel = panel;
+				e.friendPhoto = new GameObject("Photo");
+				e.visitBox = new GameObject("Visit");
+			}
+			entry.SelectMe();
+			friend.SelectMe();
+			Assert.True(friend.visitBox.activeSelf && !friend.friendPhoto.activeSelf && entry.friendPhoto.activeSelf && !entry.visitBox.activeSelf);
 		}
 	}
 }

@@ -8,7 +8,7 @@ using Obj = System.Collections.Generic.Dictionary<string, object>;
 namespace Tests
 {
 	// Jobs J1-J9: the phone opened from the House HUD (tabs, inbox, compose, gifts, ranking, camera and gallery), the gift menu,
-	// the message board scene, the old phone menu with its gallery, and the tourism links.
+	// the message board scene and the old phone menu with its gallery. The tourism links (J9): MissionTests, from their hotspot.
 	public class PhoneTests : EngineTest
 	{
 		const string Phone = "MobilePanel/Anchor/Phone/";
@@ -316,25 +316,6 @@ namespace Tests
 
 			Do("click photoInfo/TakePhoto");
 			Assert.True(Shown("GalleryCamera(Clone)/Anchor/Phone/Camera"));
-		}
-
-		[Fact]
-		public void TourismLinksOpenTheirPagesAndClosingGivesTheHotspotBack()
-		{
-			Home();
-			GameObject hotspot = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Mission/InteractionTourism"));
-			hotspot.GetComponent<ActionInteractionTourism>().Init(hotspot, GameObject.Find("Panel"));
-			Click(hotspot);
-
-			List<TourismPanelEntry> links = Rows<TourismPanelEntry>("TourismPanel(Clone)/Window/Table");
-			Assert.Equal(new[] { "University of Cambridge", "New York City" }, links.Select(l => l.label.text));
-			Assert.False(hotspot.GetComponent<UISprite>().enabled);
-			Click(links[1].gameObject);
-			Assert.Equal(new[] { "http://www1.nyc.gov/" }, Engine.OpenedURLs);
-
-			Do("click TourismPanel(Clone)/Window/Close");
-			Assert.False(Shown("TourismPanel(Clone)"));
-			Assert.True(hotspot.GetComponent<UISprite>().enabled);
 		}
 	}
 }

@@ -32,7 +32,7 @@ namespace Amazon.Unity3D
 
 	public class AmazonServiceResult
 	{
-		public object Request, State;
+		public object Request;
 		public Exception Exception;
 	}
 }
@@ -41,9 +41,7 @@ namespace Amazon.CognitoIdentity
 {
 	public class CognitoAWSCredentials
 	{
-		public CognitoAWSCredentials(string identityPoolId, RegionEndpoint region) { IdentityPoolId = identityPoolId; Region = region; }
-		public string IdentityPoolId { get; private set; }
-		public RegionEndpoint Region { get; private set; }
+		public CognitoAWSCredentials(string identityPoolId, RegionEndpoint region) { }
 	}
 }
 
@@ -72,14 +70,12 @@ namespace Amazon.S3
 {
 	public class AmazonS3Client
 	{
-		public AmazonS3Client(CognitoAWSCredentials credentials, RegionEndpoint region) { Credentials = credentials; Region = region; }
-		public CognitoAWSCredentials Credentials { get; private set; }
-		public RegionEndpoint Region { get; private set; }
+		public AmazonS3Client(CognitoAWSCredentials credentials, RegionEndpoint region) { }
 
 		// Stores the stream (and closes it, as the SDK does), then calls back on the calling (main) thread.
 		public void PostObjectAsync(PostObjectRequest request, AmazonServiceCallback callback, object state)
 		{
-			var result = new AmazonServiceResult { Request = request, State = state };
+			var result = new AmazonServiceResult { Request = request };
 			try {
 				string path = AmazonS3Util.LocalPath(request.Bucket, request.Key);
 				Directory.CreateDirectory(Path.GetDirectoryName(path));

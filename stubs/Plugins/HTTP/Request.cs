@@ -13,7 +13,6 @@ namespace HTTP
 
 		public string method, uri;
 		public byte[] bytes;
-		public Exception exception;
 		public Response response;
 		volatile bool done;
 		readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
@@ -37,8 +36,8 @@ namespace HTTP
 							msg.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 					using (var res = await client.SendAsync(msg))
 						response = new Response { status = (int)res.StatusCode, bytes = await res.Content.ReadAsByteArrayAsync() };
-				} catch (Exception e) {
-					exception = e; // connection failure: done, with no response
+				} catch (Exception) {
+					// connection failure: done, with no response
 				} finally {
 					done = true;
 					UnityEngine.Engine.EndWork();

@@ -9,19 +9,16 @@ public class UICamera : MonoBehaviour
 	// Host-set: the NGUI object under the pointer (null = the pointer is over the world).
 	public static GameObject hoveredObject;
 	public static GameObject selectedObject;
-	static Camera mCamera;
 
-	// The camera of the UI: the host's choice, else the first UICamera's camera, else Camera.main.
+	// The camera of the UI: the first UICamera's camera, else Camera.main.
 	public static Camera currentCamera
 	{
 		get
 		{
-			if (mCamera != null) return mCamera;
 			UICamera uc = FindObjectOfType<UICamera>();
 			Camera c = uc != null ? uc.GetComponent<Camera>() : null;
 			return c != null ? c : Camera.main;
 		}
-		set { mCamera = value; }
 	}
 
 	public static void Notify(GameObject go, string funcName, object obj)
@@ -41,7 +38,6 @@ public class EventDelegate
 
 	public EventDelegate() { }
 	public EventDelegate(Callback call) { mCallback = call; target = call.Target as MonoBehaviour; methodName = call.Method.Name; }
-	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
 	bool Matches(Callback call)
 	{
@@ -109,10 +105,8 @@ public class EventDelegate
 
 public class UIButtonColor : MonoBehaviour
 {
-	public GameObject tweenTarget;
 	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
 	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
-	public Color disabledColor = Color.grey;
 	Color mColor;
 	bool mInit;
 
@@ -122,8 +116,7 @@ public class UIButtonColor : MonoBehaviour
 	{
 		if (mInit) return;
 		mInit = true;
-		if (tweenTarget == null) tweenTarget = gameObject;
-		UIWidget w = tweenTarget.GetComponent<UIWidget>();
+		UIWidget w = GetComponent<UIWidget>();
 		mColor = w != null ? w.color : Color.white;
 	}
 
@@ -133,12 +126,11 @@ public class UIButtonColor : MonoBehaviour
 	protected void SetColor(Color c)
 	{
 		Init();
-		UIWidget w = tweenTarget != null ? tweenTarget.GetComponent<UIWidget>() : null;
+		UIWidget w = GetComponent<UIWidget>();
 		if (w != null) w.color = c;
 	}
 
 	public virtual void OnHover(bool isOver) { if (enabled) SetColor(isOver ? hover : defaultColor); }
-	public virtual void OnPress(bool isPressed) { if (enabled) SetColor(isPressed ? pressed : defaultColor); }
 }
 
 public class UIButton : UIButtonColor
@@ -167,32 +159,22 @@ public class UIButton : UIButtonColor
 	}
 
 	public override void OnHover(bool isOver) { if (isEnabled) base.OnHover(isOver); }
-	public override void OnPress(bool isPressed) { if (isEnabled) base.OnPress(isPressed); }
-	public void UpdateColor(bool shouldBeEnabled, bool immediate) { SetColor(shouldBeEnabled ? defaultColor : disabledColor); }
+	public void UpdateColor(bool shouldBeEnabled, bool immediate) { SetColor(shouldBeEnabled ? defaultColor : Color.grey); }
 }
 
 public class UIButtonMessage : MonoBehaviour
 {
-	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
-
 	public GameObject target;
 	public string functionName;
-	public Trigger trigger = Trigger.OnClick;
-	public bool includeChildren;
 
-	protected virtual void OnClick() { if (trigger == Trigger.OnClick) Send(); }
-	protected virtual void OnDoubleClick() { if (trigger == Trigger.OnDoubleClick) Send(); }
-	protected virtual void OnHover(bool isOver) { if (trigger == (isOver ? Trigger.OnMouseOver : Trigger.OnMouseOut)) Send(); }
-	protected virtual void OnPress(bool isPressed) { if (trigger == (isPressed ? Trigger.OnPress : Trigger.OnRelease)) Send(); }
+	protected virtual void OnClick() { Send(); }
 
 	// The message goes to the target (none = this object), with this object as its argument.
 	void Send()
 	{
 		if (!enabled || string.IsNullOrEmpty(functionName)) return;
 		GameObject t = target != null ? target : gameObject;
-		if (!includeChildren) { t.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver); return; }
-		foreach (Transform c in t.GetComponentsInChildren<Transform>())
-			c.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		t.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }
 
@@ -202,16 +184,14 @@ public class UIToggle : MonoBehaviour
 	public static UIToggle current;
 
 	public int group;
-	public UIWidget activeSprite;
 	public bool startsActive;
-	public bool optionCanBeNone;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	bool mIsActive = true, mStarted;
 
 	public bool value
 	{
 		get { return mStarted ? mIsActive : startsActive; }
-		set { if (!mStarted) startsActive = value; else if (group == 0 || value || optionCanBeNone) Set(value); }
+		set { if (!mStarted) startsActive = value; else if (group == 0 || value) Set(value); }
 	}
 
 	protected virtual void OnEnable() { list.Add(this); }
@@ -227,7 +207,7 @@ public class UIToggle : MonoBehaviour
 
 	void Set(bool state)
 	{
-		if (!mStarted) { mIsActive = startsActive = state; if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f; return; }
+		if (!mStarted) { mIsActive = startsActive = state; return; }
 		if (mIsActive == state) return;
 		if (state && group != 0)
 		{
@@ -235,7 +215,6 @@ public class UIToggle : MonoBehaviour
 			foreach (UIToggle t in list.ToArray()) if (t != this && t.group == group) t.Set(false);
 		}
 		mIsActive = state;
-		if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
 		UIToggle prev = current;
 		current = this;
 		try { EventDelegate.Execute(onChange); } finally { current = prev; }
@@ -244,12 +223,11 @@ public class UIToggle : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-	public enum InputType { Standard, AutoCorrect, Password }
+	public enum InputType { Standard, Password }
 	public static UIInput current;
 
 	public UILabel label;
 	public InputType inputType;
-	public int characterLimit;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] protected string mValue = "";
@@ -266,9 +244,6 @@ public class UIInput : MonoBehaviour
 
 	protected virtual void Start() { Init(); if (!string.IsNullOrEmpty(mValue)) UpdateLabel(); }
 
-	// The label shows the value, or the default text while it is empty.
-	public string defaultText { get { Init(); return mDefaultText; } set { Init(); mDefaultText = value ?? ""; UpdateLabel(); } }
-
 	public string value
 	{
 		get { Init(); return mValue ?? ""; }
@@ -276,7 +251,6 @@ public class UIInput : MonoBehaviour
 		{
 			Init();
 			value = value ?? "";
-			if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
 			if (value == mValue) return;
 			mValue = value;
 			UpdateLabel();
@@ -310,13 +284,12 @@ public class UIProgressBar : MonoBehaviour
 {
 	public static UIProgressBar current;
 	public UIWidget foregroundWidget;
-	public int numberOfSteps;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] protected float mValue = 1f;
 
 	public float value
 	{
-		get { return numberOfSteps > 1 ? Mathf.Round(mValue * (numberOfSteps - 1)) / (numberOfSteps - 1) : mValue; }
+		get { return mValue; }
 		set
 		{
 			float before = this.value;

@@ -4,17 +4,9 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical }
-	public delegate void OnReposition();
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public Sorting sorting = Sorting.None;
-	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	public bool hideInactive = true;
-	public OnReposition onReposition;
 	bool mReposition;
 
 	// Lays the children out at the next Update.
@@ -23,36 +15,26 @@ public class UIGrid : MonoBehaviour
 	protected virtual void Start() { Reposition(); }
 	protected virtual void Update() { if (mReposition) Reposition(); }
 
-	public List<Transform> GetChildList() { return NGUIMath.Children(transform, hideInactive, (int)sorting); }
+	public List<Transform> GetChildList() { return NGUIMath.Children(transform, hideInactive); }
 
-	// Cells of cellWidth x cellHeight from the grid's origin, rightwards then down (Horizontal), maxPerLine per line (0 = one line).
+	// Cells of cellWidth from the grid's origin, rightwards on one line.
 	public void Reposition()
 	{
 		mReposition = false;
-		int x = 0, y = 0;
+		int x = 0;
 		foreach (Transform t in GetChildList())
 		{
 			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
-			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; y++; }
+			t.localPosition = new Vector3(cellWidth * x++, 0f, z);
 		}
-		if (onReposition != null) onReposition();
 	}
 }
 
 public class UITable : MonoBehaviour
 {
-	public enum Direction { Down, Up }
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical }
-	public delegate void OnReposition();
-
 	public int columns;
-	public Direction direction = Direction.Down;
-	public Sorting sorting = Sorting.None;
 	public bool hideInactive = true;
 	public bool keepWithinPanel;
-	public Vector2 padding = Vector2.zero;
-	public OnReposition onReposition;
 	bool mReposition;
 
 	public bool repositionNow { get { return mReposition; } set { if (value) { mReposition = true; enabled = true; } } }
@@ -60,7 +42,7 @@ public class UITable : MonoBehaviour
 	protected virtual void Start() { Reposition(); }
 	protected virtual void LateUpdate() { if (mReposition) Reposition(); }
 
-	public List<Transform> GetChildList() { return NGUIMath.Children(transform, hideInactive, (int)sorting); }
+	public List<Transform> GetChildList() { return NGUIMath.Children(transform, hideInactive); }
 
 	// Children in rows of `columns` (0 = one row), each cell sized by its widgets' bounds; a column is as wide as
 	// its widest cell, a row as high as its highest, cells are centred vertically in their row.
@@ -88,14 +70,13 @@ public class UITable : MonoBehaviour
 				int ci = i % nc, ri = i / nc;
 				float centre = (b[i].size.y - row[ri].size.y) * 0.5f;
 				Vector3 p = list[i].localPosition;
-				p.x = xo - col[ci].min.x + padding.x;
-				p.y = direction == Direction.Down ? -yo - b[i].max.y + centre - padding.y : yo - b[i].min.y - centre + padding.y;
+				p.x = xo - col[ci].min.x;
+				p.y = -yo - b[i].max.y + centre;
 				list[i].localPosition = p;
-				xo += col[ci].size.x + padding.x * 2f;
-				if (ci == nc - 1) { xo = 0f; yo += row[ri].size.y + padding.y * 2f; }
+				xo += col[ci].size.x;
+				if (ci == nc - 1) { xo = 0f; yo += row[ri].size.y; }
 			}
 		}
-		if (onReposition != null) onReposition();
 	}
 }
 
@@ -103,7 +84,6 @@ public class UIAnchor : MonoBehaviour
 {
 	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
 
-	public Camera uiCamera;
 	public GameObject container;
 	public Side side = Side.Center;
 	public bool runOnlyOnce = true;
@@ -124,7 +104,7 @@ public class UIAnchor : MonoBehaviour
 		}
 		else
 		{
-			cam = uiCamera != null ? uiCamera : UICamera.currentCamera;
+			cam = UICamera.currentCamera;
 			if (cam == null) return;
 			r = new Rect(0f, 0f, Screen.width, Screen.height);
 		}
@@ -171,7 +151,7 @@ public static class NGUIMath
 		return b;
 	}
 
-	internal static List<Transform> Children(Transform t, bool hideInactive, int sorting)
+	internal static List<Transform> Children(Transform t, bool hideInactive)
 	{
 		var list = new List<Transform>();
 		for (int i = 0; i < t.childCount; i++)
@@ -179,9 +159,6 @@ public static class NGUIMath
 			Transform c = t.GetChild(i);
 			if (!hideInactive || c.gameObject.activeSelf) list.Add(c);
 		}
-		if (sorting == 1) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		else if (sorting == 2) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-		else if (sorting == 3) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
 		return list;
 	}
 }

@@ -3,8 +3,6 @@ using UnityEngine;
 
 public static class NGUITools
 {
-	public static float soundVolume = 1f;
-
 	// Deactivating only clears the object's own flag. Activating sets it and, when every child is inactive
 	// (the Unity 3.5 way of nesting), activates the children as well, down the hierarchy.
 	public static void SetActive(GameObject go, bool state)
@@ -68,9 +66,9 @@ public static class NGUITools
 	public static AudioSource PlaySound(AudioClip clip)
 	{
 		Camera cam = Camera.main;
-		if (clip == null || soundVolume <= 0.01f || cam == null) return null;
+		if (clip == null || cam == null) return null;
 		AudioSource source = AddMissingComponent<AudioSource>(cam.gameObject);
-		source.PlayOneShot(clip, soundVolume);
+		source.PlayOneShot(clip, 1f);
 		return source;
 	}
 }

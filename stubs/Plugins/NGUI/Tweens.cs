@@ -29,8 +29,6 @@ public abstract class UITweener : MonoBehaviour
 	bool mStarted;
 	float mStartTime, mFactor, mDir = 1f;
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
 	protected virtual void Update()
 	{
 		float dt = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime, now = ignoreTimeScale ? RealTime.time : Time.time;
@@ -89,7 +87,6 @@ public abstract class UITweener : MonoBehaviour
 
 	public void Play(bool forward = true) { mDir = forward ? 1f : -1f; enabled = true; }
 	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
 
 	public void ResetToBeginning()
 	{

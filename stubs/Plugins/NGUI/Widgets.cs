@@ -9,7 +9,7 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { Left = 3, Center = 4, Right = 5 }
 
 	[SerializeField] protected Color mColor = Color.white;
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
@@ -63,11 +63,8 @@ public class UILabel : UIWidget
 	[SerializeField] protected Overflow mOverflow = Overflow.ShrinkContent;
 	[SerializeField] protected int mMaxLineCount;
 	[SerializeField] protected Font mTrueTypeFont;
-	public bool supportEncoding = true;
-	public int spacingY;
 
 	bool mDirty = true;
-	Vector2 mPrinted;
 	static readonly Regex Codes = new Regex(@"\[(?:[0-9a-fA-F]{6}(?:[0-9a-fA-F]{2})?|-|/?[biusc]|/?su[bp]|/?url(?:=[^\]]*)?)\]");
 
 	public string text { get { return mText; } set { mText = value ?? ""; mDirty = true; } }
@@ -77,15 +74,14 @@ public class UILabel : UIWidget
 	public Font trueTypeFont { get { return mTrueTypeFont; } set { mTrueTypeFont = value; mDirty = true; } }
 	public override int width { get { Process(); return mWidth; } set { base.width = value; mDirty = true; } }
 	public override int height { get { Process(); return mHeight; } set { base.height = value; mDirty = true; } }
-	public Vector2 printedSize { get { Process(); return mPrinted; } }
 
-	// No font here: a character is taken as half the font size wide and a line as the font size (+ spacingY) high.
+	// No font here: a character is taken as half the font size wide and a line as the font size high.
 	void Process()
 	{
 		if (!mDirty) return;
 		mDirty = false;
-		string s = supportEncoding ? Codes.Replace(mText, "") : mText;
-		float cw = mFontSize * 0.5f, lh = mFontSize + spacingY;
+		string s = Codes.Replace(mText, "");
+		float cw = mFontSize * 0.5f, lh = mFontSize;
 		int perLine = mOverflow == Overflow.ResizeFreely ? int.MaxValue : Mathf.Max(1, (int)(mWidth / cw));
 		int lines = 0, longest = 0;
 		if (s.Length > 0)
@@ -101,10 +97,9 @@ public class UILabel : UIWidget
 				longest = Mathf.Max(longest, col);
 			}
 		if (mMaxLineCount > 0 && lines > mMaxLineCount) lines = mMaxLineCount;
-		mPrinted = new Vector2(longest * cw, lines * lh);
-		if (mOverflow == Overflow.ResizeFreely) SizeTo(Mathf.Max(2f, mPrinted.x), Mathf.Max(2f, mPrinted.y));
-		else if (mOverflow == Overflow.ResizeHeight) mHeight = Mathf.Max(2, Mathf.CeilToInt(mPrinted.y));
-		else mPrinted = new Vector2(Mathf.Min(mPrinted.x, mWidth), Mathf.Min(mPrinted.y, mHeight));
+		Vector2 printed = new Vector2(longest * cw, lines * lh);
+		if (mOverflow == Overflow.ResizeFreely) SizeTo(Mathf.Max(2f, printed.x), Mathf.Max(2f, printed.y));
+		else if (mOverflow == Overflow.ResizeHeight) mHeight = Mathf.Max(2, Mathf.CeilToInt(printed.y));
 	}
 }
 

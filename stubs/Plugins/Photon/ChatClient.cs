@@ -5,21 +5,20 @@ using System.Linq;
 
 namespace ExitGames.Client.Photon
 {
-	public enum ConnectionProtocol { Udp, Tcp }
+	public enum ConnectionProtocol { Udp }
 }
 
 namespace ExitGames.Client.Photon.Chat
 {
-	public enum ChatState { Uninitialized, ConnectingToNameServer, ConnectedToNameServer, Authenticating, Authenticated, DisconnectingFromNameServer, ConnectingToFrontEnd, ConnectedToFrontEnd, DisconnectingFromFrontEnd, QueuedComingFromFrontEnd, Disconnecting, Disconnected }
+	public enum ChatState { Uninitialized, ConnectingToNameServer, ConnectedToFrontEnd, Disconnecting, Disconnected }
 
 	public static class ChatUserStatus
 	{
-		public const int Offline = 0, Invisible = 1, Online = 2, Away = 3, DND = 4, LFG = 5, Playing = 6;
+		public const int Online = 2;
 	}
 
 	public class AuthenticationValues
 	{
-		public string UserId;
 	}
 
 	public interface IChatClientListener
@@ -30,8 +29,6 @@ namespace ExitGames.Client.Photon.Chat
 		void OnGetMessages(string channelName, string[] senders, object[] messages);
 		void OnPrivateMessage(string sender, object message, string channelName);
 		void OnSubscribed(string[] channels, bool[] results);
-		void OnUnsubscribed(string[] channels);
-		void OnStatusUpdate(string user, int status, bool gotMessage, object message);
 	}
 
 	public class ChatClient
@@ -45,8 +42,6 @@ namespace ExitGames.Client.Photon.Chat
 		List<Action> incoming = new List<Action>();
 		int status;
 
-		public string AppId { get; private set; }
-		public string AppVersion { get; private set; }
 		public string UserId { get; private set; }
 		public ChatState State { get; private set; }
 		public bool CanChat { get { return State == ChatState.ConnectedToFrontEnd; } }
@@ -59,8 +54,7 @@ namespace ExitGames.Client.Photon.Chat
 		public bool Connect(string appId, string appVersion, string userId, AuthenticationValues authValues)
 		{
 			if (State != ChatState.Uninitialized && State != ChatState.Disconnected) return false;
-			AppId = appId; AppVersion = appVersion;
-			UserId = userId ?? (authValues != null ? authValues.UserId : null);
+			UserId = userId;
 			if (string.IsNullOrEmpty(UserId)) UserId = Guid.NewGuid().ToString();
 			State = ChatState.ConnectingToNameServer;
 			PhotonHandler.Ensure();

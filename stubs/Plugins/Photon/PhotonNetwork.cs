@@ -4,13 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
+public enum PhotonTargets { All, Others, MasterClient, AllBuffered }
 
 public enum PeerState { PeerCreated, ConnectingToMasterserver, ConnectedToMaster, JoinedLobby, Joining, Joined, Leaving, Disconnecting, Disconnected }
 
 public class TypedLobby
 {
-	public string name = string.Empty;
 	public static readonly TypedLobby Default = new TypedLobby();
 }
 
@@ -25,10 +24,9 @@ public class RoomOptions
 public class Room
 {
 	public string name { get; internal set; }
-	public bool visible, open;
+	public bool open;
 	public int maxPlayers;
 	internal bool autoCleanUp;
-	public int playerCount { get { return PhotonNetwork.playerList.Length; } }
 }
 
 public class PhotonPlayer
@@ -36,7 +34,6 @@ public class PhotonPlayer
 	public int ID { get; internal set; }
 	public string name;
 	public bool isLocal { get; internal set; }
-	public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
 
 	internal PhotonPlayer(bool isLocal, int id, string name) { this.isLocal = isLocal; ID = id; this.name = name; }
 
@@ -59,7 +56,6 @@ public static class PhotonNetwork
 	public const int MAX_VIEW_IDS = 1000;
 	public static bool autoJoinLobby = true;
 	public static bool autoCleanUpPlayerObjects = true;
-	public static int sendRateOnSerialize = 10;
 	public static PhotonPlayer player { get; private set; } = new PhotonPlayer(true, -1, string.Empty);
 	public static PhotonPlayer masterClient { get; private set; }
 	public static Room room { get; private set; }
@@ -73,8 +69,7 @@ public static class PhotonNetwork
 	public static readonly List<SentRpc> SentRpcs = new List<SentRpc>();
 	public class SentRpc
 	{
-		public int viewID; public string method; public PhotonTargets? target; public PhotonPlayer targetPlayer; public object[] args;
-		public override string ToString() { return method + " -> " + (targetPlayer != null ? targetPlayer.ToString() : target.ToString()); }
+		public string method; public PhotonPlayer targetPlayer; public object[] args;
 	}
 
 	static readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
@@ -149,7 +144,7 @@ public static class PhotonNetwork
 		options = options ?? new RoomOptions();
 		connectionStateDetailed = PeerState.Joining;
 		Later(() => {
-			room = new Room { name = roomName, visible = options.isVisible, open = options.isOpen, maxPlayers = options.maxPlayers, autoCleanUp = options.cleanupCacheOnLeave };
+			room = new Room { name = roomName, open = options.isOpen, maxPlayers = options.maxPlayers, autoCleanUp = options.cleanupCacheOnLeave };
 			player.ID = 1;
 			players.Clear(); players.Add(player);
 			masterClient = player;
@@ -230,12 +225,12 @@ public static class PhotonNetwork
 			ids[i] = owner.ID * MAX_VIEW_IDS + last;
 		}
 		// As PUN does: ids go on the prefab's views before cloning, so Awake already sees them.
-		for (int i = 0; i < ids.Length; i++) prefabViews[i].Setup(ids[i], owner.ID, data);
+		for (int i = 0; i < ids.Length; i++) prefabViews[i].Setup(ids[i], owner.ID);
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
-		for (int i = 0; i < ids.Length; i++) prefabViews[i].Setup(0, 0, null);
+		for (int i = 0; i < ids.Length; i++) prefabViews[i].Setup(0, 0);
 		PhotonView[] goViews = go.GetComponentsInChildren<PhotonView>(true);
 		for (int i = 0; i < goViews.Length && i < ids.Length; i++) {
-			goViews[i].Setup(ids[i], owner.ID, data);
+			goViews[i].Setup(ids[i], owner.ID);
 			views[ids[i]] = goViews[i];
 		}
 		instantiated.Add(go);
@@ -306,14 +301,14 @@ public static class PhotonNetwork
 		pending = new List<Action>();
 		foreach (Action a in now) a();
 		if (inRoom && players.Count > 1 && Time.time >= nextSerialize) {
-			nextSerialize = Time.time + 1f / sendRateOnSerialize;
+			nextSerialize = Time.time + 0.1f;   // PUN's default: 10 a second
 			foreach (PhotonView v in views.Values.ToArray()) if (v != null && v.isMine) v.Serialize();
 		}
 	}
 
-	internal static void Sent(PhotonView view, string method, PhotonTargets? target, PhotonPlayer targetPlayer, object[] args)
+	internal static void Sent(string method, PhotonPlayer targetPlayer, object[] args)
 	{
-		SentRpcs.Add(new SentRpc { viewID = view.viewID, method = method, target = target, targetPlayer = targetPlayer, args = args });
+		SentRpcs.Add(new SentRpc { method = method, targetPlayer = targetPlayer, args = args });
 	}
 }
 

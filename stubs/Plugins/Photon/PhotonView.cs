@@ -18,9 +18,6 @@ namespace Photon
 [AttributeUsage(AttributeTargets.Method)]
 public class RPC : Attribute { }
 
-[AttributeUsage(AttributeTargets.Method)]
-public class PunRPC : Attribute { }
-
 public class PhotonMessageInfo
 {
 	public readonly PhotonPlayer sender;
@@ -33,8 +30,6 @@ public class PhotonStream
 	readonly List<object> data;
 	int index;
 	public bool isWriting { get; private set; }
-	public bool isReading { get { return !isWriting; } }
-	public int Count { get { return data.Count; } }
 
 	public PhotonStream(bool write, object[] incomingData)
 	{
@@ -61,8 +56,6 @@ public class PhotonView : Photon.MonoBehaviour
 {
 	public int ownerId;
 	public int viewID;
-	public Component observed;
-	public object[] instantiationData { get; private set; }
 	/// <summary>Host side: what this (own) view wrote at the last OnPhotonSerializeView, sent while others are in the room.</summary>
 	public object[] LastSent { get; private set; }
 
@@ -70,16 +63,16 @@ public class PhotonView : Photon.MonoBehaviour
 	public bool isSceneView { get { return ownerId == 0; } }
 	public bool isMine { get { return ownerId == PhotonNetwork.player.ID || (isSceneView && PhotonNetwork.isMasterClient); } }
 
-	internal void Setup(int id, int ownerId, object[] data)
+	internal void Setup(int id, int ownerId)
 	{
-		viewID = id; this.ownerId = ownerId; instantiationData = data;
+		viewID = id; this.ownerId = ownerId;
 	}
 
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
 		if (!PhotonNetwork.inRoom) { Debug.LogError("Cannot send RPCs in Lobby! RPC dropped."); return; }
 		bool local = target == PhotonTargets.All || target == PhotonTargets.AllBuffered || (target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient);
-		if (target != PhotonTargets.MasterClient || !PhotonNetwork.isMasterClient) PhotonNetwork.Sent(this, methodName, target, null, parameters);
+		if (target != PhotonTargets.MasterClient || !PhotonNetwork.isMasterClient) PhotonNetwork.Sent(methodName, null, parameters);
 		if (local) Execute(methodName, PhotonNetwork.player, parameters);
 	}
 
@@ -88,7 +81,7 @@ public class PhotonView : Photon.MonoBehaviour
 		if (!PhotonNetwork.inRoom) { Debug.LogError("Cannot send RPCs in Lobby! RPC dropped."); return; }
 		if (targetPlayer == null) { Debug.LogError("RPC " + methodName + ": targetPlayer is null."); return; }
 		if (targetPlayer.isLocal) Execute(methodName, PhotonNetwork.player, parameters);
-		else PhotonNetwork.Sent(this, methodName, null, targetPlayer, parameters);
+		else PhotonNetwork.Sent(methodName, targetPlayer, parameters);
 	}
 
 	/// <summary>Host side: an RPC that another player sent to this view arrives.</summary>
@@ -113,8 +106,6 @@ public class PhotonView : Photon.MonoBehaviour
 
 	IEnumerable<UnityEngine.MonoBehaviour> Observers()
 	{
-		UnityEngine.MonoBehaviour o = observed as UnityEngine.MonoBehaviour;
-		if (o != null && o != this) return new[] { o };
 		return GetComponents<UnityEngine.MonoBehaviour>().Where(mb => mb != null && FindMethod(mb.GetType(), "OnPhotonSerializeView", new object[] { new PhotonStream(true, null), new PhotonMessageInfo(null, this) }) != null).ToArray();
 	}
 

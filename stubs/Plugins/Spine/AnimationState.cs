@@ -1,4 +1,4 @@
-// Stand-in for the Spine runtime: animation state only; every animation lasts AnimationState.Duration seconds.
+// Stand-in for the Spine runtime: animation state only; every animation lasts one second.
 using System.Collections.Generic;
 
 namespace Spine
@@ -26,7 +26,7 @@ namespace Spine
 
 	public class AnimationState
 	{
-		public static float Duration = 1f;
+		const float Duration = 1f;
 		readonly List<TrackEntry> tracks = new List<TrackEntry>();
 
 		public event StartEndDelegate Start, End;

@@ -4,7 +4,6 @@ using UnityEngine;
 public class SkeletonAnimation : MonoBehaviour
 {
 	public bool loop;
-	public float timeScale = 1;
 	public Spine.Skeleton skeleton = new Spine.Skeleton();
 	public Spine.AnimationState state = new Spine.AnimationState();
 
@@ -24,5 +23,5 @@ public class SkeletonAnimation : MonoBehaviour
 		state = new Spine.AnimationState();
 	}
 
-	void Update() { state.Update(Time.deltaTime * timeScale); }
+	void Update() { state.Update(Time.deltaTime); }
 }

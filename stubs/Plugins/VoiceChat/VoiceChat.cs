@@ -5,7 +5,7 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 
-public enum VoiceChatCompression { Alaw, Speex }
+public enum VoiceChatCompression { Speex }
 
 public enum VoiceChatPreset { Speex_8K, Speex_16K }
 
@@ -23,8 +23,6 @@ public class VoiceChatSettings : MonoBehaviour
 	VoiceChatPreset preset = VoiceChatPreset.Speex_16K;
 
 	public int Frequency { get; private set; } = 16000;
-	public int SampleSize { get; private set; } = 640;
-	public VoiceChatCompression Compression { get; private set; } = VoiceChatCompression.Speex;
 
 	public static VoiceChatSettings Instance
 	{
@@ -40,9 +38,7 @@ public class VoiceChatSettings : MonoBehaviour
 		get { return preset; }
 		set {
 			preset = value;
-			Compression = VoiceChatCompression.Speex;
 			Frequency = value == VoiceChatPreset.Speex_8K ? 8000 : 16000;
-			SampleSize = Frequency / 25;
 		}
 	}
 }
@@ -63,7 +59,6 @@ public class VoiceChatRecorder : MonoBehaviour
 {
 	static VoiceChatRecorder instance;
 	readonly List<float> savedSamples = new List<float>();
-	bool saving;
 
 	public int NetworkId;
 	public KeyCode PushToTalkKey = KeyCode.None;
@@ -101,7 +96,6 @@ public class VoiceChatRecorder : MonoBehaviour
 	public void StartSavingAudio()
 	{
 		savedSamples.Clear();
-		saving = true;
 	}
 
 	void Update()
@@ -116,7 +110,6 @@ public class VoiceChatRecorder : MonoBehaviour
 	public void StopRecordingAndUpload(int activityId, int groupId, int userId)
 	{
 		StopRecording();
-		saving = false;
 		int frequency = VoiceChatSettings.Instance.Frequency;
 		string dir = Path.Combine(Application.persistentDataPath, "practicedAudios");
 		Directory.CreateDirectory(dir);

@@ -40,6 +40,7 @@ public class FlipOnY : MonoBehaviour {
 				positiveFace.SetActive(false);
 
 			}
+			lastRotation = y;
 
 
 		}

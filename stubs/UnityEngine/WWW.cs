@@ -15,6 +15,7 @@ namespace UnityEngine
 		static readonly HttpClient http = new HttpClient();
 		readonly string m_Url;
 		volatile bool m_Done;
+		int m_SentFrame = -1;
 		string m_Error;
 		byte[] m_Bytes = new byte[0];
 		Texture2D m_Texture;
@@ -25,6 +26,7 @@ namespace UnityEngine
 			m_Url = url;
 			if (url != null && (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)))
 			{
+				m_SentFrame = Time.frameCount;
 				Engine.BeginWork();
 				Task.Run(async () =>
 				{
@@ -52,11 +54,12 @@ namespace UnityEngine
 			m_Done = true;
 		}
 
-		public override bool keepWaiting { get { return !m_Done; } }
-		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : 0f; } }
-		public string error { get { return m_Done ? m_Error : null; } }
-		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
+		public override bool keepWaiting { get { return !isDone; } }
+		// a download is seen at the earliest on the frame after the one that started it
+		public bool isDone { get { return m_Done && Time.frameCount > m_SentFrame; } }
+		public float progress { get { return isDone ? 1f : 0f; } }
+		public string error { get { return isDone ? m_Error : null; } }
+		public byte[] bytes { get { return isDone ? m_Bytes : new byte[0]; } }
 		public Texture2D texture
 		{
 			get

@@ -20,6 +20,8 @@ namespace Tests
 			{
 				if (host == null)
 				{
+					// the server and the HTTP stand-ins share this process's thread pool with the test: enough threads that none waits for another
+					System.Threading.ThreadPool.SetMinThreads(32, 32);
 					host = GameServerHost.Start();
 					Environment.SetEnvironmentVariable("GAME_SERVER_URL", host.GameUrl);
 					Environment.SetEnvironmentVariable("LTM_SERVER_URL", host.LtmUrl);

@@ -15,9 +15,11 @@ namespace HTTP
 		public byte[] bytes;
 		public Response response;
 		volatile bool done;
+		int sentFrame;
 		readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
 
-		public bool isDone { get { return done; } }
+		// as in Unity, a response is seen at the earliest on the frame after the one that sent the request
+		public bool isDone { get { return done && UnityEngine.Time.frameCount > sentFrame; } }
 
 		public Request(string method, string uri, byte[] bytes) { this.method = method; this.uri = uri; this.bytes = bytes; }
 
@@ -26,6 +28,7 @@ namespace HTTP
 		// The host's RunUntil keeps waiting (real time) while a request is in flight.
 		public void Send()
 		{
+			sentFrame = UnityEngine.Time.frameCount;
 			UnityEngine.Engine.BeginWork();
 			Task.Run(async () => {
 				try {

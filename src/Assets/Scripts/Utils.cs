@@ -101,16 +101,8 @@ public static class Utils
 
 	private static GameObject InstantiateUnder(string prefabPath, string parentName)
 	{
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(prefabPath));
+		GameObject go = NGUITools.AddChild(GameObject.Find(parentName), (GameObject)Resources.Load(prefabPath));
 		go.name = prefabPath.Substring(prefabPath.LastIndexOf('/') + 1);
-		GameObject parent = GameObject.Find(parentName);
-		if (parent != null)
-		{
-			go.transform.parent = parent.transform;
-			go.transform.localScale = Vector3.one;
-			go.transform.localPosition = Vector3.zero;
-			go.layer = parent.layer;
-		}
 		return go;
 	}
 

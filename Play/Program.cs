@@ -79,7 +79,7 @@ public static class Program
 	}
 
 	// Lets frames pass until no request has been in flight for a second (at most a minute of game time).
-	static void Settle()
+	public static void Settle()
 	{
 		float idle = 0f, waited = 0f;
 		while (idle < 1f && waited < 60f)

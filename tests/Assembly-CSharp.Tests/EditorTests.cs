@@ -18,7 +18,7 @@ namespace Tests
 		static void Press(GameObject go)
 		{
 			Assert.True(ExecuteEvents.Execute(go, new PointerEventData(UnityEngine.EventSystems.EventSystem.current), ExecuteEvents.pointerClickHandler), "nothing to press on " + go.name);
-			Settle();
+			Program.Settle();
 		}
 		static void Press(string path) { Press(Find(path)); }
 
@@ -29,16 +29,6 @@ namespace Tests
 			GameObject go = GameObject.Find(path);
 			Assert.True(go != null, "no object " + path);
 			return go;
-		}
-
-		static void Settle()
-		{
-			float idle = 0f;
-			for (float t = 0f; idle < 1f && t < 60f; t += Engine.FrameTime)
-			{
-				Engine.RunUntil(() => false, Engine.FrameTime);
-				idle = Engine.Busy == 0 ? idle + Engine.FrameTime : 0f;
-			}
 		}
 
 		static Transform Actions { get { return Find(Ed + "Actions").transform; } }

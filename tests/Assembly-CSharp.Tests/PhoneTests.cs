@@ -39,13 +39,6 @@ namespace Tests
 
 		const string HousePhoneButton = "Panel/TopRightHUD/Btn_Phone";
 
-		static void Click(GameObject go)
-		{
-			Assert.NotNull(go);
-			UICamera.Notify(go, "OnClick", null);
-			Do("wait 1");
-		}
-
 		static List<T> Rows<T>(string table) where T : Component
 		{
 			return GameObject.Find(table).transform.Cast<Transform>().Select(t => t.GetComponent<T>()).ToList();
@@ -88,16 +81,16 @@ namespace Tests
 			Assert.Equal("Mañana hay concierto en la plaza. ¿Vienes conmig...", Text(rows[1], "Closed/Message"));
 			Assert.True(rows[2].transform.Find("Gift/Footer/Accept").gameObject.activeSelf);
 
-			Click(rows[3].transform.Find("Closed").gameObject);
+			Click(rows[3], "Closed");
 			Assert.Equal("¡Hola Ana! ¿Jugamos al ahorcado esta tarde?", Text(rows[3], "Open/Message"));
 			Assert.Contains(1, J.Ints(Message("m0001")["read"]));
 
-			Click(rows[3].transform.Find("Open/Footer/Reply").gameObject);
+			Click(rows[3], "Open/Footer/Reply");
 			Assert.Equal("Dani", Label(Inbox + "NewMessage/To"));
 			Do("click " + Inbox + "NewMessage/Back");
 
-			Click(rows[1].transform.Find("Closed").gameObject);
-			Click(rows[1].transform.Find("Open/Footer/Delete").gameObject);
+			Click(rows[1], "Closed");
+			Click(rows[1], "Open/Footer/Delete");
 			Assert.Null(Message("m0004"));
 			Assert.Equal(new[] { "m0005", "m0002", "m0001" }, Rows<MessageEntry>(Inbox + "Table").Select(r => r.Message.messageId));
 		}
@@ -109,15 +102,15 @@ namespace Tests
 			Do("click " + Phone + "General/Messages");
 			List<MessageEntry> rows = Rows<MessageEntry>(Inbox + "Table");
 
-			Click(rows[2].transform.Find("Closed").gameObject);
-			Click(rows[2].transform.Find("Gift/Footer/Accept").gameObject);
+			Click(rows[2], "Closed");
+			Click(rows[2], "Gift/Footer/Accept");
 			Assert.Contains(23, Owned(1, "inventory"));
 			Assert.Contains(23, User.GetBoughtItems());
 			Assert.Null(Message("m0002"));
 
 			rows = Rows<MessageEntry>(Inbox + "Table");
-			Click(rows[0].transform.Find("Closed").gameObject);
-			Click(rows[0].transform.Find("Gift/Footer/Reject").gameObject);
+			Click(rows[0], "Closed");
+			Click(rows[0], "Gift/Footer/Reject");
 			Assert.Contains(503, Owned(3, "inventory"));
 			Assert.DoesNotContain(503, Owned(1, "inventory"));
 			Assert.Equal(new[] { "m0004", "m0001" }, Rows<MessageEntry>(Inbox + "Table").Select(r => r.Message.messageId));
@@ -133,7 +126,7 @@ namespace Tests
 
 			List<MobileFriendEntry> friends = Rows<MobileFriendEntry>("Selector/Table");
 			Assert.Equal(new[] { "Dani" }, friends.Select(f => f.playerLabel.text));
-			Click(friends[0].gameObject);
+			Click(friends[0]);
 			Assert.True(friends[0].transform.Find("Selected").gameObject.activeSelf);
 			Do("click Selector/Accept");
 			Engine.Step();
@@ -174,7 +167,7 @@ namespace Tests
 			hud.Initialize(null, null);
 			hud.SetPlayer("Dani", 3, 0, false, new List<int> { 11, 21, 31, 41 }, Gender.MALE);
 			Engine.Step();
-			Click(profile.GetComponentsInChildren<UIButtonMessage>(true).First(b => b.functionName == "OnMakeGiftPressed").gameObject);
+			Click(profile.GetComponentsInChildren<UIButtonMessage>(true).First(b => b.functionName == "OnMakeGiftPressed"));
 
 			const string Menu = "GiftMenu(Clone)/GiftMenuHUD/";
 			Assert.Equal(new[] { "camiseta azul" }, Rows<ItemHUD>(Menu + "Clothes/Grid").Select(i => i.Name));
@@ -185,7 +178,7 @@ namespace Tests
 			List<ItemHUD> food = Rows<ItemHUD>(Menu + "Food/Grid");
 			Assert.Equal(new[] { "manzana", "zumo" }, food.Select(i => i.Name));
 
-			Click(food[1].gameObject);
+			Click(food[1]);
 			Assert.False(Shown("GiftMenu(Clone)"));
 			Assert.Equal("Dani", Label(Inbox + "GiftMessage/To"));
 			int count = server.State.List("messages").Count;
@@ -263,7 +256,7 @@ namespace Tests
 			SavePhotos(2, 8);
 			OpenPhone();
 			Do("click " + Phone + "General/Gallery");
-			Click(Rows<GalleryEntry>(Phone + "Gallery/Scroll/Grid")[0].gameObject);
+			Click(Rows<GalleryEntry>(Phone + "Gallery/Scroll/Grid")[0]);
 
 			UITexture image = GameObject.Find(Phone + "Gallery/Maximized/Image").GetComponent<UITexture>();
 			Assert.Equal(720, image.height);
@@ -309,7 +302,7 @@ namespace Tests
 			Assert.Equal("PhotoGallery_Photo 1 / 2", Label("photoInfo/Title"));
 
 			Do("click photoInfo/Delete");
-			Click(Object.FindObjectOfType<PopUp>().transform.Find("Yes").gameObject);
+			Click(Object.FindObjectOfType<PopUp>(), "Yes");
 			Assert.Equal("PhotoGallery_Photo 1 / 1", Label("photoInfo/Title"));
 			Assert.Equal("La plaza", GameObject.Find("photoInfo/Description").GetComponent<UIInput>().value);
 			Assert.Equal(new[] { "photo_00.png" }, Directory.GetFiles(Shots, "photo_*.png").Select(Path.GetFileName));

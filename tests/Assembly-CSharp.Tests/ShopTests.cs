@@ -30,7 +30,7 @@ namespace Tests
 
 		static void Until(Func<bool> condition)
 		{
-			Assert.True(Engine.RunUntil(condition, 30f));
+			EngineTest.Until(condition);
 			Do("wait 0.1");
 		}
 

@@ -64,7 +64,13 @@ public static class Program
 				if (words[0] == "click")
 				{
 					if (!ExecuteEvents.Execute(go, new PointerEventData(UnityEngine.EventSystems.EventSystem.current), ExecuteEvents.pointerClickHandler))
+					{
+						// NGUI's raycast finds only enabled colliders: a button whose collider is off takes no click
+						Collider collider = go.GetComponent<Collider>();
+						if (collider != null && !collider.enabled)
+							return "no click on " + path;
 						UICamera.Notify(go, "OnClick", null);
+					}
 				}
 				else if (go.GetComponent<UIInput>() != null)
 					go.GetComponent<UIInput>().value = text;

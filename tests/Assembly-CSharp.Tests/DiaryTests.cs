@@ -178,9 +178,10 @@ namespace Tests
 		{
 			OpenMission("000Mission000");
 			Do("click " + M + "Buttons/Reflection");
-			Assert.Equal("Aprendí a pedir un café.", GameObject.Find(M + "Reflection/Input").GetComponent<UIInput>().value);
+			Assert.Equal("Aprendí a pedir un café.", Label(M + "Reflection/Input/Label"));
 
 			Do("type " + M + "Reflection/Input Ya sé pedir un café con leche.");
+			Assert.Equal("Ya sé pedir un café con leche.", Label(M + "Reflection/Input/Label"));
 			Do("click " + M + "Reflection/Save");
 
 			Assert.Equal("Ya sé pedir un café con leche.", Progress(1)["reflection"]);

@@ -83,7 +83,9 @@ namespace Tests
 		[Fact]
 		public void RecoverChecksTheFieldThenReportsTheMailSent()
 		{
+			Do("type " + Menu + "LoginPanel/Name nadie@example.com");
 			Do("click " + Menu + "LoginPanel/Recover");
+			Assert.Equal("nadie@example.com", Label(Menu + "RecoverPanel/Email"));
 			Do("type " + Menu + "RecoverPanel/Email ");
 			Do("click " + Menu + "RecoverPanel/Recover");
 			Assert.Equal("Login_Alert_Name_Or_Email_Empty", Label(Menu + "AlertPanel/Label"));

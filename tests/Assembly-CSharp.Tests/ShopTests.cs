@@ -178,6 +178,8 @@ namespace Tests
 
 			Do("click " + Hud + "BillForMoney/Buy5000");
 			Assert.Equal("Vas a comprar 5000 monedas por 5 billetes.", PopUpText());
+			Do("click " + Hud + "PopUp/Background");
+			Assert.True(Shown(Hud + "PopUp/Yes"));
 			Do("click " + Hud + "PopUp/Yes");
 			Assert.Equal(7500, AnaInt("coins"));
 			Assert.Equal(7, AnaInt("notes"));
@@ -265,6 +267,9 @@ namespace Tests
 			Assert.True(GameObject.Find(Food + "CookedSelected").activeSelf);
 			Do("click " + Food + "Grid/Itemmariscada");
 			Assert.Equal("Buy_Not_Enough_Coins", PopUpText());
+			// a popup with no button closes when its background is clicked
+			Do("click " + Hud + "PopUp/Background");
+			Assert.False(Shown(Hud + "PopUp"));
 			Do("click " + Food + "Grid/Itempaella");
 			Assert.Equal(2300, AnaInt("coins"));
 			Assert.Equal(new[] { 501, 506, 503, 505 }, AnaList("inventory").Where(i => i > 500));

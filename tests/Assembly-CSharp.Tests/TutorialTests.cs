@@ -35,8 +35,13 @@ namespace Tests
 				Do("click House/Panel/MissionSpeechBubble(Clone)/Next");
 				Until(() => Shown("TutorialActionBlockInput"));
 				Assert.Equal("Estas son tus monedas", Label("House/Panel/CoinsCount/Pointer/Label"));
+				// the HUD's other buttons take no click until UnblockInput, which follows the pointed one
+				Do("click House/Panel/CoinsCount/Bar/AddNotes");
+				Assert.False(Shown("House/Panel/DollarForBills"));
 				Do("click House/Panel/CoinsCount/Bar/AddCoins");
 				Assert.True(Shown("House/Panel/BillForMoney"));
+				Do("click House/Panel/CoinsCount/Bar/AddNotes");
+				Assert.True(Shown("House/Panel/DollarForBills"));
 
 				// the word on the bed: a click on it unlocks "cama" and opens the glossary
 				Until(() => Shown("House/Panel/WordInWorld(Clone)"));

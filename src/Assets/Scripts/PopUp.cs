@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// The popup made by Utils.showPopUp: its buttons send onYes(token) / onNo(token) to the listener, then it closes.
+// The popup made by Utils.showPopUp: its buttons send onYes(token) / onNo(token) to the listener, then it closes;
+// one shown with no button closes, as its close button does, when its background is clicked.
 public class PopUp : MonoBehaviour
 {
 	public UILabel titleLabel;
@@ -48,6 +49,11 @@ public class PopUp : MonoBehaviour
 	public void OnNo()
 	{
 		Answer("onNo");
+	}
+
+	public void OnBackground()
+	{
+		if (!yesButton.activeSelf && !noButton.activeSelf && !closeButton.activeSelf) OnNo();
 	}
 
 	private void Answer(string message)

@@ -237,9 +237,11 @@ public class UIInput : MonoBehaviour
 	void Init()
 	{
 		if (mInit) return;
-		mInit = true;
 		if (label == null) label = GetComponentInChildren<UILabel>();
-		if (label != null) mDefaultText = label.text;
+		// not found while hidden: looked for again, at the latest when Start shows the value
+		if (label == null) return;
+		mInit = true;
+		mDefaultText = label.text;
 	}
 
 	protected virtual void Start() { Init(); if (!string.IsNullOrEmpty(mValue)) UpdateLabel(); }

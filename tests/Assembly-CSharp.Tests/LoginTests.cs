@@ -147,26 +147,29 @@ namespace Tests
 		}
 
 		[Fact]
-		public void StartUploadsARecordingWithItsParamsAndRemovesOneWithout()
+		public void StartUploadsEachRecordingWithItsParamsAndRemovesOneWithout()
 		{
 			Engine.Reset();
 			string dir = Path.Combine(Application.persistentDataPath, "practicedAudios");
 			Directory.CreateDirectory(dir);
-			SavWav.Save(Path.Combine(dir, "201_5_1_100.wav"), new float[8], 16000);
-			File.WriteAllText(Path.Combine(dir, "201_5_1_100.txt"), "{\"activity_id\":201,\"group_id\":5,\"audio_length\":3}");
+			foreach (int group in new[] { 5, 6 }) {
+				SavWav.Save(Path.Combine(dir, "201_" + group + "_1_100.wav"), new float[8], 16000);
+				File.WriteAllText(Path.Combine(dir, "201_" + group + "_1_100.txt"), "{\"activity_id\":201,\"group_id\":" + group + ",\"audio_length\":3}");
+			}
 			SavWav.Save(Path.Combine(dir, "orphan.wav"), new float[8], 16000);
 			int reported = server.State.List("voice_audios").Count;
 
 			Application.LoadLevel("Login");
 			Engine.Step();
-			Engine.RunUntil(() => server.State.List("voice_audios").Count > reported, 30f);
+			Engine.RunUntil(() => server.State.List("voice_audios").Count > reported + 1, 30f);
 
 			Assert.False(File.Exists(Path.Combine(dir, "orphan.wav")));
-			Assert.False(File.Exists(Path.Combine(dir, "201_5_1_100.wav")));
-			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "S3", "practiced-audios", "201_5_1_100.wav")));
-			Dictionary<string, object> audio = (Dictionary<string, object>)server.State.List("voice_audios").Last();
-			Assert.Equal(201L, audio["activity_id"]);
-			Assert.Equal("https://s3.amazonaws.com/practiced-audios/201_5_1_100.wav", audio["audio_url"]);
+			Assert.Empty(Directory.GetFiles(dir, "201_*"));
+			Assert.Equal(2, Directory.GetFiles(Path.Combine(Application.persistentDataPath, "S3", "practiced-audios"), "201_*.wav").Length);
+			List<Dictionary<string, object>> audios = server.State.List("voice_audios").Skip(reported).Cast<Dictionary<string, object>>().ToList();
+			Assert.Equal(new object[] { 5L, 6L }, audios.Select(a => a["group_id"]).OrderBy(g => g));
+			Assert.All(audios, a => Assert.Equal(201L, a["activity_id"]));
+			Assert.Equal("https://s3.amazonaws.com/practiced-audios/201_5_1_100.wav", audios.Single(a => (long)a["group_id"] == 5)["audio_url"]);
 		}
 	}
 }

@@ -137,6 +137,8 @@ namespace Tests
 			Do("wait 1");
 			Dictionary<string, object> audio = (Dictionary<string, object>)server.State.List("voice_audios").Last();
 			Assert.Equal(new object[] { 1L, 201L, 1L }, new[] { audio["user_id"], audio["activity_id"], audio["group_id"] });
+			Dictionary<string, object> post = (Dictionary<string, object>)Assert.Single(server.State.List("voice_posts"));
+			Assert.Equal(new object[] { 1L, 201L, 1L }, new[] { post["user_id"], post["activity_id"], post["group_id"] });
 			Assert.Equal(tincans + 3, server.State.List("tincans").Count);
 			string wav = Assert.Single(Directory.GetFiles(Path.Combine(dataPath, "S3"), "201_1_1_*.wav", SearchOption.AllDirectories));
 			Assert.EndsWith(Path.GetFileName(wav), (string)audio["audio_url"]);

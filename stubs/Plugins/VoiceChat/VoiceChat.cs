@@ -1,5 +1,6 @@
 // Stand-in for the VoiceChat asset (recorder, player, settings, packets): no microphone here, so the recorder produces no samples; saving writes the WAV and its params file and hands them to the uploader.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -106,7 +107,8 @@ public class VoiceChatRecorder : MonoBehaviour
 	}
 
 	// Saves what was recorded since StartSavingAudio as practicedAudios/<activity>_<group>_<user>_<time>.wav with its
-	// params .txt (what AmazonS3Manager reads), hands both to the scene's PostObject(key, wav, txt), then raises TaskCompleted.
+	// params .txt (what AmazonS3Manager reads), hands both to the scene's PostObject(key, wav, txt), and raises TaskCompleted
+	// on a later frame, once the upload is done: the uploader has taken the files and no request is in flight.
 	public void StopRecordingAndUpload(int activityId, int groupId, int userId)
 	{
 		StopRecording();
@@ -118,19 +120,25 @@ public class VoiceChatRecorder : MonoBehaviour
 		string paramsPath = Path.Combine(dir, name + ".txt");
 		SavWav.Save(wavPath, savedSamples.ToArray(), frequency);
 		File.WriteAllText(paramsPath, "{\"activity_id\":" + activityId + ",\"group_id\":" + groupId + ",\"user_id\":" + userId + ",\"audio_length\":" + (savedSamples.Count / frequency) + "}");
-		Upload(name + ".wav", wavPath, paramsPath);
+		StartCoroutine(Completed(Upload(name + ".wav", wavPath, paramsPath), wavPath));
+	}
+
+	IEnumerator Completed(bool handed, string wavPath)
+	{
+		do yield return null; while ((handed && File.Exists(wavPath)) || Engine.Busy > 0);
 		if (TaskCompleted != null) TaskCompleted(this, EventArgs.Empty);
 	}
 
 	// The uploader is game code (AmazonS3Manager.PostObject): reached by name like SendMessage, with three arguments.
 	// With none in the scene the files stay, and the uploader sends them when it starts.
-	static void Upload(string key, string wavPath, string paramsPath)
+	static bool Upload(string key, string wavPath, string paramsPath)
 	{
 		foreach (MonoBehaviour mb in FindObjectsOfType<MonoBehaviour>()) {
 			MethodInfo m = mb.GetType().GetMethod("PostObject", new[] { typeof(string), typeof(string), typeof(string) });
 			if (m == null) continue;
 			m.Invoke(mb, new object[] { key, wavPath, paramsPath });
-			return;
+			return true;
 		}
+		return false;
 	}
 }

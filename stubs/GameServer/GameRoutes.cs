@@ -60,6 +60,7 @@ public static class GameRoutes
 			Obj house = r.S.House(J.S(r.B("name")));
 			if (house == null) throw new ApiError(404, "No such house: " + J.S(r.B("name")));
 			foreach (string k in Layers) house[k] = Rows(r.B(k));
+			house["width"] = (long)r.BInt("width"); house["height"] = (long)r.BInt("height");
 			return house;
 		});
 

@@ -97,6 +97,37 @@ namespace Tests
 			Assert.Equal(0f, Find("Canvas/MissionEditor").transform.localPosition.y);
 		}
 
+		// A mission's value as the runner reads it: numbers and strings by their text, an empty value as none (the editor leaves empty optional values out).
+		static string Plain(object v)
+		{
+			if (v is Obj o) return "{" + string.Join(",", o.Where(kv => !"".Equals(kv.Value)).OrderBy(kv => kv.Key).Select(kv => kv.Key + ":" + Plain(kv.Value))) + "}";
+			if (!(v is IList l)) return System.Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
+			List<string> items = l.Cast<object>().Select(Plain).ToList();
+			while (items.Count > 0 && items[items.Count - 1] == "") items.RemoveAt(items.Count - 1);
+			return "[" + string.Join(",", items) + "]";
+		}
+
+		[Fact]
+		public void EverySeededMissionLoadsAndIsSavedUnderANewIdAsItWasLoaded()
+		{
+			// mission 2's walk teleports the player
+			IList walk = (IList)((IList)server.State.Mission(2)["actions"]).Cast<Obj>().Single(a => System.Convert.ToInt32(a["type"]) == 23)["data"];
+			walk[3] = true;
+			LogIn("ana@example.com", "ana123", "MissionEditor");
+			int copy = 800;
+			foreach (string id in server.State.Map("missions").Keys.ToList())
+			{
+				Type(Ed + "Mission", id);
+				Press(Ed + "Load");
+				Type(Ed + "Mission", (++copy).ToString());
+				Press(Ed + "Save");
+				Obj loaded = server.State.Mission(int.Parse(id)), saved = server.State.Mission(copy);
+				Assert.Equal(((IList)loaded["actions"]).Count, Actions.childCount - 1);
+				// as the editor got it: the server answers with its media address
+				foreach (string k in saved.Keys.Where(k => k != "theory")) Assert.Equal(Plain(loaded[k]).Replace("http://media.example/", server.GameUrl + "media/"), Plain(saved[k]));
+			}
+		}
+
 		const string Se = "SceneEditor/Canvas/";
 
 		// The mouse over an iso cell of the map, then a click with the button (0 left, 1 right).
@@ -177,15 +208,20 @@ namespace Tests
 			Type(Se + "ResizePopUp/Width", "10");
 			Press(Se + "ResizePopUp/Ok");
 			Assert.Equal(new[] { 10, 8, 4, 5 }, new[] { Constants.isoCellsX, Constants.isoCellsY, bed.isoCellX, bed.isoCellY });
+			int floor = Find("SceneRoot/Floor").transform.childCount;
+			Press(Se + "Save");
+			Press(Se + "SavePopUp/Ok");
+			Press(Se + "OverwritePopUp/Ok");
 
-			// a new editor, and the saved map loaded back by its name
+			// a new editor, and the saved map loaded back by its name, at its new size
 			Press(Se + "New");
 			Assert.Null(GameObject.Find("SceneRoot"));
 			Press(Se + "Load");
 			Type(Se + "LoadPopUp/Name", "editortest");
 			Press(Se + "LoadPopUp/Ok");
 			bed = Find("SceneRoot/Furniture/Furniture_Cama_5").GetComponent<SpriteInfo>();
-			Assert.Equal(new[] { 2, 3, 1 }, new[] { bed.isoCellX, bed.isoCellY, bed.CurrentOrientation });
+			Assert.Equal(new[] { 10, 8, 4, 5, 1 }, new[] { Constants.isoCellsX, Constants.isoCellsY, bed.isoCellX, bed.isoCellY, bed.CurrentOrientation });
+			Assert.Equal(floor, Find("SceneRoot/Floor").transform.childCount);
 			Assert.NotNull(GameObject.Find(Se + "Toggles"));
 		}
 

@@ -27,6 +27,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 	private string[] dataArgumentsDescription;
 
 	private string panelPosition;
+	private IList icons;
 
 	private bool isStart;
 	private int actionNumberTemp = -1;
@@ -234,6 +235,9 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 			if (transform.GetChild(2).GetComponentInChildren<InputField>().text != String.Empty) {
 				data.Add("panelPosition", transform.GetChild(2).GetComponentInChildren<InputField>().text);
 			}
+			if (icons != null) {
+				data.Add("icons", icons);
+			}
 			for (int i = 0; i < transform.childCount / count; i++) {
 				IDictionary coords = new Dictionary<string, System.Object>();
 				coords.Add(dataArgumentsName[0], transform.GetChild(i * count + 3).GetComponentInChildren<InputField>().text);
@@ -408,6 +412,10 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 
 	public void SetPanelPositionData(string position){
 		panelPosition = position;
+	}
+
+	public void SetIconsData(IList icons){
+		this.icons = icons;
 	}
 
 	#region IBeginDragHandler implementation

@@ -771,7 +771,7 @@ public class Server : Singleton<Server> {
 		Instance.StartCoroutine(Instance.doRequest("put", gameServerURL+route, data, Server.exchangeNotesSuccess, Server.exchangeNotesFailed));
 	}
 
-	public static void PutHouse(string name, IList floor, IList wallBack, IList wallFront, IList furniture) {
+	public static void PutHouse(string name, IList floor, IList wallBack, IList wallFront, IList furniture, int width, int height) {
 		if(!Instance.loading) {
 			IDictionary data = new Dictionary<string,object>();
 			data.Add("name", name);
@@ -779,6 +779,8 @@ public class Server : Singleton<Server> {
 			data.Add("wall_back", wallBack);
 			data.Add("wall_front", wallFront);
 			data.Add("furniture", furniture);
+			data.Add("width", width);
+			data.Add("height", height);
 			string route = "houses";
 			Instance.StartCoroutine(Instance.doRequest("put", gameServerURL+route, data, Server.putHouseSuccess, Server.putHouseFailed));
 		}

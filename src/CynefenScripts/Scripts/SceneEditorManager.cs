@@ -161,7 +161,7 @@ public class SceneEditorManager : MonoBehaviour
 
 	public void OverwriteSceneData()
 	{
-		Server.PutHouse(sceneNameSave, floorTileListSave, wallbackTileListSave, wallfrontTileListSave, furnitureTileListSave);
+		Server.PutHouse(sceneNameSave, floorTileListSave, wallbackTileListSave, wallfrontTileListSave, furnitureTileListSave, Constants.isoCellsX, Constants.isoCellsY);
 	}
 
 	private void OnDisable()

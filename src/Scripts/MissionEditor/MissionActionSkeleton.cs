@@ -67,7 +67,7 @@ public static class MissionActionSkeleton
         listTypes.Add(new object[] { typeof(int) });
         listTypes.Add(new object[] { typeof(string), typeof(string), typeof(IList) });
         listTypes.Add(new object[] { typeof(string) });
-        listTypes.Add(new object[] { typeof(string), typeof(string), typeof(string), typeof(string), typeof(bool)});
+        listTypes.Add(new object[] { typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(bool)});
         listTypes.Add(new object[] { typeof(bool), typeof(string) });
         listTypes.Add(new object[] { typeof(string), typeof(string), typeof(string), typeof(string), typeof(bool) });
         listTypes.Add(new object[] { typeof(string), typeof(string) });
@@ -80,17 +80,17 @@ public static class MissionActionSkeleton
         listTypes.Add(new object[] { typeof(int), typeof(int), typeof(int) });
         listTypes.Add(new object[] { typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(bool) });
         listTypes.Add(new object[] { typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(bool) });
-        listTypes.Add(new object[] { typeof(string), typeof(int), typeof(int), typeof(int) });
+        listTypes.Add(new object[] { typeof(string), typeof(int), typeof(int), typeof(int), typeof(bool) });
         listTypes.Add(new object[] { typeof(string), typeof(string), typeof(string), typeof(bool), typeof(string) });
         listTypes.Add(new object[] { typeof(string), typeof(string), typeof(bool) });
         listTypes.Add(new object[] { typeof(string), typeof(string) });
         listTypes.Add(new object[] { typeof(string), typeof(int), typeof(bool) });
         listTypes.Add(new object[] { typeof(string), typeof(string), typeof(string), typeof(float), typeof(float) });
         listTypes.Add(new object[] { typeof(string) });
-        listTypes.Add(new object[] { typeof(string), typeof(bool), typeof(int), typeof(string) });
+        listTypes.Add(new object[] { typeof(string), typeof(bool), typeof(int), typeof(string), typeof(bool) });
         listTypes.Add(new object[] { });
-        listTypes.Add(new object[] { typeof(string), typeof(bool) });
-        listTypes.Add(new object[] { typeof(string), typeof(bool) });
+        listTypes.Add(new object[] { typeof(string), typeof(bool), typeof(bool) });
+        listTypes.Add(new object[] { typeof(string), typeof(bool), typeof(bool) });
     }
 
     public static object[] GetDataTypes(int actionNumber)
@@ -125,7 +125,7 @@ public static class MissionActionSkeleton
         //DESTROY_INTERACTIVE_OBJECTS
 		listDataNames.Add (new string[]{"name"});
         //EXERCISE_SORTING
-		listDataNames.Add (new string[]{"title", "options", "audio", "instructions", "showInstructions"});
+		listDataNames.Add (new string[]{"title", "options", "options", "audio", "instructions", "showInstructions"});
         //CURTAIN
 		listDataNames.Add (new string[]{"state", "sprite"});
         //EXERCISE_SORTING_LETTERS
@@ -151,7 +151,7 @@ public static class MissionActionSkeleton
         //EXERCISE_SORTING_WORDS
 		listDataNames.Add (new string[]{"title", "options", "options", "options", "options", "audio", "instructions", "showInstructions"});
         //WALK
-        listDataNames.Add (new string[]{"walker", "x", "y", "orientation"});
+        listDataNames.Add (new string[]{"walker", "x", "y", "orientation", "teleport"});
         //SPEECH_BUBBLE_SCROLL
 		listDataNames.Add (new string[]{"speaker", "message", "button", "permanent", "audio*"});
         //SET_ANIMATION
@@ -165,13 +165,13 @@ public static class MissionActionSkeleton
         //SHOW_MAP
 		listDataNames.Add (new string[]{"buttonname"});
         //INTERACTION_GAME
-		listDataNames.Add (new string[]{"speaker", "visible", "GameID", "Game Info Path"});
+		listDataNames.Add (new string[]{"speaker", "visible", "GameID", "Game Info Path", "continue"});
         //BEGIN_TUTORIAL
         listDataNames.Add(new string[]{});
         //INTERACTION_FOODSHOP
-        listDataNames.Add(new string[] { "speaker", "visible" });
+        listDataNames.Add(new string[] { "speaker", "visible", "continue" });
         //INTERACTION_TOURISM
-        listDataNames.Add(new string[] { "speaker", "visible" });
+        listDataNames.Add(new string[] { "speaker", "visible", "continue" });
     }
 
     public static string[] GetDataNames(int actionNumber)
@@ -209,7 +209,7 @@ public static class MissionActionSkeleton
         //DESTROY_INTERACTIVE_OBJECTS
 		listDescription.Add (new string[]{"GO"});
         //EXERCISE_SORTING
-		listDescription.Add (new string[]{string.Empty, string.Empty, string.Empty, string.Empty, string.Empty});
+		listDescription.Add (new string[]{string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty});
         //CURTAIN
 		listDescription.Add (new string[]{string.Empty, string.Empty});
         //EXERCISE_SORTING_LETTERS
@@ -235,7 +235,7 @@ public static class MissionActionSkeleton
 		//EXERCISE_SORTING_WORDS
 		listDescription.Add(new string[] { string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty });
         //WALK
-		listDescription.Add (new string[]{"GO", "int", "int", "default -1"});
+		listDescription.Add (new string[]{"GO", "int", "int", "default -1", string.Empty});
         //SPEECH_BUBBLE_SCROLL
 		listDescription.Add (new string[]{"GO", string.Empty, string.Empty, string.Empty,"optional"});
         //SET_ANIMATION
@@ -249,13 +249,13 @@ public static class MissionActionSkeleton
         //SHOW_MAP
 		listDescription.Add (new string[]{"buttonname"});
         //INTERACTION_GAME
-		listDescription.Add (new string[]{"GO", string.Empty, string.Empty, string.Empty});
+		listDescription.Add (new string[]{"GO", string.Empty, string.Empty, string.Empty, string.Empty});
         //BEGIN_TUTORIAL
 		listDescription.Add(new string[]{});
         //INTERACTION_FOODSHOP
-        listDescription.Add(new string[] { "GO", string.Empty });
+        listDescription.Add(new string[] { "GO", string.Empty, string.Empty });
         //INTERACTION_TOURISM
-        listDescription.Add(new string[] { "GO", string.Empty });
+        listDescription.Add(new string[] { "GO", string.Empty, string.Empty });
     }
 
     public static string[] GetDataDescriptions(int actionNumber)

@@ -137,6 +137,7 @@ public class MissionEditor : MonoBehaviour {
 			if (actionData ["panelPosition"] != null) {
 				me.SetPanelPositionData ((string)actionData ["panelPosition"]);
 			}
+			me.SetIconsData ((IList)actionData ["icons"]);
 			me.SetActionInfo(Convert.ToInt32(actionData["type"]), (IList)actionData["data"]);
 		}
 

@@ -149,6 +149,18 @@ namespace Tests
 			Assert.False(listen.GetComponent<BoxCollider>().enabled);
 			Engine.Run(1.5f);
 			Assert.True(listen.GetComponent<BoxCollider>().enabled);
+
+			// the Mission tab's Listen plays the word selected there, one after another
+			Do("click " + Hud + "Tabs/Mission");
+			foreach (string[] w in new[] { new[] { "003Word0003", "leche" }, new[] { "002Word0002", "camarero" } })
+			{
+				string word = w[1];
+				Do("click " + Hud + "Mission/Words/" + w[0]);
+				Do("click " + Hud + "Mission/Listen");
+				Engine.RunUntil(() => voice.clip.name == word, 30f);
+				Assert.Equal(word, voice.clip.name);
+				Engine.Run(1.5f);
+			}
 		}
 
 		[Fact]

@@ -44,6 +44,7 @@ namespace Tests
 				ClickWorld(GameObject.Find("SceneRoot/Furniture/Furniture_Cama_5"));
 				Until(() => Shown(Popup + "Message"));
 				Assert.False(Singleton<DictionaryManager>.Instance.GetWord("cama").locked);
+				Assert.True(Singleton<DictionaryManager>.Instance.GetWord("camarero").locked);
 				Assert.Contains("cama", (IEnumerable<object>)((Obj)server.State.Map("words")["4"])["unlocked"]);
 				Assert.True(Shown("House/Panel/Dictionary"));
 				Until(() => Checkpoint() == 9);

@@ -211,10 +211,11 @@ public class DictionaryHUDTabMission : DictionaryHUDTab
         }
     }
 
-    public void OnListenPressed()
+    public void OnListenPressed(GameObject AudioButton)
     {
         if (selectedWord >= 0 && selectedWord < wordList.Count && !wordList[selectedWord].Word.locked)
         {
+            PlayWordAudio(wordList[selectedWord].Word, AudioButton);
         }
     }
 }

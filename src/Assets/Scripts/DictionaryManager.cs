@@ -205,7 +205,7 @@ public class DictionaryManager : Singleton<DictionaryManager>
 
     public DictionaryWord GetWord(string word)
     {
-        return dictionaryWordList.Find(x => x.word.Contains(word));
+        return dictionaryWordList.Find(x => x.word == word);
     }
 }
 

@@ -24,8 +24,6 @@ public class DictionaryHUDTabCategory : DictionaryHUDTab
 
     public      UIScrollBar                         scrollBar;
     
-    private     AudioClip                           audioClip;
-    
     public void OnEnable()
     {
         categorySection.SetActive(true);
@@ -246,44 +244,8 @@ public class DictionaryHUDTabCategory : DictionaryHUDTab
     {
         if (selectedWord >= 0 && selectedWord < wordList.Count && wordList[selectedWord].Word.locked == false)
         {
-            StartCoroutine(ShowAudioButton(AudioButton, false));
-
-            FileCacher.LoadFromCacheOrDownload(wordList[selectedWord].Word.audio, 1, FileCacher.CachingType.AUDIO, null, delegate(WWW www, string filepath) {
-                
-                if(www == null || www.audioClip == null || www.audioClip.length <= 0)
-                {
-                    StartCoroutine(ShowAudioButton(AudioButton, true));
-                    Debug.Log("No hay audio");
-                }
-                else
-                {
-                    audioClip = www.GetAudioClip(false, true);
-                    AudioManager.Instance.PlayVoice(audioClip);
-                    StartCoroutine(ShowAudioButton(AudioButton, true, audioClip.length));
-                    Debug.Log("Si hay audio");
-                }
-            });
+            PlayWordAudio(wordList[selectedWord].Word, AudioButton);
         }
-    }
-    
-    private System.Collections.IEnumerator ShowAudioButton(GameObject AudioButton, bool state, float pause = 0)
-    {
-        yield return new WaitForSeconds(pause);
-
-        TweenColor tc = AudioButton.GetComponent<TweenColor>();
-        if (tc != null)
-        {
-            tc.enabled = state;
-        }
-
-        UIButtonColor uibc = AudioButton.GetComponent<UIButtonColor>();
-        if (uibc != null)
-        {
-            uibc.enabled = state;
-        }
-
-        AudioButton.GetComponent<BoxCollider>().enabled = state;
-        AudioButton.GetComponent<UISprite>().color = (state == true ? (Color32)Color.white : new Color32(100,100,100,255));
     }
     
     private void OnBackPressed()

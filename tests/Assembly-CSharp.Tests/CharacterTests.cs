@@ -99,37 +99,40 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AvatarShopListsClothesBuysOneAndPutsOnWhatIsOwned()
+		public void AvatarShopListsClothesBuysAndPutsOnWhatIsOwned()
 		{
 			GameObject ana = GoHome("ana@example.com", "ana123");
 			int coins = User.GetWallet()[0];
 			Do("click House/Panel/BottomHUD/Btn_Clothes");
 
 			Assert.Null(GameObject.Find("House/Panel/BottomHUD/Btn_Clothes"));
-			Assert.Equal("camiseta gamer", Label(Shop + "23/NameLabel"));
-			Assert.Equal("500", Label(Shop + "23/PriceLabel"));
-			Assert.NotNull(GameObject.Find(Shop + "22/BoughtIcon"));
-			Assert.Null(GameObject.Find(Shop + "23/BoughtIcon"));
+			Assert.Equal("gafas", Label(Shop + "601/NameLabel"));
+			Assert.Equal("300", Label(Shop + "601/PriceLabel"));
 
 			Do("click " + Shop + "24");
 			Do("click " + Shop + "24/BuyButton");
 			Assert.Equal("No tienes suficiente dinero!", Label("House/Panel/PopUp/Message"));
 			Assert.Equal(coins, User.GetWallet()[0]);
 
-			Do("click " + Shop + "23");
-			Do("click " + Shop + "23/BuyButton");
-			Assert.Equal(coins - 500, User.GetWallet()[0]);
-			Assert.Equal((long)(coins - 500), Player(1)["coins"]);
-			Assert.Contains(23L, (List<object>)Player(1)["inventory"]);
-			Assert.NotNull(GameObject.Find(Shop + "23/BoughtIcon"));
+			// items 601 and 602 sell the sets 51 (glasses) and 61 (cap): once bought, a click wears them, with no Buy again
+			foreach (string item in new[] { "601", "602" })
+			{
+				Do("click " + Shop + item);
+				Do("click " + Shop + item + "/BuyButton");
+				Do("click " + Shop + item);
+				Assert.Null(GameObject.Find(Shop + item + "/BuyButton"));
+			}
+			Assert.Equal(coins - 550, User.GetWallet()[0]);
+			Assert.Equal((long)(coins - 550), Player(1)["coins"]);
+			Assert.Contains(601L, (List<object>)Player(1)["inventory"]);
+			Assert.Contains(602L, (List<object>)Player(1)["inventory"]);
+			Assert.True(Shown(ana, "glasses/glasses") && Shown(ana, "hat/cap") && Shown(ana, "hairF/hair_long"));
 
-			Do("click " + Shop + "23");
-			Assert.True(Shown(ana, "torso/CONF_Torso/shirt_gamer"));
+			Do("click " + Shop + "21");
+			Assert.True(Shown(ana, "torso/CONF_Torso/shirt_blue"));
 			Assert.False(Shown(ana, "torso/CONF_Torso/dress_red"));
-			Assert.True(Shown(ana, "hairF/hair_long"));
 			List<object> worn = (List<object>)Player(1)["appareance_sets"];
-			Assert.Contains(23L, worn);
-			Assert.DoesNotContain(22L, worn);
+			Assert.Equal(new object[] { 12L, 32L, 41L, 51L, 61L, 21L }, worn);
 
 			Do("click House/Panel/AvatarShop/Window/Close");
 			Assert.Null(GameObject.Find("House/Panel/AvatarShop/Window"));

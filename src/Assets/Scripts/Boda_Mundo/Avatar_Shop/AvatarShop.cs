@@ -33,7 +33,7 @@ public class AvatarShop : MonoBehaviour
 		if (player == null) return;
 		CharacterAppareance appareance = player.GetComponentInChildren<CharacterAppareance>();
 		List<int> worn = appareance.ClearSubcategoryAppaerance(entry.subcategory, clearerAppareance);
-		if (entry.Id >= 0) worn.Add(entry.Id);
+		if (entry.AppareanceID >= 0) worn.Add(entry.AppareanceID);
 		User.SetAppareanceSet(worn);
 		appareance.SetPlayerAppareance();
 		Server.PutUserAppaerance(worn);
@@ -131,7 +131,7 @@ public class AvatarShop : MonoBehaviour
 			go.transform.parent = itemsGrid.transform;
 			go.transform.localScale = Vector3.one;
 			go.GetComponent<AvatarShopEntry>().Init(id, (string)item["name"], Convert.ToInt32(item["price"]), Convert.ToInt32(item["asset_id"]),
-				boughtItems.Contains(id), true, (string)item["category"], (string)item["subcategory"], (IList)item["properties"], this);
+				boughtItems.Contains(id), (bool)item["consumable"], (string)item["category"], (string)item["subcategory"], (IList)item["properties"], this);
 		}
 		itemsGrid.Reposition();
 		itemsGrid.GetComponent<PageScrollView>().RefreshMe();

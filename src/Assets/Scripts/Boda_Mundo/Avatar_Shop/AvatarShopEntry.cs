@@ -57,10 +57,11 @@ public class AvatarShopEntry : MonoBehaviour
         this.id = id;
         this.parentShop = parentShop;
         this.consumable = consumable;
+        this.appareanceID = appareanceID;
 
         this.SetName(itemName);
         this.SetPrice(price);
-        this.SetThumb(id);
+        this.SetThumb(appareanceID);
         this.SetBought(isBought);
         this.SetBackground();
 
@@ -193,11 +194,11 @@ public class AvatarShopEntry : MonoBehaviour
     {
         GameObject buyButton = transform.Find("BuyButton").gameObject;
         NGUITools.SetActive(buyButton, false);
+        this.isBought = isBought;
         if (consumable) 
         {
             GameObject boughtIcon = transform.Find("BoughtIcon").gameObject;
             NGUITools.SetActive(boughtIcon, isBought);
-            this.isBought = isBought;
             if (isBought)
             {
                 UISprite priceBadge = transform.Find("PriceBadge").GetComponent<UISprite>();

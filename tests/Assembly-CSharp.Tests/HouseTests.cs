@@ -249,7 +249,7 @@ namespace Tests
 		{
 			GameObject player = GoHome("ana@example.com", "ana123");
 			Tap(new[] { 4, 1 });
-			Engine.RunUntil(() => player.GetComponent<SkeletonAnimation>().AnimationName == "Dance_02", 10f);
+			Until(() => player.GetComponent<SkeletonAnimation>().AnimationName == "Dance_02", 10f);
 			Assert.Equal(new[] { 4, 2 }, Cell(player));
 		}
 

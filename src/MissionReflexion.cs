@@ -45,6 +45,7 @@ public class MissionReflexion : MonoBehaviour
                     this.currentExerciseIndex = i;
                 }
         }
+        if (solvedExercises == totalExercises) this.currentReflexionData = (IDictionary)md.reflexionData[this.currentExerciseIndex = 0];
         this.progressionLabel.text = "[6b6956]"+ solvedExercises +"[-][b4ac6e]/"+ totalExercises +"[-]";
         if (solvedExercises >= this.totalExercises) {
             this.progressionStar.spriteName = progressionStar.spriteName.Replace("_off", "_on");

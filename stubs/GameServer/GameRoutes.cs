@@ -16,12 +16,11 @@ public static class GameRoutes
 			return new Obj(r.S.PlayerFor(id)) { ["access_token"] = r.S.IssueGameToken(id) };
 		});
 		h.On("GET", "register", r => {
-			Obj a = r.S.NewAccount(r.Q("email"), r.Q("passwd"), "", "", "", "");
+			Obj a = r.S.NewAccount(r.Q("email"), r.Q("passwd"));
 			return new Obj { ["id"] = a["id"], ["email"] = a["email"] };
 		});
 
 		// Homes and house maps
-		h.On("GET", "homes/{id:int}", r => { r.Player(); return HomeView(r, r.Id()); });
 		h.On("PUT", "homes/furniture/{id:int}", r => {
 			int me = r.Self(r.Id());
 			Home(r, me)["furniture"] = Rows(r.B("furniture"));
@@ -36,12 +35,12 @@ public static class GameRoutes
 			home["furniture"] = new Arr();
 			return HomeView(r, me);
 		});
+		// A map is the same for everyone, so scenes started before a login (MiniGame, MyHomeTest) get it too; the player's furniture lies over their own home.
 		h.On("GET", "houses/{name}", r => {
-			int me = r.Player();
 			Obj house = r.S.House(r.Route("name"));
 			if (house == null) throw new ApiError(404, "No such house: " + r.Route("name"));
 			var view = new Obj(house);
-			Obj home = r.S.Home(me);
+			Obj home = r.S.Home(r.Caller());
 			if (home != null && J.S(home["house_name"]) == r.Route("name")) view["furniture"] = home["furniture"];
 			return view;
 		});
@@ -79,7 +78,6 @@ public static class GameRoutes
 			return new Arr { new Obj { ["user_id"] = (long)id, ["location"] = p["location"], ["age"] = p["age"], ["center"] = p["center"], ["votes"] = p["votes"],
 				["friends"] = (long)ListOf(p, "friends").Count, ["stars"] = (long)stars, ["experience"] = p["experience"] } };
 		});
-		h.On("GET", "friends/{id:int}", r => { r.Player(); return J.Ints(PlayerOr404(r, r.Id())["friends"]).Select(i => Summary(r, i)).ToList(); });
 		h.On("POST", "friends/addfriend/{id:int}", r => Link(r, "friends", "friend_id", true));
 		h.On("PUT", "friends/deletefriend/{id:int}", r => Link(r, "friends", "friend_id", false));
 		h.On("PUT", "users/blockuser/{id:int}", r => Link(r, "blocked_users", "blocked_id", true));
@@ -135,11 +133,6 @@ public static class GameRoutes
 		// Catalogues
 		h.On("GET", "rewards/{level:int}", r => { r.Player(); return r.S.Map("rewards").GetValueOrDefault(r.Route("level")) ?? r.S.Map("rewards")["default"]; });
 		h.On("GET", "tutorial", r => { r.Player(); return r.S.Data["tutorial"]; });
-		h.On("GET", "works", r => { r.Player(); return r.S.List("works"); });
-		h.On("GET", "works/{id:int}", r => {
-			r.Player();
-			return r.S.List("works").Cast<Obj>().FirstOrDefault(w => J.Int(w["id"]) == r.Id()) ?? throw new ApiError(404, "No such work");
-		});
 
 		// Missions: data (with the player's stars and the scene's tile map), editor saves, progress
 		h.On("GET", "missions/{id:int}", r => {
@@ -163,9 +156,7 @@ public static class GameRoutes
 		h.On("PUT", "missions", r => SaveMission(r, true));
 		h.On("GET", "missionsprogress/{id:int}", r => {
 			int me = r.Self(r.Id()), course = r.QInt("course_id");
-			int only = r.Q("mission_id") == "" ? int.MinValue : r.QInt("mission_id");
-			return r.S.ActivitiesOf(course, 1).Where(a => only == int.MinValue || J.Int(a["mission_id"]) == only)
-				.Select(a => ProgressView(r.S, me, course, J.Int(a["mission_id"]), a["id"])).Where(v => v != null).ToList();
+			return r.S.ActivitiesOf(course, 1).Select(a => ProgressView(r.S, me, course, J.Int(a["mission_id"]), a["id"])).Where(v => v != null).ToList();
 		});
 		h.On("POST", "missionsprogress", r => PostProgress(r));
 
@@ -220,16 +211,6 @@ public static class GameRoutes
 		h.On("GET", "shopitems/furniture", r => Category(r, "furniture"));
 		h.On("GET", "shopitems/food", r => Category(r, "food"));
 		h.On("GET", "shopitems/avatar", r => Category(r, "clothes"));
-		h.On("GET", "shopitems/{ids}", r => { r.Player(); var ids = Ids(r.Route("ids")); return Items(r).Where(i => ids.Contains(J.Int(i["item_id"]))).ToList(); });
-		h.On("GET", "shopitems/asset/{id:int}", r => {
-			r.Player();
-			return Items(r).FirstOrDefault(i => J.Int(i["asset_id"]) == r.Id()) ?? throw new ApiError(404, "No item with this asset");
-		});
-		h.On("GET", "shopitems/avataritem/{ids?}", r => {
-			r.Player();
-			var ids = Ids(r.Route("ids"));
-			return Items(r).Where(i => J.S(i["category"]) == "clothes" && ids.Contains(J.Int(i["item_id"]))).ToList();
-		});
 		h.On("GET", "shopitems/idandasset/{ids?}", r => {
 			r.Player();
 			List<int> ids = Ids(r.Route("ids")), assets = Ids(r.Q("asset_ids"));
@@ -246,12 +227,6 @@ public static class GameRoutes
 			return new Obj { ["purchases"] = fresh.Select(p => (object)new Obj { ["product_id"] = p["product_id"], ["status"] = p["status"], ["date"] = p["date"] }).ToList(),
 				["user"] = new Obj { ["coins"] = player["coins"], ["notes"] = player["notes"] } };
 		});
-		h.On("POST", "verifypurchase", r => {
-			int me = r.Player(), product = r.BInt("product_id");
-			if (!r.S.List("purchases").Cast<Obj>().Any(p => J.Int(p["user_id"]) == me && J.Int(p["product_id"]) == product && J.S(p["status"]) == "Completed"))
-				throw new ApiError(402, "Purchase not verified");
-			return new Obj { ["product_id"] = (long)product, ["verified"] = true };
-		});
 
 		// Glossary, with the player's unlocked and practised words
 		h.On("GET", "glossarys/english/{id:int}", r => {
@@ -267,9 +242,7 @@ public static class GameRoutes
 		// Recorded voice of a social activity (uploaded to S3 by the game)
 		// Sent by AmazonS3Manager at the Login screen for recordings left from an earlier session, before any login: no token needed.
 		h.On("PUT", "voiceactivities", r => {
-			int user;
-			r.S.GameTokens.TryGetValue(r.Http.Request.Headers.Authorization.ToString().Replace("Bearer ", ""), out user);
-			var v = new Obj { ["user_id"] = (long)user, ["activity_id"] = (long)r.BInt("activity_id"), ["group_id"] = (long)r.BInt("group_id"),
+			var v = new Obj { ["user_id"] = (long)r.Caller(), ["activity_id"] = (long)r.BInt("activity_id"), ["group_id"] = (long)r.BInt("group_id"),
 				["audio_url"] = J.S(r.B("audio_url")), ["audio_length"] = (long)r.BInt("audio_length") };
 			r.S.List("voice_audios").Add(v);
 			return v;
@@ -414,8 +387,8 @@ public static class GameRoutes
 		view["status"] = p != null && (bool)p["completed"] ? 2L : 1L;
 		view["stars"] = new Obj { ["mission"] = view["mission_stars"], ["theory"] = Stars(p, "theory_stars"), ["exercises"] = view["exercises_stars"],
 			["reflection"] = (long)(J.S(view["reflection"]) != "" ? 1 : 0), ["dictionary"] = view["dictionary_stars"] };
-		view["reflexion"] = new Arr { new Obj { ["status"] = 1L, ["description"] = view["objectives"], ["redaction"] = view["reflection"] } };
-		view["theory"] = ((Arr)view["theory"]).Select((t, i) => (object)new Obj((Obj)t) { ["status"] = i == 0 ? 1L : 0L }).ToList();
+		view["reflexion"] = new Arr { new Obj { ["status"] = J.S(view["reflection"]) != "" ? 2L : 1L, ["description"] = view["objectives"], ["redaction"] = view["reflection"] } };
+		view["theory"] = ((Arr)view["theory"]).Select((t, i) => (object)new Obj((Obj)t) { ["status"] = Stars(p, "theory_stars") > 0 ? 2L : i == 0 ? 1L : 0L }).ToList();
 		return view;
 	}
 

@@ -119,12 +119,18 @@ public sealed class Req
 	public object B(string key) { object v; if (!Body.TryGetValue(key, out v)) throw new ApiError(400, "Missing " + key); return v; }
 	public int BInt(string key) { return J.Int(B(key), key); }
 
-	// The game server's player: the bearer token given at login.
-	public int Player()
+	// The game server's player: the bearer token given at login (Caller: 0 without one).
+	public int Caller()
 	{
 		string auth = Http.Request.Headers.Authorization.ToString();
 		int id;
-		if (!auth.StartsWith("Bearer ") || !S.GameTokens.TryGetValue(auth.Substring(7).Trim(), out id)) throw new ApiError(401, "Invalid or missing access token");
+		return auth.StartsWith("Bearer ") && S.GameTokens.TryGetValue(auth.Substring(7).Trim(), out id) ? id : 0;
+	}
+
+	public int Player()
+	{
+		int id = Caller();
+		if (id == 0) throw new ApiError(401, "Invalid or missing access token");
 		return id;
 	}
 

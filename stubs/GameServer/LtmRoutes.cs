@@ -1,7 +1,6 @@
 // Stand-in for the LTM (learning platform) server: the routes Server.cs builds on ltmServerURL, under ltm/api/v1/.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Obj = System.Collections.Generic.Dictionary<string, object>;
 using Arr = System.Collections.Generic.List<object>;
@@ -16,21 +15,6 @@ public static class LtmRoutes
 			Obj view = AccountView(r.S, a);
 			view["access_token"] = r.S.IssueLtmToken(J.Int(a["id"]));
 			return view;
-		}, true);
-		h.On("GET", "users/logout", r => {
-			int id = J.Int(r.S.Login(r.Q("email"), r.Q("passwd"))["id"]);
-			foreach (string t in r.S.LtmTokens.Where(kv => kv.Value == id).Select(kv => kv.Key).ToList()) r.S.LtmTokens.Remove(t);
-			return new Obj();
-		}, true);
-		h.On("POST", "users", r => AccountView(r.S, r.S.NewAccount(J.S(r.B("email")), J.S(r.B("passwd")), J.S(r.Body.GetValueOrDefault("name")),
-			J.S(r.Body.GetValueOrDefault("surname")), J.S(r.Body.GetValueOrDefault("country_code")), J.S(r.Body.GetValueOrDefault("province")))), true);
-		h.On("GET", "users/{id:int}", r => AccountView(r.S, r.S.Account(r.LtmSelf(r.Id()))), true);
-		h.On("PATCH", "users/{id:int}/changepwd", r => {
-			Obj a = r.S.Account(r.LtmSelf(r.Id()));
-			if (J.S(a["passwd"]) != r.Q("old_passwd")) throw new ApiError(401, "Wrong password");
-			if (r.Q("new_passwd") == "") throw new ApiError(400, "The new password is empty");
-			a["passwd"] = r.Q("new_passwd");
-			return new Obj();
 		}, true);
 		h.On("PATCH", "users/resetpwd", r => {
 			Obj a = r.S.List("accounts").Cast<Obj>().FirstOrDefault(x => string.Equals(J.S(x["email"]), r.Q("email"), StringComparison.OrdinalIgnoreCase));
@@ -49,13 +33,6 @@ public static class LtmRoutes
 			return new Obj { ["types"] = new[] { 1, 2, 3 }.Select(t => (object)new Obj { ["type_id"] = (long)t,
 				["activities"] = r.S.ActivitiesOf(course, t).Select(a => (object)ActivityView(r.S, me, a)).ToList() }).ToList() };
 		}, true);
-		h.On("GET", "users/{id:int}/activities/next", r => {
-			int me = r.LtmSelf(r.Id());
-			return new Obj { ["activities"] = r.S.ActivitiesOf(r.QInt("course_id"), r.QInt("type_id")).Select(a => ActivityView(r.S, me, a))
-				.Where(a => J.Int(a["state"]) == 0 && Date(a, "date_start") <= DateTime.UtcNow && Date(a, "date_end") > DateTime.UtcNow)
-				.OrderBy(a => J.S(a["date_start"])).Cast<object>().ToList() };
-		}, true);
-		h.On("GET", "activities/{id:int}", r => ActivityView(r.S, r.LtmUser(), ActivityOr404(r, 0)), true);
 
 		// Social (voice) activity: group, spoken result, Tin Can statements
 		h.On("GET", "activities/{id:int}/voice_group", r => {
@@ -87,11 +64,6 @@ public static class LtmRoutes
 		}, true);
 	}
 
-	static DateTime Date(Obj a, string key)
-	{
-		return DateTime.Parse(J.S(a[key]), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
-	}
-
 	static string Now() { return DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ"); }
 
 	static int LastNumber(object url)
@@ -114,7 +86,7 @@ public static class LtmRoutes
 	static Obj ActivityOr404(Req r, int type)
 	{
 		Obj a = r.S.Activity(r.Id());
-		if (a == null || (type > 0 && J.Int(a["type_id"]) != type)) throw new ApiError(404, "No such activity: " + r.Id());
+		if (a == null || J.Int(a["type_id"]) != type) throw new ApiError(404, "No such activity: " + r.Id());
 		return a;
 	}
 

@@ -124,13 +124,13 @@ public sealed class State
 	public string IssueGameToken(int userId) { lock (this) { string t = "g" + Guid.NewGuid().ToString("N"); GameTokens[t] = userId; return t; } }
 	public string IssueLtmToken(int userId) { lock (this) { string t = "l" + Guid.NewGuid().ToString("N"); LtmTokens[t] = userId; return t; } }
 
-	public Obj NewAccount(string email, string passwd, string name, string surname, string country, string province)
+	public Obj NewAccount(string email, string passwd)
 	{
 		if (email == "" || passwd == "") throw new ApiError(400, "E-mail and password are required");
 		if (AccountByLogin(email) != null) throw new ApiError(409, "This e-mail is already registered");
 		int id = List("accounts").Cast<Obj>().Max(a => J.Int(a["id"])) + 1;
-		var account = new Obj { ["id"] = (long)id, ["email"] = email, ["passwd"] = passwd, ["name"] = name == "" ? email.Split('@')[0] : name,
-			["surname"] = surname, ["country_code"] = country, ["province"] = province, ["institution_id"] = -1L,
+		var account = new Obj { ["id"] = (long)id, ["email"] = email, ["passwd"] = passwd, ["name"] = email.Split('@')[0],
+			["surname"] = "", ["country_code"] = "", ["province"] = "", ["institution_id"] = -1L,
 			["courses"] = J.Clone(Data["default_courses"]) };
 		List("accounts").Add(account);
 		return account;

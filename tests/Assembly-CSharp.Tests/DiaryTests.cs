@@ -239,21 +239,41 @@ namespace Tests
 			Assert.NotNull(GameObject.Find(L + "Right/Exercises/Container").GetComponentInChildren<ExerciseLink>());
 		}
 
+		// A new device (no PlayerPrefs cache): Ana's saved reflection and understood theory of mission 1 come from the server as done.
+		[Fact]
+		public void TheLegacyDiaryShowsTheStoredReflectionAndTheoryAsDoneOnANewDevice()
+		{
+			Do("click Panel/TopRightHUD/Btn_Diary");
+			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			Assert.Equal("[ffffff]3[-][7f9f8e]/3[-]", Label(L + "Right/Info/Theory/Count"));
+			Assert.Equal("[ffffff]1[-][7f9f8e]/1[-]", Label(L + "Right/Info/Reflexion/Count"));
+
+			Do("click " + L + "Right/Info/Reflexion");
+			Assert.Equal("[6b6956]1[-][b4ac6e]/1[-]", Label(L + "Right/Reflexion/Progress"));
+			Assert.Equal("Aprendí a pedir un café.", Label(L + "Right/Reflexion/Input/Label"));
+			Do("click " + L + "Right/Reflexion/Back");
+			Do("click " + L + "Right/Info/Theory");
+			Assert.Equal("[6b6956]3[-][b4ac6e]/3[-]", Label(L + "Right/Theory/Progress"));
+			Assert.Equal("Pedir en una cafetería", Label(L + "Right/Theory/Text"));
+		}
+
 		[Fact]
 		public void TheLegacyReflexionSavesTheAnswerAndItsStarLocally()
 		{
 			Do("click Panel/TopRightHUD/Btn_Diary");
 			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			Click(GameObject.Find(L + "Left/Missions").transform.GetChild(1));
 			Do("click " + L + "Right/Info/Reflexion");
-			Assert.Equal("Pedir un café", Label(L + "Right/Reflexion/Description"));
-			Assert.Equal("Aprendí a pedir un café.", Label(L + "Right/Reflexion/Input/Label"));
+			Assert.Equal("Embarcar en el avión", Label(L + "Right/Reflexion/Description"));
+			Assert.Equal("[6b6956]0[-][b4ac6e]/1[-]", Label(L + "Right/Reflexion/Progress"));
 
-			Do("type " + L + "Right/Reflexion/Input Ahora pido en español.");
+			Do("type " + L + "Right/Reflexion/Input Ahora sé embarcar.");
 			Do("click " + L + "Right/Reflexion/Save");
 
 			Assert.Equal("[6b6956]1[-][b4ac6e]/1[-]", Label(L + "Right/Reflexion/Progress"));
-			MissionData saved = PlayerPrefsSerializer.Load<MissionData>("Mission_0");
-			Assert.Equal("Ahora pido en español.", ((IDictionary)saved.reflexionData[0])["redaction"]);
+			MissionData saved = PlayerPrefsSerializer.Load<MissionData>("Mission_1");
+			Assert.Equal("Ahora sé embarcar.", ((IDictionary)saved.reflexionData[0])["redaction"]);
+			Assert.Equal(1, saved.starReflexion);
 		}
 
 		[Fact]
@@ -261,19 +281,20 @@ namespace Tests
 		{
 			Do("click Panel/TopRightHUD/Btn_Diary");
 			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			Click(GameObject.Find(L + "Left/Missions").transform.GetChild(1));
 			Do("click " + L + "Right/Info/Theory");
-			Assert.Equal("Pedir en una cafetería", Label(L + "Right/Theory/Text"));
-			Assert.Equal("[6b6956]0[-][b4ac6e]/3[-]", Label(L + "Right/Theory/Progress"));
+			Assert.Equal("Preguntar por un lugar", Label(L + "Right/Theory/Text"));
+			Assert.Equal("[6b6956]0[-][b4ac6e]/2[-]", Label(L + "Right/Theory/Progress"));
 
 			Do("click " + L + "Right/Theory/Understand");
-			Assert.StartsWith("Use «Quiero…»", Label(L + "Right/Theory/Text"));
-			Do("click " + L + "Right/Theory/Understand");
+			Assert.StartsWith("«¿Dónde está", Label(L + "Right/Theory/Text"));
 			Do("click " + L + "Right/Theory/Understand");
 
 			Assert.Equal("diary_star_on", GameObject.Find(L + "Right/Theory/Star").GetComponent<UISprite>().spriteName);
-			Assert.Equal(1, PlayerPrefsSerializer.Load<MissionData>("Mission_0").starTheory);
+			Assert.Equal(1, PlayerPrefsSerializer.Load<MissionData>("Mission_1").starTheory);
 			Do("click " + L + "Right/Theory/Back");
-			Assert.Equal("[ffffff]3[-][7f9f8e]/3[-]", Label(L + "Right/Info/Theory/Count"));
+			Click(GameObject.Find(L + "Left/Missions").transform.GetChild(1));
+			Assert.Equal("[ffffff]2[-][7f9f8e]/2[-]", Label(L + "Right/Info/Theory/Count"));
 		}
 
 		[Fact]

@@ -153,11 +153,10 @@ namespace Tests
 			Assert.True(hotspots[0].GetComponent<BoxCollider>().enabled);
 		}
 
+		// Started by name without a login, as Play and the editor start it: the coffee shop's map comes all the same.
 		[Fact]
 		public void ServingGameCountsTheDishesServedUntilAWrongOneThenRewardsAndGoesBackToWork()
 		{
-			LogIn("ana@example.com", "ana123");
-			Until(() => Application.loadedLevelName == "House");
 			Application.LoadLevel("MiniGame");
 			Until(() => Object.FindObjectOfType<PopUp>() != null);
 			Assert.Equal(5, Object.FindObjectsOfType<GameNPC>().Length);

@@ -45,6 +45,7 @@ public class MissionTheory : MonoBehaviour {
 				this.currentExerciseIndex = i;
 			}
 		}
+		if (this.solvedExercises == this.totalExercises) this.currentTheoryData = (IDictionary)this.md.theoryData[this.currentExerciseIndex = 0];
 
 		this.progressionLabel.text = "[6b6956]" + this.solvedExercises + "[-][b4ac6e]/" + this.totalExercises + "[-]";
 		if (this.solvedExercises >= this.totalExercises)

@@ -306,13 +306,6 @@ public class UIScrollBar : UIProgressBar { }
 
 public class UIScrollView : MonoBehaviour
 {
-	public UIProgressBar horizontalScrollBar;
-	public UIProgressBar verticalScrollBar;
-
-	// Back to the start of the content: the scroll bars go to 0.
-	public void ResetPosition()
-	{
-		if (horizontalScrollBar != null) horizontalScrollBar.value = 0f;
-		if (verticalScrollBar != null) verticalScrollBar.value = 0f;
-	}
+	// Back to the start of the content: no scroll offset is kept here, so there is nothing to move.
+	public void ResetPosition() { }
 }

@@ -12,8 +12,8 @@ public static class RealTime
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
-	public enum Style { Once, Loop, PingPong }
+	public enum Method { Linear, EaseOut, EaseInOut, BounceIn }
+	public enum Style { Once, PingPong }
 	public static UITweener current;
 
 	public Method method = Method.Linear;
@@ -35,8 +35,7 @@ public abstract class UITweener : MonoBehaviour
 		if (!mStarted) { mStarted = true; mStartTime = now + delay; }
 		if (now < mStartTime) return;
 		mFactor += mDir * (duration > 0f ? dt / duration : 1000f);
-		if (style == Style.Loop) { if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor); }
-		else if (style == Style.PingPong)
+		if (style == Style.PingPong)
 		{
 			if (mFactor > 1f) { mFactor = 2f - mFactor; mDir = -mDir; }
 			else if (mFactor < 0f) { mFactor = -mFactor; mDir = -mDir; }
@@ -67,11 +66,9 @@ public abstract class UITweener : MonoBehaviour
 		float v = Mathf.Clamp01(factor);
 		switch (method)
 		{
-			case Method.EaseIn: v = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - v)); break;
 			case Method.EaseOut: v = Mathf.Sin(0.5f * Mathf.PI * v); break;
 			case Method.EaseInOut: v -= Mathf.Sin(2f * Mathf.PI * v) / (2f * Mathf.PI); break;
 			case Method.BounceIn: v = Bounce(v); break;
-			case Method.BounceOut: v = 1f - Bounce(1f - v); break;
 		}
 		OnUpdate(v, isFinished);
 	}

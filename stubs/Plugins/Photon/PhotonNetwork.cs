@@ -263,15 +263,6 @@ public static class PhotonNetwork
 		}
 		players.Remove(p);
 		SendMonoMessage("OnPhotonPlayerDisconnected", p);
-		if (masterClient == p) SetMasterClient(playerList[0]);
-	}
-
-	public static bool SetMasterClient(PhotonPlayer masterClientPlayer)
-	{
-		if (!inRoom || masterClientPlayer == null || !players.Contains(masterClientPlayer)) return false;
-		masterClient = masterClientPlayer;
-		SendMonoMessage("OnMasterClientSwitched", masterClientPlayer);
-		return true;
 	}
 
 	// PUN's SendMonoMessage: the message goes to every GameObject with an active MonoBehaviour.

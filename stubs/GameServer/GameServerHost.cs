@@ -1,5 +1,5 @@
 // Stand-in for the game server and the LTM server: one ASP.NET Core app on a loopback address serves both
-// (game routes at the root, LTM routes under ltm/api/v1/), answering every route Server.cs calls.
+// (game routes at the root, LTM routes under ltm/api/v1/), answering every route that the game's code reaches through Server.cs.
 using System;
 using System.IO;
 using System.Linq;

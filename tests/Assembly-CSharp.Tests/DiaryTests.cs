@@ -25,6 +25,14 @@ namespace Tests
 			Do("click " + D + "Base/Missions/" + card);
 		}
 
+		// The legacy diary scene from the House HUD, at the card of the mission (0 the first).
+		static void OpenLegacyDiary(int card)
+		{
+			Do("click Panel/TopRightHUD/Btn_Diary");
+			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			if (card > 0) Click(GameObject.Find(L + "Left/Missions").transform.GetChild(card));
+		}
+
 		// Taps the sentence's words in order, validates and goes on, as the player solves a sorting exercise.
 		static void SolveSorting(ExerciseSorting exercise, string sentence)
 		{
@@ -202,8 +210,7 @@ namespace Tests
 		[Fact]
 		public void TheLegacyDiaryListsTheMissionsAndCachesThemInPlayerPrefs()
 		{
-			Do("click Panel/TopRightHUD/Btn_Diary");
-			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			OpenLegacyDiary(0);
 			Do("wait 0.5");
 
 			Assert.Equal(2, GameObject.Find(L + "Left/Missions").transform.childCount);
@@ -224,8 +231,7 @@ namespace Tests
 		[Fact]
 		public void TheLegacyExercisesPanelRunsTheOpenExerciseAndKeepsItsProgress()
 		{
-			Do("click Panel/TopRightHUD/Btn_Diary");
-			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			OpenLegacyDiary(0);
 			Do("click " + L + "Right/Info/Exercises");
 			Transform grid = GameObject.Find(L + "Right/Exercises/List/Grid").transform;
 			Assert.Equal(4, grid.childCount);
@@ -243,8 +249,7 @@ namespace Tests
 		[Fact]
 		public void TheLegacyDiaryShowsTheStoredReflectionAndTheoryAsDoneOnANewDevice()
 		{
-			Do("click Panel/TopRightHUD/Btn_Diary");
-			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			OpenLegacyDiary(0);
 			Assert.Equal("[ffffff]3[-][7f9f8e]/3[-]", Label(L + "Right/Info/Theory/Count"));
 			Assert.Equal("[ffffff]1[-][7f9f8e]/1[-]", Label(L + "Right/Info/Reflexion/Count"));
 
@@ -260,9 +265,7 @@ namespace Tests
 		[Fact]
 		public void TheLegacyReflexionSavesTheAnswerAndItsStarLocally()
 		{
-			Do("click Panel/TopRightHUD/Btn_Diary");
-			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
-			Click(GameObject.Find(L + "Left/Missions").transform.GetChild(1));
+			OpenLegacyDiary(1);
 			Do("click " + L + "Right/Info/Reflexion");
 			Assert.Equal("Embarcar en el avión", Label(L + "Right/Reflexion/Description"));
 			Assert.Equal("[6b6956]0[-][b4ac6e]/1[-]", Label(L + "Right/Reflexion/Progress"));
@@ -279,9 +282,7 @@ namespace Tests
 		[Fact]
 		public void TheLegacyTheoryStepsThroughItsItemsToTheStar()
 		{
-			Do("click Panel/TopRightHUD/Btn_Diary");
-			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
-			Click(GameObject.Find(L + "Left/Missions").transform.GetChild(1));
+			OpenLegacyDiary(1);
 			Do("click " + L + "Right/Info/Theory");
 			Assert.Equal("Preguntar por un lugar", Label(L + "Right/Theory/Text"));
 			Assert.Equal("[6b6956]0[-][b4ac6e]/2[-]", Label(L + "Right/Theory/Progress"));
@@ -316,8 +317,7 @@ namespace Tests
 		[Fact]
 		public void ClosingTheLegacyDiarysBriefingGoesBackToTheHouse()
 		{
-			Do("click Panel/TopRightHUD/Btn_Diary");
-			Engine.RunUntil(() => Shown(L + "Left/Missions"), 30f);
+			OpenLegacyDiary(0);
 			Do("click " + L + "Right/Info/Briefing/Close");
 			Engine.RunUntil(() => Application.loadedLevelName == "House", 10f);
 			Assert.Equal("House", Application.loadedLevelName);

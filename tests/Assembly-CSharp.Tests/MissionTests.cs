@@ -162,6 +162,42 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheHouseBriefsTheOpenMissionItsEndReviewPostsThatMissionAndStartPlaysTheNextOneShown()
+		{
+			server.State.List("progress").RemoveAll(p => Int((Obj)p, "user_id") == 3);   // Dani has not played mission 1 yet
+			GoHome("dani@example.com", "dani123");
+			Do("click Panel/BottomHUD/Btn_Missions");
+			Until(() => Shown("MissionBriefing(Clone)"));
+			Assert.Equal("En la cafetería", Label("MissionBriefing(Clone)/Name"));
+			Do("click MissionBriefing(Clone)/Next");
+			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("click Panel/MissionSpeechBubble(Clone)/Next");
+			SkipAll("AnchorRight/ExerciseMultiSel(Clone)");
+			Until(() => Shown("ExerciseReward(Clone)"));
+			Do("click ExerciseReward(Clone)/Accept");
+			SkipAll("AnchorRight/ExerciseRoll(Clone)");
+			SkipAll("AnchorLeft/ExerciseSorting(Clone)");
+			Until(() => Shown("ExerciseReward(Clone)"));
+			Do("click ExerciseReward(Clone)/Accept");
+			SkipAll("AnchorRight/ExerciseLink(Clone)");
+			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("click Panel/MissionSpeechBubble(Clone)/Next");
+			Until(() => Shown("MissionEndReview(Clone)"));
+			Until(() => (bool)Progress(1)["completed"]);
+			Assert.True(Int(Progress(1), "mission_stars") > 0);
+			Assert.Equal(101, Int(Progress(1), "activity_id"));
+			Assert.Null(Progress(0));
+
+			Do("click MissionEndReview(Clone)/Accept");
+			Until(() => Application.loadedLevelName == "House" && Shown("Panel/BottomHUD/Btn_Missions"));
+			Do("click Panel/BottomHUD/Btn_Missions");
+			Until(() => Shown("MissionBriefing(Clone)"));
+			Assert.Equal("En el aeropuerto", Label("MissionBriefing(Clone)/Name"));
+			Do("click MissionBriefing(Clone)/Start");
+			Until(() => Shown("SceneRoot/Furniture/agent"));
+		}
+
+		[Fact]
 		public void MissionTwoResumesAfterItsCheckpointAndPlaysAudioTapWalkPopupAndRemoval()
 		{
 			CacheAudio("http://media.example/audio/bienvenida.wav");
@@ -229,6 +265,9 @@ namespace Tests
 			Do("click Panel/InteractionFoodShop(Clone)");
 			Assert.True(Shown("Panel/FoodShopHUD"));
 			Assert.False(game.enabled);
+			Assert.True(Shown("Panel/CoinsCount/Bar/Coins"));
+			Do("click FoodShopHUD/FoodShop/Grid/Itemfilete");
+			Assert.Equal(500 - 80, Int(Player(), "coins"));
 			Do("click FoodShopHUD/FoodShop/Close");
 			Assert.False(Shown("Panel/FoodShopHUD"));
 			Assert.True(game.enabled);
@@ -254,6 +293,18 @@ namespace Tests
 			Do("click TourismPanel(Clone)/Window/Close");
 			Assert.False(Shown("TourismPanel(Clone)"));
 			Assert.True(GameObject.Find("Panel/InteractionTourism(Clone)").GetComponent<BoxCollider>().enabled);
+
+			foreach (string place in new[] { "Shop", "Supermarket", "Cinema", "Park", "Hospital", "" })   // B5: each place's mission, and Exit to a clear House
+			{
+				Do("click Btn_Exit");
+				Until(() => Shown("Panel/TopRightHUD/Btn_Map"));
+				Assert.Null(Object.FindObjectOfType<Curtain>());
+				if (place == "") break;
+				Do("click Panel/TopRightHUD/Btn_Map");
+				Do("click Map/MapImage/Buttons/" + place);
+				Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+				Assert.Null(Object.FindObjectOfType<Curtain>());
+			}
 		}
 	}
 }

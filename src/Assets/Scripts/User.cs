@@ -157,15 +157,24 @@ public static class User
 
 	public static int GetLevelFromExperience(int exp) { return exp / 1000; }
 
-	// The mission to play; until one is set, the current one saved on this device (ActivityManager, MissionScene).
-	public static int GetMissionID() { return missionID != NOT_SET ? missionID : PlayerPrefs.GetInt("LastMissionID", 0); }
+	// The mission to play; until one is set, the current one saved on this device (ActivityManager, MissionScene), else the first open one.
+	// Kept for the session once read: the end review deletes the saved one before it posts, and Settings deletes all.
+	public static int GetMissionID() { if (missionID == NOT_SET) missionID = PlayerPrefs.HasKey("LastMissionID") ? PlayerPrefs.GetInt("LastMissionID", 0) : OpenMission(true); return missionID; }
 	public static void SetMissionID(int id) { missionID = id; }
-	public static int GetActivityID() { return activityID != NOT_SET ? activityID : PlayerPrefs.GetInt("LastActivityID", 0); }
+	public static int GetActivityID() { if (activityID == NOT_SET) activityID = PlayerPrefs.HasKey("LastActivityID") ? PlayerPrefs.GetInt("LastActivityID", 0) : OpenMission(false); return activityID; }
 	public static void SetActivityID(int id) { activityID = id; }
 	public static int GetReviewMissionID() { return reviewMissionID; }
 	public static void SetReviewMissionID(int id) { reviewMissionID = id; }
 	public static void SetPreviousStars(int stars) { previousStars = stars; }
 	public static void SetCarrerOvertimeValue(int stars) { carrerOvertimeValue = stars; }
+
+	// The first mission not completed, as ActivityManager saves it at login.
+	private static int OpenMission(bool missionId)
+	{
+		List<ActivityMission> missions = Singleton<ActivityManager>.Instance.ActivityMissionList;
+		ActivityMission open = missions != null ? missions.Find(m => !m.completed) : null;
+		return open == null ? 0 : missionId ? open.missionId : open.activityId;
+	}
 
 	public static int GetTutorialCheckpoint() { return tutorialCheckpoint; }
 	public static void SetTutorialCheckpoint(int checkpoint) { tutorialCheckpoint = checkpoint; }

@@ -99,6 +99,7 @@ public class Academy : MonoBehaviour
         IDictionary stars = (IDictionary)mission["stars"];
 
         MissionData missionData = new MissionData();
+        missionData.id = System.Convert.ToInt32(result["mission_id"]) - 1; // as the missions list numbers it: MissionBriefing.StartMission plays id + 1
         missionData.missionName = (string)mission["title"];
         missionData.missionDescription = (string)mission["description"];
 

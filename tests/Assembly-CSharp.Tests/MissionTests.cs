@@ -162,10 +162,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheHouseBriefsTheOpenMissionItsEndReviewPostsThatMissionAndStartPlaysTheNextOneShown()
+		public void TheHouseBriefsTheOpenMissionEvenAfterSettingsDeletesThePreferencesPostsItAndStartPlaysTheNextOneShown()
 		{
 			server.State.List("progress").RemoveAll(p => Int((Obj)p, "user_id") == 3);   // Dani has not played mission 1 yet
 			GoHome("dani@example.com", "dani123");
+			Do("click Panel/TopRightHUD/Btn_Settings");
+			AnswerPopUp("Yes");   // deletes the preferences, the current mission saved at login with them
+			Until(() => GameObject.FindGameObjectWithTag("Player") != null);
 			Do("click Panel/BottomHUD/Btn_Missions");
 			Until(() => Shown("MissionBriefing(Clone)"));
 			Assert.Equal("En la cafetería", Label("MissionBriefing(Clone)/Name"));

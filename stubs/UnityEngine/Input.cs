@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Tab = 9, Escape = 27, Space = 32, D = 100, RightControl = 305, LeftControl = 306, Mouse0 = 323
+		None = 0, Tab = 9, Escape = 27, Space = 32, D = 100, RightControl = 305, LeftControl = 306, Mouse0 = 323, Mouse1 = 324
 	}
 
 	public static class Input

@@ -112,16 +112,18 @@ namespace Tests
 			Engine.Run(1f);
 		}
 
+		// The player's pointer moved onto a world point (Play's "point <x> <y>").
+		protected static void Point(Vector3 world)
+		{
+			Vector3 p = Camera.main.WorldToScreenPoint(world);
+			Assert.StartsWith("pointer", Do(FormattableString.Invariant($"point {p.x} {p.y}")));
+		}
+
 		// A click in the world at the object (the game reads the mouse button and the colliders under it).
 		protected static void ClickWorld(GameObject go)
 		{
-			Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
-			Assert.True(p.x > 0 && p.x < Screen.width && p.y > 0 && p.y < Screen.height, go.name + " is off screen");
-			Engine.SetMousePosition(p);
-			Engine.SetMouseButton(0, true);
-			Engine.Step();
-			Engine.SetMouseButton(0, false);
-			Engine.Step();
+			Point(go.transform.position);
+			Do("key Mouse0");
 		}
 
 		protected static string PopUpText() { return Utils.popupInstance.GetComponent<PopUp>().messageLabel.text; }

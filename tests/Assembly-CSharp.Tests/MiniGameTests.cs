@@ -16,6 +16,7 @@ namespace Tests
 			User.SetMissionID(10007);
 			Application.LoadLevel("Mission");
 			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("wait 0.2");   // it grows in (TweenScale) before it can be clicked
 			Do("click Panel/MissionSpeechBubble(Clone)/Next");
 			Until(() => Object.FindObjectsOfType<ActionInteractionGame>().Length == 3);
 			return GameObject.Find("Panel").GetComponentsInChildren<ActionInteractionGame>();
@@ -32,7 +33,7 @@ namespace Tests
 		{
 			ActionInteractionGame[] hotspots = CoffeeShop();
 			Click(hotspots[0]);
-			Assert.False(hotspots[1].GetComponent<BoxCollider>().enabled);
+			Assert.Equal("cannot click Panel/InteractionGame(Clone)#2", Do("click Panel/InteractionGame(Clone)#2"));   // its collider is off
 			Do("click " + H + "StartScreen/Play");
 			string word = Resources.Load<MiniGameHangManWords>("Minigames/Hangman/Food").words.First(w => w.definition == Label(H + "GameScreen/Definition")).word;
 			Transform letters = GameObject.Find(H + "GameScreen/Letters").transform;
@@ -83,7 +84,7 @@ namespace Tests
 		{
 			ActionInteractionGame[] hotspots = CoffeeShop();
 			int experience = Int(Player()["experience"]);
-			Click(hotspots[1]);
+			Do("click Panel/InteractionGame(Clone)#2");
 			Do("click Panel/MiniGame_GuessWho(Clone)/StartScreen/Play");
 			MiniGameGuessWhoGameInfo info = Resources.Load<MiniGameGuessWhoGameInfo>("Minigames/GuessWho/GameInfo/Town");
 			Assert.Equal(info.Questions.Select(q => q.question), Enumerable.Range(1, 8).Select(i => Label(W + "Questions/Q" + i + "/Text")));
@@ -130,7 +131,7 @@ namespace Tests
 		public void FortuneWheelChargesThePriceAndPaysTheSectionUnderThePicker()
 		{
 			ActionInteractionGame[] hotspots = CoffeeShop();
-			Click(hotspots[2]);
+			Do("click Panel/InteractionGame(Clone)#3");
 			Assert.Equal(new[] { "50", "500" }, new[] { "Price", "Coins" }.Select(l => Label(F + "Start/" + l)));
 			Do("click " + F + "Start/Play");
 			Assert.False(Shown(F + "Game/Veil"));

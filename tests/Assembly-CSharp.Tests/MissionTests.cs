@@ -121,6 +121,7 @@ namespace Tests
 			Assert.NotNull(GameObject.Find("SceneRoot/Furniture/table"));
 
 			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("wait 0.2");   // it grows in (TweenScale) before it can be clicked
 			Assert.Equal("¡Buenos días, Eva! ¿Qué quieres tomar?", Label("Panel/MissionSpeechBubble(Clone)/Message"));
 			Do("click Panel/MissionSpeechBubble(Clone)/Next");
 			Assert.Contains("¿Qué pide Eva?", Texts("AnchorRight/ExerciseMultiSel(Clone)"));
@@ -144,6 +145,7 @@ namespace Tests
 			SkipAll("AnchorRight/ExerciseLink(Clone)");
 
 			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("wait 0.2");   // it grows in (TweenScale) before it can be clicked
 			Transform briefing = GameObject.Find("Panel/MissionBriefing").transform;
 			Assert.Equal(Vector3.one, briefing.localScale);
 			Assert.Equal(Vector3.zero, briefing.localPosition);
@@ -222,6 +224,7 @@ namespace Tests
 		{
 			Play(10007, 0);
 			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("wait 0.2");   // it grows in (TweenScale) before it can be clicked
 			Do("click Panel/MissionSpeechBubble(Clone)/Next");
 			Until(() => Shown("Panel/InteractionGame(Clone)"));
 			BoxCollider game = GameObject.Find("Panel/InteractionGame(Clone)").GetComponent<BoxCollider>();
@@ -245,6 +248,7 @@ namespace Tests
 			User.SetMissionID(10004);
 			Application.LoadLevel("Mission");
 			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("wait 0.2");   // it grows in (TweenScale) before it can be clicked
 			Do("click Panel/MissionSpeechBubble(Clone)/Next");
 			Do("click Panel/InteractionTourism(Clone)");
 			Assert.Equal(new[] { "University of Cambridge", "New York City" }, Texts("TourismPanel(Clone)/Window/Table"));

@@ -49,13 +49,10 @@ namespace Tests
 		// Press the left button on a world point, move to another and let go, as the mouse does.
 		static void Drag(Vector3 from, int[] toCell)
 		{
-			Engine.SetMousePosition(Camera.main.WorldToScreenPoint(from));
-			Engine.SetMouseButton(0, true);
-			Engine.Step();
-			Engine.SetMousePosition(Camera.main.WorldToScreenPoint(Utils.IsoCellToWorld(toCell)));
-			Engine.Step();
-			Engine.SetMouseButton(0, false);
-			Engine.Step();
+			Point(from);
+			Do("press Mouse0");
+			Point(Utils.IsoCellToWorld(toCell));
+			Do("release Mouse0");
 		}
 
 		[Fact]

@@ -102,12 +102,8 @@ namespace Tests
 		// The mouse over an iso cell of the map, then a click with the button (0 left, 1 right).
 		static void ClickCell(int x, int y, int button = 0)
 		{
-			Engine.SetMousePosition(Camera.main.WorldToScreenPoint(Utils.IsoCellToWorld(new[] { x, y })));
-			Engine.Step();
-			Engine.SetMouseButton(button, true);
-			Engine.Step();
-			Engine.SetMouseButton(button, false);
-			Engine.Step();
+			Point(Utils.IsoCellToWorld(new[] { x, y }));
+			Do("key Mouse" + button);
 		}
 
 		static List<object> Row(Obj house, string layer, int x, int y)
@@ -137,7 +133,7 @@ namespace Tests
 			Assert.NotNull(GameObject.Find(Se + "Prefabs/Content/Nevera_button"));
 			Find(Se + "Prefabs/Content/Cama_button").GetComponent<Button>().onClick.Invoke();
 			Assert.NotNull(GameObject.Find(Se + "TileFloor"));
-			Engine.SetAxis("Mouse ScrollWheel", 0.1f);
+			Do("wheel 0.1");
 			ClickCell(2, 3);
 			SpriteInfo bed = Find("SceneRoot/Furniture/Furniture_Cama_5").GetComponent<SpriteInfo>();
 			Assert.Equal(new[] { 2, 3, 1 }, new[] { bed.isoCellX, bed.isoCellY, bed.CurrentOrientation });
@@ -151,6 +147,7 @@ namespace Tests
 			// saved under a new name; a right click removes a tile, and the map is saved again over it through the overwrite popup
 			Press(Se + "Save");
 			Type(Se + "SavePopUp/Name", "editortest");
+			Assert.Contains("Name: \"editortest\"", Do("show"));
 			Press(Se + "SavePopUp/Ok");
 			Assert.Null(GameObject.Find(Se + "SavePopUp"));
 			Obj house = server.State.House("editortest");

@@ -16,15 +16,13 @@ namespace Tests
 			return Utils.WorldToISOCell(go.transform.position);
 		}
 
-		// A short tap of the left button on the world point of an iso cell.
-		static void Tap(int[] cell, float hold = 0f)
+		// A click of the left button on the world point of an iso cell, or a long press there.
+		static void Tap(int[] cell, bool hold = false)
 		{
-			Engine.SetMousePosition(Camera.main.WorldToScreenPoint(Utils.IsoCellToWorld(cell)));
-			Engine.SetMouseButton(0, true);
-			Engine.Step();
-			Engine.Run(hold);
-			Engine.SetMouseButton(0, false);
-			Engine.Step();
+			Point(Utils.IsoCellToWorld(cell));
+			if (hold)
+				Do("press Mouse0");
+			Do(hold ? "release Mouse0" : "key Mouse0");
 		}
 
 		static GameObject Child(GameObject parent)
@@ -107,7 +105,7 @@ namespace Tests
 			Assert.False(player.GetComponent<CharacterAnimatorMecanim>().StateMachine.GetBool("Walk"));
 
 			Tap(new[] { 0, 6 });                      // a wall
-			Tap(new[] { 3, 3 }, 0.5f);                // a long press is no tap
+			Tap(new[] { 3, 3 }, true);                // a long press is no tap
 			Engine.Run(3f);
 			Assert.Equal(new[] { 6, 6 }, Cell(player));
 		}
@@ -118,23 +116,16 @@ namespace Tests
 			GoHome("ana@example.com", "ana123");
 			Transform cam = Camera.main.transform;
 
-			Engine.SetMousePosition(new Vector3(640, 360, 0));
-			Engine.SetMouseButton(1, true);
-			Engine.Step();
-			Engine.SetMousePosition(new Vector3(620, 350, 0));
-			Engine.Step();
+			Do("point 640 360");
+			Do("press Mouse1");
+			Do("point 620 350");
 			Assert.InRange(cam.position.x, 0.2f, 0.3f);
-			Engine.SetMousePosition(new Vector3(0, 360, 0));
-			Engine.Step();
-			Engine.SetMouseButton(1, false);
-			Engine.Step();
+			Do("point 0 360");
+			Do("release Mouse1");
 			Assert.Equal(8f - 4f * 16f / 9f, cam.position.x, 3);   // right edge of panBounds minus half the view
 
 			for (int i = 0; i < 30; i++)
-			{
-				Engine.SetAxis("Mouse ScrollWheel", 0.5f);
-				Engine.Step();
-			}
+				Do("wheel 0.5");
 			Assert.InRange(Camera.main.orthographicSize, 2f, 2.1f);   // clamped at minZoom
 		}
 

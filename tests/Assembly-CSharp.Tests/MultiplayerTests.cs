@@ -42,11 +42,8 @@ namespace Tests
 		// The player's mouse click on an avatar in the world (its collider), as Unity sends OnMouseUpAsButton.
 		static void ClickOn(Component avatar)
 		{
-			Engine.SetMousePosition(Camera.main.WorldToScreenPoint(avatar.transform.position + new Vector3(0f, 2f, 0f)));
-			Engine.SetMouseButton(0, true);
-			Engine.Step();
-			Engine.SetMouseButton(0, false);
-			Do("wait 0.2");
+			Point(avatar.transform.position + new Vector3(0f, 2f, 0f));
+			Do("key Mouse0");
 		}
 
 		static PhotonNetwork.SentRpc Sent(string method) { return PhotonNetwork.SentRpcs.Last(r => r.method == method); }

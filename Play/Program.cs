@@ -90,6 +90,8 @@ public static class Program
 				break;
 			case "point":
 				GameObject at = Find(rest);
+				if (at == null && words.Length < 3)
+					return "no object " + rest;
 				Vector3 p = at != null ? Camera.main.WorldToScreenPoint(at.transform.position) : new Vector3(Number(words[1]), Number(words[2]), 0f);
 				if (p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height)
 					return "off screen " + rest;

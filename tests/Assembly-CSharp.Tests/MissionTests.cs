@@ -252,7 +252,7 @@ namespace Tests
 			Do("click Panel/MissionSpeechBubble(Clone)/Next");
 			Do("click Panel/InteractionTourism(Clone)");
 			Assert.Equal(new[] { "University of Cambridge", "New York City" }, Texts("TourismPanel(Clone)/Window/Table"));
-			Click(GameObject.Find("TourismPanel(Clone)/Window/Table").GetComponentsInChildren<TourismPanelEntry>()[1]);   // J9
+			Do("click TourismPanel(Clone)/Window/Table/TourismPanelEntry(Clone)#2");   // J9
 			Assert.Equal(new[] { "http://www1.nyc.gov/" }, Engine.OpenedURLs);
 			Assert.False(GameObject.Find("Panel/InteractionTourism(Clone)").GetComponent<BoxCollider>().enabled);
 			Do("click TourismPanel(Clone)/Window/Close");

@@ -121,6 +121,7 @@ namespace Tests
 			Assert.NotNull(GameObject.Find("SceneRoot/Furniture/table"));
 
 			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("wait 0.2");   // it grows in (TweenScale) before it can be clicked
 			Assert.Equal("¡Buenos días, Eva! ¿Qué quieres tomar?", Label("Panel/MissionSpeechBubble(Clone)/Message"));
 			Do("click Panel/MissionSpeechBubble(Clone)/Next");
 			Assert.Contains("¿Qué pide Eva?", Texts("AnchorRight/ExerciseMultiSel(Clone)"));
@@ -144,6 +145,7 @@ namespace Tests
 			SkipAll("AnchorRight/ExerciseLink(Clone)");
 
 			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("wait 0.2");   // it grows in (TweenScale) before it can be clicked
 			Transform briefing = GameObject.Find("Panel/MissionBriefing").transform;
 			Assert.Equal(Vector3.one, briefing.localScale);
 			Assert.Equal(Vector3.zero, briefing.localPosition);
@@ -261,6 +263,7 @@ namespace Tests
 		{
 			Play(10007, 0);
 			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("wait 0.2");   // it grows in (TweenScale) before it can be clicked
 			Do("click Panel/MissionSpeechBubble(Clone)/Next");
 			Until(() => Shown("Panel/InteractionGame(Clone)"));
 			BoxCollider game = GameObject.Find("Panel/InteractionGame(Clone)").GetComponent<BoxCollider>();
@@ -287,10 +290,11 @@ namespace Tests
 			User.SetMissionID(10004);
 			Application.LoadLevel("Mission");
 			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("wait 0.2");   // it grows in (TweenScale) before it can be clicked
 			Do("click Panel/MissionSpeechBubble(Clone)/Next");
 			Do("click Panel/InteractionTourism(Clone)");
 			Assert.Equal(new[] { "University of Cambridge", "New York City" }, Texts("TourismPanel(Clone)/Window/Table"));
-			Click(GameObject.Find("TourismPanel(Clone)/Window/Table").GetComponentsInChildren<TourismPanelEntry>()[1]);   // J9
+			Do("click TourismPanel(Clone)/Window/Table/TourismPanelEntry(Clone)#2");   // J9
 			Assert.Equal(new[] { "http://www1.nyc.gov/" }, Engine.OpenedURLs);
 			Assert.False(GameObject.Find("Panel/InteractionTourism(Clone)").GetComponent<BoxCollider>().enabled);
 			Do("click TourismPanel(Clone)/Window/Close");

@@ -112,13 +112,7 @@ public static class Program
 					if (collider != null && !collider.enabled || go.transform.lossyScale.x == 0f)
 						return "cannot click " + path;
 					if (!ExecuteEvents.Execute(go, new PointerEventData(UnityEngine.EventSystems.EventSystem.current), ExecuteEvents.pointerClickHandler))
-					{
-						// NGUI's raycast finds only enabled colliders: a button whose collider is off takes no click
-						Collider collider = go.GetComponent<Collider>();
-						if (collider != null && !collider.enabled)
-							return "no click on " + path;
 						UICamera.Notify(go, "OnClick", null);
-					}
 				}
 				else if (go.GetComponent<UIInput>() != null)
 					go.GetComponent<UIInput>().value = text;

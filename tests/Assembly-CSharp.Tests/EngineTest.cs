@@ -126,6 +126,14 @@ namespace Tests
 			Do("key Mouse0");
 		}
 
+		// The mission's speech bubble Next, pressed once the bubble has grown in (TweenScale) and can be clicked.
+		protected static void NextBubble()
+		{
+			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
+			Do("wait 0.2");
+			Do("click Panel/MissionSpeechBubble(Clone)/Next");
+		}
+
 		protected static string PopUpText() { return Utils.popupInstance.GetComponent<PopUp>().messageLabel.text; }
 
 		// A button ("Yes", "No") of the popup on top (the one shown last).

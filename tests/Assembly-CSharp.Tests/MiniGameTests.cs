@@ -15,9 +15,7 @@ namespace Tests
 			RegisterNewPlayer();
 			User.SetMissionID(10007);
 			Application.LoadLevel("Mission");
-			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
-			Do("wait 0.2");   // it grows in (TweenScale) before it can be clicked
-			Do("click Panel/MissionSpeechBubble(Clone)/Next");
+			NextBubble();
 			Until(() => Object.FindObjectsOfType<ActionInteractionGame>().Length == 3);
 			return GameObject.Find("Panel").GetComponentsInChildren<ActionInteractionGame>();
 		}

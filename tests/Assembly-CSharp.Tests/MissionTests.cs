@@ -175,8 +175,7 @@ namespace Tests
 			Until(() => Shown("MissionBriefing(Clone)"));
 			Assert.Equal("En la cafetería", Label("MissionBriefing(Clone)/Name"));
 			Do("click MissionBriefing(Clone)/Next");
-			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
-			Do("click Panel/MissionSpeechBubble(Clone)/Next");
+			NextBubble();
 			SkipAll("AnchorRight/ExerciseMultiSel(Clone)");
 			Until(() => Shown("ExerciseReward(Clone)"));
 			Do("click ExerciseReward(Clone)/Accept");
@@ -185,8 +184,7 @@ namespace Tests
 			Until(() => Shown("ExerciseReward(Clone)"));
 			Do("click ExerciseReward(Clone)/Accept");
 			SkipAll("AnchorRight/ExerciseLink(Clone)");
-			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
-			Do("click Panel/MissionSpeechBubble(Clone)/Next");
+			NextBubble();
 			Until(() => Shown("MissionEndReview(Clone)"));
 			Until(() => (bool)Progress(1)["completed"]);
 			Assert.True(Int(Progress(1), "mission_stars") > 0);
@@ -262,9 +260,7 @@ namespace Tests
 		public void PlacesOnTheMapOfferTheFoodShopAMiniGameAndTourismLinks()
 		{
 			Play(10007, 0);
-			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
-			Do("wait 0.2");   // it grows in (TweenScale) before it can be clicked
-			Do("click Panel/MissionSpeechBubble(Clone)/Next");
+			NextBubble();
 			Until(() => Shown("Panel/InteractionGame(Clone)"));
 			BoxCollider game = GameObject.Find("Panel/InteractionGame(Clone)").GetComponent<BoxCollider>();
 
@@ -289,9 +285,7 @@ namespace Tests
 
 			User.SetMissionID(10004);
 			Application.LoadLevel("Mission");
-			Until(() => Shown("Panel/MissionSpeechBubble(Clone)/Next"));
-			Do("wait 0.2");   // it grows in (TweenScale) before it can be clicked
-			Do("click Panel/MissionSpeechBubble(Clone)/Next");
+			NextBubble();
 			Do("click Panel/InteractionTourism(Clone)");
 			Assert.Equal(new[] { "University of Cambridge", "New York City" }, Texts("TourismPanel(Clone)/Window/Table"));
 			Do("click TourismPanel(Clone)/Window/Table/TourismPanelEntry(Clone)#2");   // J9

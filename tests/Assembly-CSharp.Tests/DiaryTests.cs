@@ -214,7 +214,7 @@ namespace Tests
 			OpenLegacyDiary(0);
 			Do("wait 0.5");
 
-			Assert.Equal(2, GameObject.Find(L + "Left/Missions").transform.childCount);
+			Assert.Equal(3, GameObject.Find(L + "Left/Missions").transform.childCount);
 			Assert.Equal("1/40", Label(L + "Left/Count"));
 			Assert.Equal("5", Label(L + "Left/Stars"));
 			Assert.Equal("En la cafetería", Label(L + "Right/Info/Briefing/Name"));

@@ -198,6 +198,7 @@ namespace Tests
 			Assert.Equal("En el aeropuerto", Label("MissionBriefing(Clone)/Name"));
 			Do("click MissionBriefing(Clone)/Start");
 			Until(() => Shown("SceneRoot/Furniture/agent"));
+			Assert.Equal(102, PlayerPrefs.GetInt("LastActivityID", 0));   // the mission's own activity, posted at its end
 		}
 
 		[Fact]

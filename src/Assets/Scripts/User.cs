@@ -159,21 +159,23 @@ public static class User
 
 	// The mission to play; until one is set, the current one saved on this device (ActivityManager, MissionScene), else the first open one.
 	// Kept for the session once read: the end review deletes the saved one before it posts, and Settings deletes all.
-	public static int GetMissionID() { if (missionID == NOT_SET) missionID = PlayerPrefs.HasKey("LastMissionID") ? PlayerPrefs.GetInt("LastMissionID", 0) : OpenMission(true); return missionID; }
-	public static void SetMissionID(int id) { missionID = id; }
-	public static int GetActivityID() { if (activityID == NOT_SET) activityID = PlayerPrefs.HasKey("LastActivityID") ? PlayerPrefs.GetInt("LastActivityID", 0) : OpenMission(false); return activityID; }
+	public static int GetMissionID() { if (missionID == NOT_SET) missionID = PlayerPrefs.HasKey("LastMissionID") ? PlayerPrefs.GetInt("LastMissionID", 0) : FindMission(m => !m.completed, true); return missionID; }
+	// Another mission drops the activity set for the one before (the end review moves on to the next mission only).
+	public static void SetMissionID(int id) { if (id != missionID) activityID = NOT_SET; missionID = id; }
+	// The activity to post; until one is set, the mission's own in the activity catalogue.
+	public static int GetActivityID() { if (activityID == NOT_SET) { int mission = GetMissionID(); activityID = FindMission(m => m.missionId == mission, false); } return activityID; }
 	public static void SetActivityID(int id) { activityID = id; }
 	public static int GetReviewMissionID() { return reviewMissionID; }
 	public static void SetReviewMissionID(int id) { reviewMissionID = id; }
 	public static void SetPreviousStars(int stars) { previousStars = stars; }
 	public static void SetCarrerOvertimeValue(int stars) { carrerOvertimeValue = stars; }
 
-	// The first mission not completed, as ActivityManager saves it at login.
-	private static int OpenMission(bool missionId)
+	// The mission id, or its activity id, of the first mission of the catalogue (ActivityManager) that matches; 0 for none.
+	private static int FindMission(System.Predicate<ActivityMission> match, bool missionId)
 	{
 		List<ActivityMission> missions = Singleton<ActivityManager>.Instance.ActivityMissionList;
-		ActivityMission open = missions != null ? missions.Find(m => !m.completed) : null;
-		return open == null ? 0 : missionId ? open.missionId : open.activityId;
+		ActivityMission found = missions != null ? missions.Find(match) : null;
+		return found == null ? 0 : missionId ? found.missionId : found.activityId;
 	}
 
 	public static int GetTutorialCheckpoint() { return tutorialCheckpoint; }

@@ -18,7 +18,8 @@ namespace Tests
 		{
 			GoHome("ana@example.com", "ana123");
 			Do("wait 1");
-			Application.LoadLevel("SocialActivity"); // as the diary's social activity button (MissionDiaryHUDTabBase.OnSeeInfoPressed)
+			Do("click Panel/TopRightHUD/Btn_MissionDiary");
+			Do("click Panel/MissionDiary/MissionDiaryHUD/Base/Social"); // MissionDiaryHUDTabBase.OnSeeInfoPressed
 			Engine.RunUntil(() => PhotonNetwork.inRoom, 30f);
 			Do("wait 0.5");
 		}
@@ -86,7 +87,7 @@ namespace Tests
 			PhotonNetwork.RemoveRemotePlayer(2);
 			Do("wait 0.1");
 			Assert.Equal("Social_Activity_Waiting_Player", Label(Lobby + "Groups/Ana/Close/User1"));
-			Assert.False(Shown(Lobby + "Groups/Ana/Close/Play"));
+			Assert.True(Shown(Lobby + "Groups/Ana/Close/Play")); // activity 201 may be played by one
 
 			Do("click " + Lobby + "Groups/Ana/Close/Exit");
 			Assert.Equal(0, GameObject.Find(Lobby + "Groups").transform.childCount);

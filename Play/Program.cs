@@ -17,7 +17,8 @@ using UnityEngine.UI;
 //   press <name>        holds a key or mouse button down (Mouse0, Mouse1), release <name> lets it go: press, point, release drag
 //   wheel <delta>       turns the mouse wheel for a frame
 //   wait <seconds>      lets time pass
-//   show                prints the active hierarchy with the texts of labels, uGUI Texts and InputFields
+//   show                prints the active hierarchy with the texts of labels, uGUI Texts and InputFields,
+//                       less what is scaled to nothing (a hidden HUD), as the player could not see it
 //   quit
 // A path step Name#N is the N-th active child named Name (from 1), e.g. Panel/InteractionGame(Clone)#2; show marks them so.
 // The game server stand-in's address comes from GAME_SERVER_URL and LTM_SERVER_URL (read by Server).
@@ -175,7 +176,7 @@ public static class Program
 
 	static void Show(Transform t, string indent, StringBuilder sb)
 	{
-		if (!t.gameObject.activeSelf)
+		if (!t.gameObject.activeSelf || t.localScale.x == 0f)
 			return;
 		UILabel label = t.GetComponent<UILabel>();
 		Text uiText = t.GetComponent<Text>();

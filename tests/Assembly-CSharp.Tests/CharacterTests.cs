@@ -105,7 +105,7 @@ namespace Tests
 			int coins = User.GetWallet()[0];
 			Do("click House/Panel/BottomHUD/Btn_Clothes");
 
-			Assert.Null(GameObject.Find("House/Panel/BottomHUD/Btn_Clothes"));
+			Assert.False(Shown("House/Panel/BottomHUD/Btn_Clothes"));
 			Assert.Equal("gafas", Label(Shop + "601/NameLabel"));
 			Assert.Equal("300", Label(Shop + "601/PriceLabel"));
 
@@ -136,7 +136,7 @@ namespace Tests
 
 			Do("click House/Panel/AvatarShop/Window/Close");
 			Assert.Null(GameObject.Find("House/Panel/AvatarShop/Window"));
-			Assert.NotNull(GameObject.Find("House/Panel/BottomHUD/Btn_Clothes"));
+			Assert.True(Shown("House/Panel/BottomHUD/Btn_Clothes"));
 		}
 	}
 }

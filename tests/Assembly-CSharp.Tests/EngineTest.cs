@@ -96,7 +96,8 @@ namespace Tests
 			Assert.True(condition(), "timed out");
 		}
 
-		protected static bool Shown(string path) { return GameObject.Find(path) != null; }
+		// Found and not scaled to nothing (a hidden HUD).
+		protected static bool Shown(string path) { GameObject go = GameObject.Find(path); return go != null && go.transform.lossyScale.x != 0f; }
 
 		protected static string Label(string path)
 		{

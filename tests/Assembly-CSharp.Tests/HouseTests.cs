@@ -47,15 +47,15 @@ namespace Tests
 
 			Do("click " + Hud + "BottomHUD/Btn_Food");
 			Assert.NotNull(GameObject.Find(Hud + "FoodPanel/FoodShop"));
-			Assert.Null(GameObject.Find(Hud + "BottomHUD/Btn_Food"));
+			Assert.False(Shown(Hud + "BottomHUD/Btn_Food"));
 			Do("click " + Hud + "FoodPanel/FoodShop/Close");
 			Assert.Null(GameObject.Find(Hud + "FoodPanel"));
 
 			Do("click " + Hud + "BottomHUD/Btn_Missions");
-			Assert.Null(GameObject.Find(Hud + "BottomHUD/Btn_Missions"));
+			Assert.False(Shown(Hud + "BottomHUD/Btn_Missions"));
 			Assert.Equal("En el aeropuerto", Label("MissionBriefing(Clone)/Name"));
 			Do("click MissionBriefing(Clone)/Close");   // the briefing itself: DiaryTests (E15)
-			Assert.NotNull(GameObject.Find(Hud + "BottomHUD/Btn_Missions"));
+			Assert.True(Shown(Hud + "BottomHUD/Btn_Missions"));
 
 			PlayerPrefs.SetInt("VisitUser", 3);
 			Do("click " + Hud + "TopRightHUD/Btn_Settings");
@@ -65,7 +65,7 @@ namespace Tests
 
 			Do("click " + Hud + "TopRightHUD/Btn_Phone");
 			Assert.NotNull(GameObject.Find(Hud + "MobilePanel"));
-			Assert.Null(GameObject.Find(Hud + "TopRightHUD/Btn_Phone"));
+			Assert.False(Shown(Hud + "TopRightHUD/Btn_Phone"));
 		}
 
 		[Fact]
@@ -136,11 +136,11 @@ namespace Tests
 
 			Do("click " + Hud + "TopRightHUD/Btn_Map");
 			Assert.Equal("Map_CoffeeShop", Label(Hud + "Map/Map/MapImage/Tags/MapTagCoffeeShop/Label"));
-			Assert.Null(GameObject.Find(Hud + "TopRightHUD/Btn_Map"));
+			Assert.False(Shown(Hud + "TopRightHUD/Btn_Map"));
 			Assert.Same(GameObject.Find(Hud + "Map"), HUDManager.Instance.ShowMap());
 			Do("click " + Hud + "Map/Map/MapImage/Buttons/MyHome");
 			Assert.Null(GameObject.Find(Hud + "Map"));
-			Assert.NotNull(GameObject.Find(Hud + "TopRightHUD/Btn_Map"));
+			Assert.True(Shown(Hud + "TopRightHUD/Btn_Map"));
 
 			Do("click " + Hud + "TopRightHUD/Btn_Map");
 			Do("click " + Hud + "Map/Map/MapImage/Buttons/CoffeeShop");
@@ -177,10 +177,10 @@ namespace Tests
 			Assert.NotNull(GameObject.Find(Hud + "DollarForBills"));
 
 			HUDManager.Instance.ShowManagedHUDElements(false);
-			Assert.Null(GameObject.Find(Hud + "CoinsCount/Bar/Coins"));
+			Assert.False(Shown(Hud + "CoinsCount/Bar/Coins"));
 			Assert.NotNull(HUDManager.Instance.GetCoinsCount());
 			HUDManager.Instance.ShowManagedHUDElements(true);
-			Assert.NotNull(GameObject.Find(Hud + "CoinsCount/Bar/Coins"));
+			Assert.True(Shown(Hud + "CoinsCount/Bar/Coins"));
 		}
 
 		[Fact]

@@ -59,7 +59,7 @@ namespace Tests
 		public void FurnitureShopListsByTabAndBuysAPlacedPiece()
 		{
 			GoHome();
-			Assert.Null(GameObject.Find(Shop + "Window/Shop/Grid"));
+			Assert.False(Shown(Shop + "Window/Shop/Grid"));
 			Do("click " + Hud + "BottomHUD/Btn_Shop");
 			Assert.Equal(new[] { "caja con tv", "cama", "caja radio", "sofá", "mesa", "lámpara", "nevera" }, Names(Shop + "Window/Shop/Grid"));
 			Do("click " + Shop + "Window/CategoryTabs/Dormitorio");
@@ -68,7 +68,7 @@ namespace Tests
 			Assert.Equal("tab_on", GameObject.Find(Shop + "Window/CategoryTabs/Dormitorio/Background").GetComponent<UISprite>().spriteName);
 
 			Click(Entry(Shop + "Window/Shop/Grid", "cama"));
-			Assert.Null(GameObject.Find(Shop + "Window/Shop"));
+			Assert.False(Shown(Shop + "Window/Shop"));
 			Assert.Equal("editbuttons_comprar", GameObject.Find(Hud + "ShopButtons(Clone)/OK").GetComponent<UISprite>().spriteName);
 			Drag(SceneManager.Instance.GetSceneFurniture().Last().transform.position, new[] { 5, 6 });
 			Do("click " + Hud + "ShopButtons(Clone)/OK");
@@ -76,11 +76,11 @@ namespace Tests
 			Assert.Equal(1700, AnaInt("coins"));
 			Assert.Equal(2000, AnaInt("experience"));
 			Assert.Contains(302, User.GetBoughtItems());
-			Assert.NotNull(GameObject.Find(Shop + "Window/Shop"));
+			Assert.True(Shown(Shop + "Window/Shop"));
 			Do("click " + Shop + "Close");
 			Assert.Contains("6,0,0,5,6", HomeRows());
-			Assert.Null(GameObject.Find(Shop + "Window/Shop"));
-			Assert.NotNull(GameObject.Find(Hud + "BottomHUD/Btn_Shop"));
+			Assert.False(Shown(Shop + "Window/Shop"));
+			Assert.True(Shown(Hud + "BottomHUD/Btn_Shop"));
 			Assert.Equal("7", Label(Hud + "CoinsCount/Bar/Coins/C2"));
 		}
 
@@ -105,7 +105,12 @@ namespace Tests
 			Assert.Equal("No tienes suficiente dinero!", PopUpText());
 			Assert.Equal(pieces, SceneManager.Instance.GetSceneFurniture().Count);
 			Assert.Equal(2500, AnaInt("coins"));
-			Assert.NotNull(GameObject.Find(Shop + "Window/Shop"));
+			Assert.True(Shown(Shop + "Window/Shop"));
+			// after the refusal a placed piece still moves
+			AnswerPopUp("Yes");
+			Drag(Tile("Mesa_12").transform.position, new[] { 3, 6 });
+			Do("click " + Hud + "ShopButtons(Clone)/OK");
+			Assert.Equal(new[] { 3, 6 }, Utils.WorldToISOCell(Tile("Mesa_12").transform.position));
 		}
 
 		[Fact]
@@ -115,7 +120,7 @@ namespace Tests
 			Do("click " + Hud + "BottomHUD/Btn_Shop");
 
 			Drag(Tile("Mesa_12").transform.position, new[] { 3, 6 });
-			Assert.Null(GameObject.Find(Shop + "Window/Shop"));
+			Assert.False(Shown(Shop + "Window/Shop"));
 			Do("click " + Hud + "ShopButtons(Clone)/Rotate");
 			Do("click " + Hud + "ShopButtons(Clone)/OK");
 			Assert.Equal(2, Tile("Mesa_12").GetComponent<SpriteInfo>().CurrentOrientation);
@@ -296,10 +301,14 @@ namespace Tests
 			Do("wait 0.5");
 
 			Assert.NotNull(GameObject.Find(Hud + "FoodShopHUD/FoodShop/Grid/Itemfilete"));
-			Assert.Null(GameObject.Find(Hud + "BottomHUD/Btn_Shop"));
-			Assert.NotNull(GameObject.Find(Hud + "CoinsCount/Bar/Coins"));
+			Assert.StartsWith("cannot click", Do("click " + Hud + "BottomHUD/Btn_Shop"));
+			Assert.True(Shown(Hud + "CoinsCount/Bar/Coins"));
+			// bought and eaten to 100 from the fridge: the hidden HUD's food button goes on fire
+			foreach (string button in new[] { "Grid/Itemfilete", "Cooked", "Grid/Itempaella", "Fridge", "Grid/Itempaella", "Grid/Itemfilete" })
+				Do("click " + Hud + "FoodShopHUD/FoodShop/" + button);
 			Do("click " + Hud + "FoodShopHUD/FoodShop/Close");
-			Assert.NotNull(GameObject.Find(Hud + "BottomHUD/Btn_Shop"));
+			Assert.True(Shown(Hud + "BottomHUD/Btn_Shop"));
+			Assert.True(Shown(Hud + "BottomHUD/Btn_FoodShop/OnFire"));
 		}
 
 		[Fact]

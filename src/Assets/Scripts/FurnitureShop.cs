@@ -606,6 +606,8 @@ public class FurnitureShop : MonoBehaviour
 					
 			tempEditionButtons = null;
 			tempShoppingItem = null;
+			buying = false;
+			EnableEditMode();
 			
 			return;
 		}

@@ -1,9 +1,10 @@
 using UnityEngine;
-using System.Collections.Generic;
 
+// Hides a HUD as Unity hides one: scaled to nothing, out of sight, its objects still active.
 public class ShowHideHUD : MonoBehaviour
 {
-	private List<GameObject> hiddenChildren = new List<GameObject>();
+	private Vector3 shownScale;
+	private bool hidden;
 	// A panel that waits hidden until its Show() (the furniture shop).
 	public bool startHidden;
 
@@ -14,23 +15,14 @@ public class ShowHideHUD : MonoBehaviour
 
 	public void Show()
 	{
-		foreach (GameObject child in hiddenChildren)
-		{
-			if (child != null) child.SetActive(true);
-		}
-		hiddenChildren.Clear();
+		if (hidden) transform.localScale = shownScale;
+		hidden = false;
 	}
 
 	public void Hide()
 	{
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			GameObject child = transform.GetChild(i).gameObject;
-			if (child.activeSelf)
-			{
-				child.SetActive(false);
-				hiddenChildren.Add(child);
-			}
-		}
+		if (!hidden) shownScale = transform.localScale;
+		hidden = true;
+		transform.localScale = Vector3.zero;
 	}
 }

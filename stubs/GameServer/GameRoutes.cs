@@ -35,13 +35,14 @@ public static class GameRoutes
 			home["furniture"] = new Arr();
 			return HomeView(r, me);
 		});
-		// A map is the same for everyone, so scenes started before a login (MiniGame, MyHomeTest) get it too; the player's furniture lies over their own home.
+		// A map is the same for everyone, so scenes started before a login (MiniGame, MyHomeTest) get it too; academy, the House's map type, is the caller's own home, with their furniture.
 		h.On("GET", "houses/{name}", r => {
-			Obj house = r.S.House(r.Route("name"));
-			if (house == null) throw new ApiError(404, "No such house: " + r.Route("name"));
+			Obj home = r.Route("name") == "academy" ? r.S.Home(r.Caller()) : null;
+			string name = home == null ? r.Route("name") : J.S(home["house_name"]);
+			Obj house = r.S.House(name);
+			if (house == null) throw new ApiError(404, "No such house: " + name);
 			var view = new Obj(house);
-			Obj home = r.S.Home(r.Caller());
-			if (home != null && J.S(home["house_name"]) == r.Route("name")) view["furniture"] = home["furniture"];
+			if (home != null) view["furniture"] = home["furniture"];
 			return view;
 		});
 		h.On("POST", "houses", r => {

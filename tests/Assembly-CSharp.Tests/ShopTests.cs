@@ -161,6 +161,11 @@ namespace Tests
 			Assert.Equal("", Ana["house_to_move"]);
 			Assert.Equal("MoveIn_CompletedText", PopUpText());
 			Assert.NotNull(GameObject.Find("MoveInObject"));
+			Assert.Equal("house", SceneManager.Instance.currentHouseName);
+			Assert.Null(Tile("TV_1"));   // the map's own pieces give way to the player's (none yet)
+			Do("click " + Hud + "BottomHUD/Btn_Shop");
+			Do("click " + Shop + "TopTabs/Houses");
+			Assert.NotNull(GameObject.Find(Shop + "Window/Houses/Grid/house/Current"));
 		}
 
 		[Fact]

@@ -45,7 +45,11 @@ public class MissionReflexion : MonoBehaviour
                     this.currentExerciseIndex = i;
                 }
         }
-        if (solvedExercises == totalExercises) this.currentReflexionData = (IDictionary)md.reflexionData[this.currentExerciseIndex = 0];
+        if (solvedExercises == totalExercises)
+        {
+            this.currentExerciseIndex = totalExercises - 1;
+            this.currentReflexionData = (IDictionary)md.reflexionData[this.currentExerciseIndex];
+        }
         this.progressionLabel.text = "[6b6956]"+ solvedExercises +"[-][b4ac6e]/"+ totalExercises +"[-]";
         if (solvedExercises >= this.totalExercises) {
             this.progressionStar.spriteName = progressionStar.spriteName.Replace("_off", "_on");

@@ -260,7 +260,7 @@ namespace Tests
 			Do("click " + L + "Right/Reflexion/Back");
 			Do("click " + L + "Right/Info/Theory");
 			Assert.Equal("[6b6956]3[-][b4ac6e]/3[-]", Label(L + "Right/Theory/Progress"));
-			Assert.Equal("Pedir en una cafetería", Label(L + "Right/Theory/Text"));
+			Assert.Equal("", Label(L + "Right/Theory/Text"));   // the last item, mission 1's table, has no text for this panel
 		}
 
 		[Fact]
@@ -291,6 +291,7 @@ namespace Tests
 			Do("click " + L + "Right/Theory/Understand");
 			Assert.StartsWith("«¿Dónde está", Label(L + "Right/Theory/Text"));
 			Do("click " + L + "Right/Theory/Understand");
+			Assert.StartsWith("«¿Dónde está", Label(L + "Right/Theory/Text"));
 
 			Assert.Equal("diary_star_on", GameObject.Find(L + "Right/Theory/Star").GetComponent<UISprite>().spriteName);
 			Assert.Equal(1, PlayerPrefsSerializer.Load<MissionData>("Mission_1").starTheory);

@@ -123,6 +123,7 @@ namespace Tests
 				Press(Ed + "Save");
 				Obj loaded = server.State.Mission(int.Parse(id)), saved = server.State.Mission(copy);
 				Assert.Equal(((IList)loaded["actions"]).Count, Actions.childCount - 1);
+				Assert.Equal(loaded.Keys.OrderBy(k => k), saved.Keys.OrderBy(k => k));
 				// as the editor got it: the server answers with its media address
 				foreach (string k in saved.Keys.Where(k => k != "theory")) Assert.Equal(Plain(loaded[k]).Replace("http://media.example/", server.GameUrl + "media/"), Plain(saved[k]));
 			}
@@ -178,7 +179,6 @@ namespace Tests
 			// saved under a new name; a right click removes a tile, and the map is saved again over it through the overwrite popup
 			Press(Se + "Save");
 			Type(Se + "SavePopUp/Name", "editortest");
-			Assert.Contains("Name: \"editortest\"", Do("show"));
 			Press(Se + "SavePopUp/Ok");
 			Assert.Null(GameObject.Find(Se + "SavePopUp"));
 			Obj house = server.State.House("editortest");

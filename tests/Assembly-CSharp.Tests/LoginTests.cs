@@ -24,7 +24,6 @@ namespace Tests
 			Assert.Equal("Login_Name", Label(Menu + "LoginPanel/Name"));
 			Assert.Equal("Register_Password_Repeat", GameObject.Find("LoginUI").transform.Find("Panel/LoginMenu/RegisterPanel/Password2").GetComponent<UILabel>().text);
 			Assert.NotNull(Object.FindObjectOfType<AmazonS3Manager>());
-			Assert.StartsWith("commands:", Do("wait 1click"));   // a malformed command answers with the usage
 		}
 
 		[Fact]

@@ -172,6 +172,7 @@ namespace Tests
 			}
 			string[] asked = Object.FindObjectsOfType<GameNPC>().Where(n => n.mainGO.activeSelf).Select(n => n.messageText.text).ToArray();
 			ClickWorld(GameObject.Find("SceneRoot/Furniture").transform.Cast<Transform>().First(f => f.GetComponent<GameFood>() != null && !asked.Contains(f.name)).gameObject);
+			Assert.Contains(Object.FindObjectsOfType<GamePoints>(), p => p.value_label.text == "-1");
 			Until(() => Shown("Panel/GameReward(Clone)"));
 			Assert.Equal(new[] { "Juego Finalizado", "Has servido correctamente 3 platos." }, new[] { "Title", "Text" }.Select(l => Label("Panel/GameReward(Clone)/" + l)));
 			Assert.Equal(new[] { true, false, false }, new[] { "Star1", "Star2", "Star3" }.Select(s => GameObject.Find("Panel/GameReward(Clone)/" + s).GetComponent<UISprite>().enabled));

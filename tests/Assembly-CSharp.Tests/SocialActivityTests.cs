@@ -77,6 +77,7 @@ namespace Tests
 		[Fact]
 		public void APlayerWhoLeavesTheLobbyLeavesHisGroupAndAnOwnerAloneWhoExitsDeletesIt()
 		{
+			server.State.Activity(201)["min_participants"] = 2L;
 			EnterLobby();
 			Do("click " + Lobby + "Create");
 			DaniJoinsLobby();
@@ -87,7 +88,7 @@ namespace Tests
 			PhotonNetwork.RemoveRemotePlayer(2);
 			Do("wait 0.1");
 			Assert.Equal("Social_Activity_Waiting_Player", Label(Lobby + "Groups/Ana/Close/User1"));
-			Assert.True(Shown(Lobby + "Groups/Ana/Close/Play")); // activity 201 may be played by one
+			Assert.False(Shown(Lobby + "Groups/Ana/Close/Play"));
 
 			Do("click " + Lobby + "Groups/Ana/Close/Exit");
 			Assert.Equal(0, GameObject.Find(Lobby + "Groups").transform.childCount);

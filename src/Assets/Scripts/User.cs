@@ -159,23 +159,46 @@ public static class User
 
 	// The mission to play; until one is set, the current one saved on this device (ActivityManager, MissionScene), else the first open one.
 	// Kept for the session once read: the end review deletes the saved one before it posts, and Settings deletes all.
-	public static int GetMissionID() { if (missionID == NOT_SET) missionID = PlayerPrefs.HasKey("LastMissionID") ? PlayerPrefs.GetInt("LastMissionID", 0) : FindMission(m => !m.completed, true); return missionID; }
+	public static int GetMissionID()
+	{
+		if (missionID == NOT_SET) missionID = PlayerPrefs.HasKey("LastMissionID") ? PlayerPrefs.GetInt("LastMissionID", 0) : OpenMissionID();
+		return missionID;
+	}
+
 	// Another mission drops the activity set for the one before (the end review moves on to the next mission only).
-	public static void SetMissionID(int id) { if (id != missionID) activityID = NOT_SET; missionID = id; }
+	public static void SetMissionID(int id)
+	{
+		if (id != missionID) activityID = NOT_SET;
+		missionID = id;
+	}
+
 	// The activity to post; until one is set, the mission's own in the activity catalogue.
-	public static int GetActivityID() { if (activityID == NOT_SET) { int mission = GetMissionID(); activityID = FindMission(m => m.missionId == mission, false); } return activityID; }
+	public static int GetActivityID()
+	{
+		if (activityID == NOT_SET) activityID = MissionActivityID(GetMissionID());
+		return activityID;
+	}
+
 	public static void SetActivityID(int id) { activityID = id; }
 	public static int GetReviewMissionID() { return reviewMissionID; }
 	public static void SetReviewMissionID(int id) { reviewMissionID = id; }
 	public static void SetPreviousStars(int stars) { previousStars = stars; }
 	public static void SetCarrerOvertimeValue(int stars) { carrerOvertimeValue = stars; }
 
-	// The mission id, or its activity id, of the first mission of the catalogue (ActivityManager) that matches; 0 for none.
-	private static int FindMission(System.Predicate<ActivityMission> match, bool missionId)
+	// The first mission of the catalogue (ActivityManager) not completed; 0 for none.
+	private static int OpenMissionID()
 	{
 		List<ActivityMission> missions = Singleton<ActivityManager>.Instance.ActivityMissionList;
-		ActivityMission found = missions != null ? missions.Find(match) : null;
-		return found == null ? 0 : missionId ? found.missionId : found.activityId;
+		ActivityMission open = missions != null ? missions.Find(m => !m.completed) : null;
+		return open != null ? open.missionId : 0;
+	}
+
+	// The activity of the mission in the catalogue (ActivityManager); 0 for none.
+	private static int MissionActivityID(int missionId)
+	{
+		List<ActivityMission> missions = Singleton<ActivityManager>.Instance.ActivityMissionList;
+		ActivityMission mission = missions != null ? missions.Find(m => m.missionId == missionId) : null;
+		return mission != null ? mission.activityId : 0;
 	}
 
 	public static int GetTutorialCheckpoint() { return tutorialCheckpoint; }

@@ -45,7 +45,11 @@ public class MissionTheory : MonoBehaviour {
 				this.currentExerciseIndex = i;
 			}
 		}
-		if (this.solvedExercises == this.totalExercises) this.currentTheoryData = (IDictionary)this.md.theoryData[this.currentExerciseIndex = 0];
+		if (this.solvedExercises == this.totalExercises)
+		{
+			this.currentExerciseIndex = this.totalExercises - 1;
+			this.currentTheoryData = (IDictionary)this.md.theoryData[this.currentExerciseIndex];
+		}
 
 		this.progressionLabel.text = "[6b6956]" + this.solvedExercises + "[-][b4ac6e]/" + this.totalExercises + "[-]";
 		if (this.solvedExercises >= this.totalExercises)

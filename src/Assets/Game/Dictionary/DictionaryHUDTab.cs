@@ -3,6 +3,7 @@ using UnityEngine;
 public class DictionaryHUDTab : MonoBehaviour
 {
     protected DictionaryHUDTabSelector tabSelector;
+    private AudioClip audioClip;
     
     public virtual void Clear()
     {
@@ -20,8 +21,6 @@ public class DictionaryHUDTab : MonoBehaviour
     public virtual void SelectWord(int index, bool newlyPracticed)
     {
     }
-    
-    private AudioClip audioClip;
     
     protected void PlayWordAudio(DictionaryWord word, GameObject AudioButton)
     {

@@ -127,6 +127,17 @@ namespace Tests
 			for (int i = 0; i < 30; i++)
 				Do("wheel 0.5");
 			Assert.InRange(Camera.main.orthographicSize, 2f, 2.1f);   // clamped at minZoom
+
+			// at full zoom-out a drag still moves the view by the drag, and no further than the bounds
+			for (int i = 0; i < 60; i++)
+				Do("wheel -0.5");
+			float x = cam.position.x;
+			Do("press Mouse1");
+			Do("point 10 360");
+			Assert.Equal(x - 20f * Camera.main.orthographicSize / 720f, cam.position.x, 3);
+			Do("point 1280 360");
+			Do("release Mouse1");
+			Assert.Equal(-8f + Camera.main.orthographicSize * 16f / 9f, cam.position.x, 3);
 		}
 
 		[Fact]

@@ -89,6 +89,9 @@ namespace Tests
 			CharInfo[] cards = GameObject.Find(W + "Characters").GetComponentsInChildren<CharInfo>();
 			Assert.Equal(20, cards.Length);
 			Assert.Equal("card_07", cards[7].transform.Find("char").GetComponent<UI2DSprite>().sprite2D.name);
+			Do("click " + W + "Characters/C3");
+			Assert.Equal("cannot click " + W + "Characters/C3/char", Do("click " + W + "Characters/C3/char"));   // no card turns before a question
+			Assert.False(Shown(W + "NextTurn"));
 
 			// The player asks what still splits the cards left and turns down those the answer rules out.
 			List<int> left = Enumerable.Range(0, 20).ToList();
@@ -103,7 +106,7 @@ namespace Tests
 				Assert.NotEqual(yes, Shown(W + "Answer/No"));
 				foreach (int c in left.Where(c => (info.cards[c].propertyValuesArray[question.propertyID] == question.propertyValue) != yes).ToList())
 				{
-					Click(cards[c]);
+					Do("click " + W + "Characters/" + cards[c].name + "/char");
 					left.Remove(c);
 				}
 				if (left.Count > 1)

@@ -235,8 +235,8 @@ namespace Tests
 			Press(multi.Find("MoreLess(Clone)/Buttons/More").gameObject);
 			InputField[] fields = multi.GetComponentsInChildren<InputField>();
 			fields[fields.Length - 7].text = "¿Dónde trabaja el camarero?";
-			fields[fields.Length - 6].text = "En la cafetería";
-			fields[fields.Length - 5].text = "En el hospital";
+			fields[fields.Length - 6].text = "5";
+			fields[fields.Length - 5].text = "10";
 			Type(Ed + "Mission", "902");
 			Press(Ed + "Save");
 
@@ -245,8 +245,11 @@ namespace Tests
 			List<Obj> groups = ((IList)exercise["data"]).Cast<Obj>().ToList();
 			Assert.Equal(new[] { "¿Qué pide [avatar]?", "¿Dónde trabaja el camarero?" }, groups.Select(g => g["title"]));
 			Assert.Equal(new List<object> { "Un café con leche", "Un té", "Un zumo de naranja", "Agua" }, groups[0]["options"]);
-			Assert.Equal(new List<object> { "En la cafetería", "En el hospital" }, groups[1]["options"]);
+			Assert.Equal(new List<object> { "5", "10" }, groups[1]["options"]);
 			Assert.Equal(true, groups[0]["showInstructions"]);
+			Press(Ed + "Load");
+			fields = Actions.GetChild(6).GetComponentsInChildren<InputField>();
+			Assert.Equal(new[] { "5", "10" }, new[] { fields[fields.Length - 6].text, fields[fields.Length - 5].text });
 		}
 	}
 }

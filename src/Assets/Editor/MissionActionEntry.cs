@@ -244,7 +244,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 				IList fields = new List<System.Object>();
 				for (int k = 4; k < count; k++) {
 					if (transform.GetChild(i * count + k).GetComponentInChildren<InputField>().text != String.Empty) {
-						if (Json.Deserialize(transform.GetChild(i * count + k).GetComponentInChildren<InputField>().text) != null) {
+						if (Json.Deserialize(transform.GetChild(i * count + k).GetComponentInChildren<InputField>().text) is IList) {
 							fields.Add(Json.Deserialize(transform.GetChild(i * count + k).GetComponentInChildren<InputField>().text));
 						} else {
 							fields.Add(transform.GetChild(i * count + k).GetComponentInChildren<InputField>().text);

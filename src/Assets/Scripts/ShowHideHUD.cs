@@ -4,7 +4,6 @@ using UnityEngine;
 public class ShowHideHUD : MonoBehaviour
 {
 	private Vector3 shownScale;
-	private bool hidden;
 	// A panel that waits hidden until its Show() (the furniture shop).
 	public bool startHidden;
 
@@ -15,14 +14,12 @@ public class ShowHideHUD : MonoBehaviour
 
 	public void Show()
 	{
-		if (hidden) transform.localScale = shownScale;
-		hidden = false;
+		if (transform.localScale == Vector3.zero) transform.localScale = shownScale;
 	}
 
 	public void Hide()
 	{
-		if (!hidden) shownScale = transform.localScale;
-		hidden = true;
+		if (transform.localScale != Vector3.zero) shownScale = transform.localScale;
 		transform.localScale = Vector3.zero;
 	}
 }

@@ -250,8 +250,9 @@ namespace Tests
 			Assert.False(Shown(Phone + "Gallery/Maximized"));
 		}
 
+		// Each photo the viewer leaves (for the next one or back to the grid) has its texture released.
 		[Fact]
-		public void GalleryViewerStepsThroughThePhotosAndWraps()
+		public void GalleryViewerStepsThroughThePhotosWrapsAndReleasesEachPhotoItLeaves()
 		{
 			SavePhotos(2, 8);
 			OpenPhone();
@@ -260,12 +261,17 @@ namespace Tests
 
 			UITexture image = GameObject.Find(Phone + "Gallery/Maximized/Image").GetComponent<UITexture>();
 			Assert.Equal(720, image.height);
+			Texture left = image.mainTexture;
 			Do("click " + Phone + "Gallery/Maximized/Next");
 			Assert.Equal(1040, image.height);
+			Assert.True(left == null);
 			Do("click " + Phone + "Gallery/Maximized/Next");
 			Assert.Equal(720, image.height);
 			Do("click " + Phone + "Gallery/Maximized/Previous");
 			Assert.Equal(1040, image.height);
+			left = image.mainTexture;
+			Do("click " + Phone + "Gallery/Maximized/Back");
+			Assert.True(left == null);
 		}
 
 		[Fact]
@@ -280,13 +286,20 @@ namespace Tests
 			Assert.Equal(18, Directory.GetFiles(Shots, "photo_*.png").Length);
 		}
 
+		static void OpenOldGallery()
+		{
+			Home();
+			HUDManager.Instance.InstantiateHUDPrefab(Resources.Load<GameObject>("Prefabs/MobilePanel/MobilePanel"), "MobilePanel");
+			Do("click MobilePanel/Gallery");
+		}
+
+		static string[] ShotFiles() { return Directory.GetFiles(Shots).Select(Path.GetFileName).OrderBy(n => n, System.StringComparer.Ordinal).ToArray(); }
+
 		[Fact]
 		public void OldPhoneMenuOpensTheOldGalleryAndItsPhotoViewer()
 		{
 			SavePhotos(2, 8);
-			Home();
-			HUDManager.Instance.InstantiateHUDPrefab(Resources.Load<GameObject>("Prefabs/MobilePanel/MobilePanel"), "MobilePanel");
-			Do("click MobilePanel/Gallery");
+			OpenOldGallery();
 
 			Assert.False(Shown("MobilePanel"));
 			Assert.True(Shown("GalleryList/Photos/Photo_2/Trash"));
@@ -309,6 +322,25 @@ namespace Tests
 
 			Do("click photoInfo/TakePhoto");
 			Assert.True(Shown("GalleryCamera(Clone)/Anchor/Phone/Camera"));
+		}
+
+		// A photo deleted from the old gallery's list or from its viewer: the later photos and their thumbnails move down one number.
+		[Fact]
+		public void OldGalleryRenumbersTheLaterPhotosAndThumbnailsOnADeletion()
+		{
+			SavePhotos(2, 4, 8);
+			byte[] second = File.ReadAllBytes(Shots + "photo_01.png");
+			OpenOldGallery();
+
+			Do("click GalleryList/Photos/Photo_1/Trash");
+			Click(Object.FindObjectOfType<PopUp>(), "Yes");
+			Assert.Equal(new[] { "photo_00.png", "photo_01.png", "thumbnail_00.png", "thumbnail_01.png" }, ShotFiles());
+			Assert.Equal(second, File.ReadAllBytes(Shots + "photo_00.png"));
+
+			Do("click GalleryList/Photos/Photo_1/PhotoIcon");
+			Do("click photoInfo/Delete");
+			Click(Object.FindObjectOfType<PopUp>(), "Yes");
+			Assert.Equal(new[] { "photo_00.png", "thumbnail_00.png" }, ShotFiles());
 		}
 	}
 }

@@ -56,8 +56,9 @@ public class GalleryEntry : MonoBehaviour {
 		WWW loader = new WWW ("file://" + imagePath);
 		yield return loader;
         
-    	photoImage.mainTexture = loader.texture;
-        photoImage.height = Mathf.RoundToInt(400f*loader.texture.height/loader.texture.width);
+		Texture2D texture = loader.texture;
+    	photoImage.mainTexture = texture;
+        photoImage.height = Mathf.RoundToInt(400f*texture.height/texture.width);
         photoImage.width = 400;
         photoImage.depth = 5;
 	}

@@ -107,6 +107,7 @@ public class GalleryTab : MonoBehaviour {
 
 	void OnBackPressed() {
 		maximized.SetActive(false);
+		Destroy(maximizedImage.mainTexture);
 		maximizedImage.mainTexture = null;
 		scroll.SetActive(true);
 	}
@@ -135,6 +136,7 @@ public class GalleryTab : MonoBehaviour {
 		DeleteGalleryEntry(currentGalleryEntry);
 
 		maximized.SetActive(false);
+		Destroy(maximizedImage.mainTexture);
 		maximizedImage.mainTexture = null;
 		scroll.SetActive(true);
 	}
@@ -171,10 +173,12 @@ public class GalleryTab : MonoBehaviour {
 
 	IEnumerator LoadImage (string imagePath) 
 	{
-		WWW loader = new WWW("file://" + imagePath.Replace("/", "\\"));
+		WWW loader = new WWW("file://" + imagePath);
 		yield return loader;
-		maximizedImage.mainTexture = loader.texture;
-		maximizedImage.height = Mathf.Min(Mathf.RoundToInt(1440f * loader.texture.height / loader.texture.width), 1040);
+		Texture2D texture = loader.texture;
+		Destroy(maximizedImage.mainTexture);
+		maximizedImage.mainTexture = texture;
+		maximizedImage.height = Mathf.Min(Mathf.RoundToInt(1440f * texture.height / texture.width), 1040);
 		maximizedImage.width = 1440;
 		maximizedImage.depth = 53;
 	} 

@@ -229,6 +229,7 @@ public class PhotoGalleryInfo : MonoBehaviour
                 string f2 = texturesPaths[i];
 
                 File.Move(f1, f2);
+                File.Move(f1.Replace("photo_", "thumbnail_"), f2.Replace("photo_", "thumbnail_"));
             }
 
             for (int i = currentPhotoNumber; i <= texturesPaths.Count; i++)

@@ -114,7 +114,7 @@ public class PhotoGalleryList : MonoBehaviour
             {
                 for (int i = 0; i < thumbnails.Length; i++)
                 {
-                    if (Convert.ToInt32(photos[i].Name.Split(new[] { '_', '.' })[1]) == i && Convert.ToInt32(photos[i].Name.Split(new[] { '_', '.' })[1]) == i)
+                    if (Convert.ToInt32(thumbnails[i].Name.Split(new[] { '_', '.' })[1]) == Convert.ToInt32(photos[i].Name.Split(new[] { '_', '.' })[1]))
                     {
                         File.Move(thumbnails[i].FullName, thumbnails[i].DirectoryName + "/thumbnail_" + i.ToString("00") + ".png");
                         File.Move(photos[i].FullName, photos[i].DirectoryName + "/photo_" + i.ToString("00") + ".png");

@@ -282,6 +282,23 @@ namespace Tests
 			Assert.True(Shown(Chat + "Selector/PrivateDisabled") && !Shown(Chat + "Selector/PrivateButton"));
 		}
 
+		// The hub has no coins counter: the phone that a gift opens still takes a photo and shows it.
+		[Fact]
+		public void ThePhoneAGiftOpensInTheHubTakesAPhoto()
+		{
+			const string Phone = "MobilePanel/Anchor/Phone/";
+			EnterHub();
+			ClickOn(Dani());
+			Do("click " + Profile + "GeneralTab/Gift");
+			Click(GameObject.Find("GiftMenu(Clone)/GiftMenuHUD/Clothes/Grid").transform.GetChild(0));
+
+			Do("click " + Phone + "General/Camera");
+			Assert.True(Shown(Phone + "Camera"));
+			Do("click " + Phone + "Camera/Shoot");
+			Do("wait 2");
+			Assert.True(Shown(Phone + "Gallery/Maximized"));
+		}
+
 		[Fact]
 		public void PrototypePiecesConnectTalkListUsersAndFriends()
 		{

@@ -26,7 +26,7 @@ public class CameraTab : MonoBehaviour {
 	{
 		takingPhoto = false;
 		coinsCount = GameObject.Find ("CoinsCount");
-		coinsCount.GetComponent<ShowHideHUD> ().Hide ();
+		if (coinsCount != null) coinsCount.GetComponent<ShowHideHUD> ().Hide ();
         thumbPhotoAndAnim[0] = false;
         thumbPhotoAndAnim[1] = false;
         thumbPhotoAndAnim[2] = false;

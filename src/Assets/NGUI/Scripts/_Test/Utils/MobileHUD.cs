@@ -44,7 +44,7 @@ public class MobileHUD : MonoBehaviour
         AudioManager.Instance.PlayFX("fx_button", 0.8f);
 
         HUDManager.Instance.ShowManagedHUDElements(false);
-        coinsCount.Hide();
+        if (coinsCount != null) coinsCount.Hide();
 
         generalTab.SetActive(false);
 
@@ -143,7 +143,7 @@ public class MobileHUD : MonoBehaviour
     {
         cameraTab.gameObject.SetActive(false);
 
-        coinsCount.Show();
+        if (coinsCount != null) coinsCount.Show();
 
         generalTab.SetActive(true);
 
@@ -154,7 +154,7 @@ public class MobileHUD : MonoBehaviour
     {
         cameraTab.gameObject.SetActive(false);
 
-        coinsCount.Show();
+        if (coinsCount != null) coinsCount.Show();
 
         generalTab.SetActive(true);
 

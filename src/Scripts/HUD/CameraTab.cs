@@ -99,6 +99,7 @@ public class CameraTab : MonoBehaviour {
 		Destroy (rt);
 
 		byte[] bytes = screenShot.EncodeToPNG();
+		Destroy (screenShot);
 		Utils.screenshot = bytes;
 		File.WriteAllBytes(name, bytes);
 

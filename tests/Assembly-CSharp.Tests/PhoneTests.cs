@@ -324,12 +324,13 @@ namespace Tests
 			Assert.True(Shown("GalleryCamera(Clone)/Anchor/Phone/Camera"));
 		}
 
-		// A photo deleted from the old gallery's list or from its viewer: the later photos and their thumbnails move down one number.
+		// A photo deleted from the old gallery's list or from its viewer: the later photos, their thumbnails and descriptions move down one.
 		[Fact]
-		public void OldGalleryRenumbersTheLaterPhotosAndThumbnailsOnADeletion()
+		public void OldGalleryRenumbersTheLaterPhotosThumbnailsAndDescriptionsOnADeletion()
 		{
 			SavePhotos(2, 4, 8);
 			byte[] second = File.ReadAllBytes(Shots + "photo_01.png");
+			PlayerPrefs.SetString("Photo_2_Description", "La plaza");
 			OpenOldGallery();
 
 			Do("click GalleryList/Photos/Photo_1/Trash");
@@ -338,6 +339,7 @@ namespace Tests
 			Assert.Equal(second, File.ReadAllBytes(Shots + "photo_00.png"));
 
 			Do("click GalleryList/Photos/Photo_1/PhotoIcon");
+			Assert.Equal("La plaza", GameObject.Find("photoInfo/Description").GetComponent<UIInput>().value);
 			Do("click photoInfo/Delete");
 			Click(Object.FindObjectOfType<PopUp>(), "Yes");
 			Assert.Equal(new[] { "photo_00.png", "thumbnail_00.png" }, ShotFiles());

@@ -130,6 +130,13 @@ public class PhotoGalleryList : MonoBehaviour
                 Debug.Log("ERROR");
             }
 
+            // the viewer keys a description by the photo's place (number + 1): the later ones move down with their photos
+            for (int i = Convert.ToInt32(Path.GetFileName(pathToDelete).Split(new[] { '_', '.' })[1]) + 1; i <= thumbnails.Length; i++)
+            {
+                PlayerPrefs.SetString("Photo_" + i + "_Description", PlayerPrefs.GetString("Photo_" + (i + 1) + "_Description", Localization.instance.Get("PhotoGallery_WriteText")));
+            }
+            PlayerPrefs.DeleteKey("Photo_" + (thumbnails.Length + 1) + "_Description");
+
             UpdatePhotos();
         }
     }

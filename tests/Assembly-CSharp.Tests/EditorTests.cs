@@ -250,6 +250,35 @@ namespace Tests
 			Press(Ed + "Load");
 			fields = Actions.GetChild(6).GetComponentsInChildren<InputField>();
 			Assert.Equal(new[] { "5", "10" }, new[] { fields[fields.Length - 6].text, fields[fields.Length - 5].text });
+
+			// Less with no group left keeps the entry's own rows
+			for (int i = 0; i < 3; i++)
+				Press(Actions.GetChild(6).Find("MoreLess(Clone)/Buttons/Less").gameObject);
+			Assert.Equal("7", Actions.GetChild(6).Find("Number").GetComponent<Text>().text);
+			Assert.Equal("right", Actions.GetChild(6).GetChild(2).GetComponentInChildren<InputField>().text);
+		}
+
+		[Fact]
+		public void DeletingTheStartActionAddingPastTheEndAndLeavingANumberEmptyKeepTheMissionSavable()
+		{
+			LogIn("ana@example.com", "ana123", "MissionEditor");
+			Type(Ed + "Mission", "1");
+			Press(Ed + "Load");
+			// the first action, the start, deleted: the next becomes the start (its number in red)
+			Press(Actions.GetChild(0).Find("Header/Delete").gameObject);
+			Assert.Equal(Color.red, Actions.GetChild(0).Find("Number").GetComponent<Text>().color);
+
+			// an action numbered past the end comes last, and a reward left without its number is saved so
+			Type(Ed + "Number", "99");
+			Press(Ed + "Add");
+			Assert.Equal("16", Actions.GetChild(15).Find("Number").GetComponent<Text>().text);
+			Press(Actions.GetChild(15).Find("Header/Options").gameObject);
+			Press(Actions.GetChild(Actions.childCount - 1).GetChild(7).gameObject);
+			Type(Ed + "Mission", "903");
+			Press(Ed + "Save");
+			IList actions = (IList)server.State.Mission(903)["actions"];
+			Assert.Equal(16, actions.Count);
+			Assert.Equal(new List<object> { "" }, ((Obj)actions[15])["data"]);
 		}
 	}
 }

@@ -287,15 +287,15 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 					}
 					if ((i == 1 && actionNumber == 0) || (i == 2 && actionNumber == 23)) {
 						IList integers = new List<System.Object>();
-						integers.Add(Convert.ToInt32(input.text));
+						integers.Add(input.text == string.Empty ? (object)input.text : Convert.ToInt32(input.text));
 						i++;
 						go = transform.GetChild(i + 1).gameObject;
 						input = go.GetComponentInChildren<InputField>();
-						integers.Add(Convert.ToInt32(input.text));
+						integers.Add(input.text == string.Empty ? (object)input.text : Convert.ToInt32(input.text));
 						list.Add(integers);
-					} else if (input.contentType == InputField.ContentType.IntegerNumber) {
+					} else if (input.contentType == InputField.ContentType.IntegerNumber && input.text != string.Empty) {
 						list.Add(Convert.ToInt32(input.text));
-					} else if (input.contentType == InputField.ContentType.DecimalNumber) {
+					} else if (input.contentType == InputField.ContentType.DecimalNumber && input.text != string.Empty) {
 						list.Add(Convert.ToSingle(input.text));
 					} else {
 						list.Add(input.text);
@@ -351,8 +351,8 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 	}
 
 	public void DeleteButton() {
-		if (isStart) {
-			MissionActionEntry me = panelActions.transform.GetChild(0).GetComponent<MissionActionEntry>();
+		if (isStart && panelActions.transform.childCount > 2) {
+			MissionActionEntry me = panelActions.transform.GetChild(transform.GetSiblingIndex() == 0 ? 1 : 0).GetComponent<MissionActionEntry>();
 			me.SetStarterAction(true);
 		}
 		DestroyImmediate(gameObject);
@@ -383,6 +383,9 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 
 	public void LessButton() {
 		int j = actionNumber == 8 ? dataArguments.Length - 1 : dataArguments.Length;
+		if (transform.childCount - j < (actionNumber == 9 ? 3 : 4)) {
+			return;
+		}
 		for (int i = 0; i < j; i++) {
 			DestroyImmediate(transform.GetChild(transform.childCount - 2).gameObject);
 		}

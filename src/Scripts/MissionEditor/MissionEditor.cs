@@ -273,7 +273,7 @@ public class MissionEditor : MonoBehaviour {
         
 		if(inputNumber.text != string.Empty)
 		{
-			newAction.transform.SetSiblingIndex(Convert.ToInt32(inputNumber.text)-1);
+			newAction.transform.SetSiblingIndex(Mathf.Clamp(Convert.ToInt32(inputNumber.text)-1, 0, panelActions.transform.childCount-2));
 		}
 		else
 		{

@@ -138,6 +138,11 @@ namespace Tests
 			Do("point 1280 360");
 			Do("release Mouse1");
 			Assert.Equal(-8f + Camera.main.orthographicSize * 16f / 9f, cam.position.x, 3);
+
+			// a short turn of the wheel: the zoom eases on to its target after the wheel stops
+			Do("wheel 0.2");
+			Do("wait 2");
+			Assert.Equal(4f - 0.2f * 7.5f, Camera.main.orthographicSize, 2);
 		}
 
 		[Fact]

@@ -56,7 +56,7 @@ public class MousePan : MonoBehaviour
         else if(dragging)
         {
             Vector3 diff = Camera.main.ScreenToWorldPoint(start_position) - Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 calculatedPosition =  new Vector3((start_position_camera.x + diff.x)*camera_speed,(start_position_camera.y + diff.y)*camera_speed, start_position_camera.z);                    
+            Vector3 calculatedPosition =  new Vector3(start_position_camera.x + diff.x*camera_speed,start_position_camera.y + diff.y*camera_speed, start_position_camera.z);                    
             PositionBetweenBounds( calculatedPosition );
         }
     }

@@ -23,7 +23,7 @@ public class MouseWheelZoom : MonoBehaviour
         if(UICamera.hoveredObject != null || (UnityEngine.EventSystems.EventSystem.current != null && UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject()))
             return;
 
-        if (Input.GetAxis("Mouse ScrollWheel") == 0)
+        if (Input.GetAxis("Mouse ScrollWheel") == 0 && Camera.main.orthographicSize == targetSize)
             return;
 
         targetSize -= Input.GetAxis("Mouse ScrollWheel") * sensitivity;

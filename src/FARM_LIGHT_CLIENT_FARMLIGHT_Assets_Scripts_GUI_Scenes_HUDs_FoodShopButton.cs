@@ -6,11 +6,11 @@ public class FoodShopButton : MonoBehaviour {
 	void Update() {
 		if((UICamera.hoveredObject == null) && Input.GetMouseButtonDown(0)) 
 		{
-			AudioManager.Instance.PlayFX("fx_button", 0.8f); 	
 			Vector3 worldPosInPercentage = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			Collider2D[] cols = Physics2D.OverlapPointAll(new Vector2(worldPosInPercentage.x,worldPosInPercentage.y));
 			if(cols.Length>0 && cols[0].gameObject==this.gameObject)
 			{				
+				AudioManager.Instance.PlayFX("fx_button", 0.8f);
 				HUDManager.Instance.ShowManagedHUDElements(false, new List<ShowHideHUD>{GameObject.Find("CoinsCount").GetComponentInChildren<ShowHideHUD>()});
 				HUDManager.Instance.ShowFoodShopFridge();
 			}

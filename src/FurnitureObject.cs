@@ -211,9 +211,8 @@ public class FurnitureObject : MonoBehaviour
     public void SetValues(Vector2 tam, Orientations Or)
     {
         Size = tam;
-        isoCellWidth = (int)tam[0];
-        isoCellHeight = (int)tam[1];
         orientation = Or;
+        SetSize();
     }
     #endregion
 

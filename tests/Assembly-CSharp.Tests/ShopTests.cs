@@ -174,6 +174,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AMoveTheServerRefusesLeavesThePanelClosable()
+		{
+			GoHome();
+			Do("click " + Hud + "BottomHUD/Btn_Shop");
+			Do("click " + Shop + "TopTabs/Houses");
+			Do("click " + Shop + "Window/Houses/Grid/house");
+			server.State.Map("houses").Remove("house");
+			Engine.RunUntil(() => GameObject.Find(Hud + "Loading") != null, 130f);   // the clock ran out
+			Do("wait 1");
+			Assert.Null(GameObject.Find(Hud + "Loading"));
+			Do("click " + Hud + "MoveIn(Clone)/Close");
+			Assert.Null(GameObject.Find(Hud + "MoveIn(Clone)"));
+			Assert.Equal("academy", server.State.Home(1)["house_name"]);
+		}
+
+		[Fact]
 		public void NotesBuyCoinsOnlyAfterConfirmingAndNoMoreThanThePlayerHas()
 		{
 			GoHome();
@@ -302,6 +318,10 @@ namespace Tests
 		public void TappingTheFridgeOpensTheFoodShopKeepingOnlyTheWalletOnTheHud()
 		{
 			GoHome();
+			// a tap on the floor presses no button
+			Point(Utils.IsoCellToWorld(new[] { 6, 6 }));
+			Do("key Mouse0");
+			Assert.NotEqual("fx_button", AudioManager.Instance.AudioSources[2].clip.name);   // the first sound channel's last clip
 			ClickWorld(Tile("Nevera_2"));
 			Do("wait 0.5");
 

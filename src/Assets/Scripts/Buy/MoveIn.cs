@@ -87,6 +87,8 @@ public class MoveIn : MonoBehaviour {
     void PutUserFailed (int errorcode, string message)
     {
         Debug.LogError ("PUT user FAILED: " + errorcode + ": " + message);
+        Utils.setLoading(false);
+        closeButton.SetActive(true);
         Server.putUserSuccess -= PutUserSuccess;
         Server.putUserFailed -= PutUserFailed;
     }
@@ -106,6 +108,8 @@ public class MoveIn : MonoBehaviour {
     void PutUserHomeFailed (int errorcode, string message)
     {
         Debug.LogError ("PUT home failed: " + errorcode + ": " + message);
+        Utils.setLoading(false);
+        closeButton.SetActive(true);
     }
 
     void PutStoredFurnitureSuccess (string result)
@@ -118,6 +122,8 @@ public class MoveIn : MonoBehaviour {
     void PutStoredFurnitureFailed (int errorcode, string message)
     {
         Debug.Log ("PUT stored furniture failed: " + errorcode + ": " + message);
+        Utils.setLoading(false);
+        closeButton.SetActive(true);
     }
 
 

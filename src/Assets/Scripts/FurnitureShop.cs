@@ -288,6 +288,9 @@ public class FurnitureShop : MonoBehaviour
 
 	void ShowStoredFurniture(string itemsCategory)
 	{
+		if(shopItems == null) {
+			return;
+		}
 		IList items = (IList)shopItems[ itemsCategory ];
 		
 		IList filteredItems = FilterBySubcagegory( items, activeTabSubcategory );
@@ -332,6 +335,9 @@ public class FurnitureShop : MonoBehaviour
 	
 	void ShowShopItems(string itemsCategory)
 	{
+		if(shopItems == null) {
+			return;
+		}
 		IList items = (IList)shopItems[ itemsCategory ];
 		
 		IList filteredItems = FilterBySubcagegory( items, activeTabSubcategory );
@@ -435,7 +441,7 @@ public class FurnitureShop : MonoBehaviour
 			//items
 			FurnitureShopEntry shopEntry = go.GetComponent<FurnitureShopEntry>();
 			
-			shopEntry.Init(selectedShoppingItem.GetAssetID(), selectedShoppingItem.GetName(), 0,selectedShoppingItem.GetAssetID(), selectedShoppingItem.GetSprite(), this, true);
+			shopEntry.Init(selectedShoppingItem.id, selectedShoppingItem.GetName(), 0,selectedShoppingItem.GetAssetID(), selectedShoppingItem.GetSprite(), this, true);
 			Debug.LogError("MUEBLE*: "+selectedShoppingItem.GetName());
 	
 			storedGrid.repositionNow = true;

@@ -86,7 +86,7 @@ public class MovableItem : MonoBehaviour {
                 }
             }
 
-        } else
+        } else if (itemCollider == null)
         {
             // Generate a 2d collider
             itemCollider = gameObject.AddComponent<PolygonCollider2D>();

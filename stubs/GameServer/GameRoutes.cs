@@ -11,12 +11,12 @@ public static class GameRoutes
 	public static void Map(GameServerHost h)
 	{
 		// Account: game login (profile + bearer token) and registration, checked against the LTM accounts.
-		h.On("GET", "login", r => {
-			int id = J.Int(r.S.Login(r.Q("email"), r.Q("passwd"))["id"]);
+		h.On("POST", "login", r => {
+			int id = J.Int(r.S.Login(J.S(r.B("email")), J.S(r.B("passwd")))["id"]);
 			return new Obj(r.S.PlayerFor(id)) { ["access_token"] = r.S.IssueGameToken(id) };
 		});
-		h.On("GET", "register", r => {
-			Obj a = r.S.NewAccount(r.Q("email"), r.Q("passwd"));
+		h.On("POST", "register", r => {
+			Obj a = r.S.NewAccount(J.S(r.B("email")), J.S(r.B("passwd")));
 			return new Obj { ["id"] = a["id"], ["email"] = a["email"] };
 		});
 

@@ -10,8 +10,8 @@ public static class LtmRoutes
 	public static void Map(GameServerHost h)
 	{
 		// Login gives the account, its courses and the LTM access token.
-		h.On("GET", "users/login", r => {
-			Obj a = r.S.Login(r.Q("email"), r.Q("passwd"));
+		h.On("POST", "users/login", r => {
+			Obj a = r.S.Login(J.S(r.B("email")), J.S(r.B("passwd")));
 			Obj view = AccountView(r.S, a);
 			view["access_token"] = r.S.IssueLtmToken(J.Int(a["id"]));
 			return view;

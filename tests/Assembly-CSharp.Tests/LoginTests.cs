@@ -62,14 +62,15 @@ namespace Tests
 		{
 			Do("click " + Menu + "LoginPanel/Register");
 			Do("type " + Menu + "RegisterPanel/Name carla@example.com");
-			Do("type " + Menu + "RegisterPanel/Password carla1");
-			Do("type " + Menu + "RegisterPanel/Password2 carla2");
+			Do("type " + Menu + "RegisterPanel/Password carla&1");
+			Do("type " + Menu + "RegisterPanel/Password2 carla&2");
 			Do("click " + Menu + "RegisterPanel/Register");
 			Assert.Equal("Register_Alert_Password_Do_Not_Match", Label(Menu + "AlertPanel/Label"));
 
-			Do("type " + Menu + "RegisterPanel/Password2 carla1");
+			// the password, symbols and all, goes in the request's body, not its address
+			Do("type " + Menu + "RegisterPanel/Password2 carla&1");
 			Do("click " + Menu + "RegisterPanel/Register");
-			Assert.Contains(server.State.List("accounts").Cast<Dictionary<string, object>>(), a => (string)a["email"] == "carla@example.com");
+			Assert.Contains(server.State.List("accounts").Cast<Dictionary<string, object>>(), a => (string)a["email"] == "carla@example.com" && (string)a["passwd"] == "carla&1");
 
 			PopUp popup = Object.FindObjectOfType<PopUp>();
 			Assert.NotNull(popup);

@@ -10,7 +10,7 @@ public class Server : Singleton<Server> {
  
 	private bool loading;
 
-	private static string gameServerURL = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://game.example/";
+	private static string gameServerURL = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://game.example/";
 	private static string ltmServerURL = Environment.GetEnvironmentVariable("LTM_SERVER_URL") ?? "https://ltm.example/api/v1/";
 	private static float serverTimeOut = 60f;
 
@@ -47,8 +47,14 @@ public class Server : Singleton<Server> {
 	
 	public static void Login(string email, string password, int user_id, string name, string surname) {
 		if(!Instance.loading) {
-			string route = "login?email="+email+"&passwd="+password+"&user_id="+user_id+"&name="+name+"&surname="+surname;
-			Instance.StartCoroutine(Instance.doRequest("get", gameServerURL + route, null, Server.loginSuccess, Server.loginFailed));
+			string route = "login";
+			IDictionary messageBody = new Dictionary<string, object>();
+			messageBody.Add("email", email);
+			messageBody.Add("passwd", password);
+			messageBody.Add("user_id", user_id);
+			messageBody.Add("name", name);
+			messageBody.Add("surname", surname);
+			Instance.StartCoroutine(Instance.doRequest("post", gameServerURL + route, messageBody, Server.loginSuccess, Server.loginFailed));
 		}
 	}
 #endregion
@@ -626,8 +632,11 @@ public class Server : Singleton<Server> {
 
 	public static void LTMUserLogin (string email, string passwdDigest) {
 		if(!Instance.loading) {
-			string route = "users/login?email="+email+"&passwd="+passwdDigest;
-			Instance.StartCoroutine(Instance.doRequest("get", ltmServerURL+route, null, Server.LTMUserLoginSuccess, Server.LTMUserLoginFailed));
+			string route = "users/login";
+			IDictionary messageBody = new Dictionary<string, object>();
+			messageBody.Add("email", email);
+			messageBody.Add("passwd", passwdDigest);
+			Instance.StartCoroutine(Instance.doRequest("post", ltmServerURL+route, messageBody, Server.LTMUserLoginSuccess, Server.LTMUserLoginFailed));
 		}
 	}
 
@@ -635,15 +644,21 @@ public class Server : Singleton<Server> {
 	                                   string name = "", string surname = "", string country_code = "", string province = "") 
 	{
 		if(!Instance.loading) {
-			string route = "register?email="+email+"&passwd="+passwdDigest ;
-			Instance.StartCoroutine(Instance.doRequest("get", gameServerURL+route, null, Server.LTMregisterUserSuccess, Server.LTMregisterUserFailed));
+			string route = "register";
+			IDictionary messageBody = new Dictionary<string, object>();
+			messageBody.Add("email", email);
+			messageBody.Add("passwd", passwdDigest);
+			Instance.StartCoroutine(Instance.doRequest("post", gameServerURL+route, messageBody, Server.LTMregisterUserSuccess, Server.LTMregisterUserFailed));
 		}
 	}
 
 	public static void LTMUserLogOut (string email, string passwdDigest) {
 		if(!Instance.loading) {
-			string route = "users/logout?email="+email+"&passwd="+passwdDigest;
-			Instance.StartCoroutine(Instance.doRequest("get", ltmServerURL+route, null, Server.LTMUserLogOutSuccess, Server.LTMUserLogOutFailed));
+			string route = "users/logout";
+			IDictionary messageBody = new Dictionary<string, object>();
+			messageBody.Add("email", email);
+			messageBody.Add("passwd", passwdDigest);
+			Instance.StartCoroutine(Instance.doRequest("post", ltmServerURL+route, messageBody, Server.LTMUserLogOutSuccess, Server.LTMUserLogOutFailed));
 		}
 	}
 
@@ -1040,8 +1055,11 @@ public class Server : Singleton<Server> {
 	
 	public static void LTMChangeUserPasword(int id, string old_passwd, string new_passwd) {
 		if(!Instance.loading) {
-			string route = "users/"+id+"/changepwd?old_passwd="+old_passwd+"&new_passwd="+new_passwd+"&access_token="+Instance.GetLTMAccessToken();
-			Instance.StartCoroutine(Instance.doRequest("patch", ltmServerURL+route, null, Server.LTMChangePaswordSuccess, Server.LTMChangePaswordFailed));
+			string route = "users/"+id+"/changepwd?access_token="+Instance.GetLTMAccessToken();
+			IDictionary messageBody = new Dictionary<string, object>();
+			messageBody.Add("old_passwd", old_passwd);
+			messageBody.Add("new_passwd", new_passwd);
+			Instance.StartCoroutine(Instance.doRequest("patch", ltmServerURL+route, messageBody, Server.LTMChangePaswordSuccess, Server.LTMChangePaswordFailed));
 		}
 	}
 

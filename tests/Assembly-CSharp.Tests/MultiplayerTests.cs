@@ -132,6 +132,10 @@ namespace Tests
 			Do("click " + Profile + "GeneralTab/Profile");
 			Assert.Equal("Sevilla", Label(Profile + "ProfileTab/Profile/Location"));
 			Assert.Equal("24 Profile_Multiplayer_Years", Label(Profile + "ProfileTab/Profile/Age"));
+			// 3200 experience points: level 3, a fifth of the way to the next
+			Do("click " + Profile + "ProfileTab/AchievementsSelectorButton");
+			Assert.Equal(new[] { "003", "000" }, new[] { "Level", "Achievements" }.Select(c => Label(Profile + "ProfileTab/Achievements/" + c)));
+			Assert.Equal(0.2f, GameObject.Find(Profile + "ProfileTab/Achievements/Experience").GetComponent<ProgressBar>().value, 3);
 			Do("click " + Profile + "ProfileTab/Back");
 
 			Do("click " + Profile + "GeneralTab/PositiveVote");

@@ -170,6 +170,7 @@ namespace Tests
 			Click(profile.GetComponentsInChildren<UIButtonMessage>(true).First(b => b.functionName == "OnMakeGiftPressed"));
 
 			const string Menu = "GiftMenu(Clone)/GiftMenuHUD/";
+			Assert.True(Shown(Menu + "PortraitLocation/PlayerMultiplayerPortrait/CharacterBoy(Clone)"));   // Dani's, not Ana's (a girl)
 			Assert.Equal(new[] { "camiseta azul" }, Rows<ItemHUD>(Menu + "Clothes/Grid").Select(i => i.Name));
 			Do("click " + Menu + "FurnitureButton");
 			Assert.Equal(new[] { "sofá", "lámpara" }, Rows<ItemHUD>(Menu + "Furniture/Grid").Select(i => i.Name));
@@ -216,6 +217,7 @@ namespace Tests
 
 			List<RankingEntry> rows = Rows<RankingEntry>(Phone + "Ranking/View/Table");
 			Assert.Equal(new[] { "1 Dani 340", "2 Ana 120" }, rows.Select(r => Text(r, "Position") + " " + Text(r, "Name") + " " + Text(r, "Score")));
+			Assert.Equal(new[] { "CharacterBoy(Clone)", "CharacterGirl(Clone)" }, rows.Select(r => r.portraitManager.transform.GetChild(0).name));
 		}
 
 		static string Shots { get { return Application.persistentDataPath + "/Screenshots/"; } }

@@ -79,6 +79,8 @@ public class RankingTab : MonoBehaviour
             if (userData != null)
             {
                 ranking.name = (string)userData["nickname"];
+                if (Convert.ToInt32(userData["gender"]) == 1)
+                    ranking.gender = Gender.FEMALE;
 
                 IList appareanceSetsJson = (IList)userData["appareance_sets"];
                 for (int i = 0; i < appareanceSetsJson.Count; ++i)

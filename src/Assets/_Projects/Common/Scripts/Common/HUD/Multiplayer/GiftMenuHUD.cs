@@ -43,7 +43,7 @@ public class GiftMenuHUD : MonoBehaviour {
 	}
 	
 	public void Initialize (ProfileMultiplayerHUD profileMultiplayerHUD, string playerName, int playerID,
-		List<int> appareanceSet, Color skinColor, Color lipColor) {
+		List<int> appareanceSet, Color skinColor, Color lipColor, Gender gender) {
 
 		HUDManager.Instance.ShowManagedHUDElements(false);
 
@@ -62,7 +62,7 @@ public class GiftMenuHUD : MonoBehaviour {
 		portrait.transform.localScale = new Vector3(1f, 1f, 1f);
 		NGUITools.AdjustDepth(portrait, 100);
 		portraitManager = portrait.GetComponent<PortraitManager>();
-		portraitManager.SetAppareance(appareanceSet, User.GetGender(), "HUD");
+		portraitManager.SetAppareance(appareanceSet, gender, "HUD");
 		
 
         // Get my items, leaving out the ones I am currently wearing

@@ -374,7 +374,7 @@ public class ProfileMultiplayerHUD : MonoBehaviour
         popUp.transform.parent = Panel.transform;
         popUp.transform.localScale = new Vector3(1f, 1f, 1f);
         popUp.transform.localPosition = Vector3.zero;
-        popUp.GetComponentInChildren<GiftMenuHUD>().Initialize(this, playerNameLabel.text, selectedPlayerID, appareanceSet, skinColor, lipsColor);
+        popUp.GetComponentInChildren<GiftMenuHUD>().Initialize(this, playerNameLabel.text, selectedPlayerID, appareanceSet, skinColor, lipsColor, gender);
         NGUITools.AdjustDepth(popUp, 50);
     }
 

@@ -88,7 +88,8 @@ public class ProfileMultiplayerHUDProfileTab : MonoBehaviour
             counterVotesLabel.text = Mathf.Clamp(Convert.ToInt32(userData["votes"]), 0, 999).ToString("000");
             counterFriendsLabel.text = Mathf.Clamp(Convert.ToInt32(userData["friends"]), 0, 999).ToString("000");
             counterStarsLabel.text = Mathf.Clamp(Convert.ToInt32(userData["stars"]), 0, 999).ToString("000");
-            counterAchievementsLabel.text = Mathf.Clamp(User.GetLevelFromExperience(Convert.ToInt32(userData["experience"])), 0, 999).ToString("000");
+            counterLevelLabel.text = Mathf.Clamp(User.GetLevelFromExperience(Convert.ToInt32(userData["experience"])), 0, 999).ToString("000");
+            expecienceProgressBar.SetPercentage(Convert.ToInt32(userData["experience"]) % 1000 / 1000f);
             break;
         }
     }

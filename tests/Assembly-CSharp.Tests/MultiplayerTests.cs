@@ -284,6 +284,14 @@ namespace Tests
 			Do("wait 0.1");
 			Assert.Equal("Dani Private_Chat_Closed_Text", PopUpText());
 			Assert.True(Shown(Chat + "Selector/PrivateDisabled") && !Shown(Chat + "Selector/PrivateButton"));
+
+			// his last messages, still on their way, are dropped without an error, and the chat goes on
+			int errors = Engine.LogErrors.Count;
+			ExitGames.Client.Photon.Chat.ChatClient.Deliver(Room, "Dani", "Adiós");
+			ExitGames.Client.Photon.Chat.ChatClient.DeliverPrivate("Dani", "Ana", "Adiós");
+			Do("wait 0.1");
+			Assert.Equal(errors, Engine.LogErrors.Count);
+			Assert.Null(Object.FindObjectOfType<ChatHUDMessage>());
 		}
 
 		[Fact]

@@ -259,7 +259,7 @@ public class ChatHUD : MonoBehaviour, IChatClientListener {
     {
 		if(channelName.Equals(channelName) && senders.Length == messages.Length){
 			for(int i = 0; i < senders.Length; i ++){
-				if(!User.GetBlockedList().Contains(userIDList[senders[i]])){
+				if(userIDList.ContainsKey(senders[i]) && !User.GetBlockedList().Contains(userIDList[senders[i]])){
 					AddMessage(senders[i], (string)messages[i], true);	
 				}
 			}		
@@ -275,7 +275,7 @@ public class ChatHUD : MonoBehaviour, IChatClientListener {
 		if(sender.Equals(remotePlayerName)){
 			Debug.Log("Private message from " + sender + ": " + (string)message + " - OnChannel: " + channelName);
 
-			if(!User.GetBlockedList().Contains(userIDList[sender])){
+			if(userIDList.ContainsKey(sender) && !User.GetBlockedList().Contains(userIDList[sender])){
 				AddMessage(sender, (string)message, false);
 			}
 		}

@@ -385,7 +385,7 @@ public class PUNAvatar : Photon.MonoBehaviour
         PhotonPlayer remotePlayer = PhotonPlayer.Find(remotePlayerPunID);
         if (remotePlayer != null)
         {
-            photonView.RPC("MessageHangMan", remotePlayer, this.photonID, messageKey, messageValue);
+            photonView.RPC("MessageHangManRPC", remotePlayer, this.photonID, messageKey, messageValue);
         }
     }
 
@@ -457,7 +457,7 @@ public class PUNAvatar : Photon.MonoBehaviour
         PhotonPlayer remotePlayer = PhotonPlayer.Find(remotePlayerPunID);
         if (remotePlayer != null)
         {
-            photonView.RPC("MessageGuessWho", remotePlayer, this.photonID, messageKey, messageValue);
+            photonView.RPC("MessageGuessWhoRPC", remotePlayer, this.photonID, messageKey, messageValue);
         }
     }
 

@@ -379,7 +379,7 @@ public class MultiplayerManager : MonoBehaviour
 		PhotonNetwork.JoinOrCreateRoom ("MultiplayerHub" + institution + multiplayerScene + roomId, roomOptions, TypedLobby.Default);
 	}
 	
-	private void OnPhotonRandomJoinFailed ()
+	private void OnPhotonJoinRoomFailed ()
 	{
 		Debug.Log ("Not enought room to join.");
 		roomId++;

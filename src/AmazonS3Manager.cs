@@ -169,11 +169,6 @@ public class AmazonS3Manager : MonoBehaviour
 			 Server.PostSocialActivityAudio((int)activityID, (int)groupID, url, audioLength);	
 
 			Debug.Log (uploadKey);
-			
-			File.Delete(uploadingFiles[uploadKey].filePath);
-			File.Delete(uploadingFiles[uploadKey].paramsFilePath);
-			
-			uploadingFiles.Remove(uploadKey);
 		}
 		else
 		{
@@ -185,6 +180,17 @@ public class AmazonS3Manager : MonoBehaviour
 	void OnPostSocialActivityAudioSuccess(string result)
 	{
 		Debug.Log("PostSocialActivityAudioSuccess");
+		
+		// The recording and its params are kept until the server holds the audio; a failed post leaves them for the next start's upload
+		string url = (string)((Dictionary<string, object>)MiniJSON.Json.Deserialize(result))["audio_url"];
+		string uploadKey = url.Substring(url.LastIndexOf('/') + 1);
+		if (uploadingFiles.ContainsKey(uploadKey))
+		{
+			File.Delete(uploadingFiles[uploadKey].filePath);
+			File.Delete(uploadingFiles[uploadKey].paramsFilePath);
+			
+			uploadingFiles.Remove(uploadKey);
+		}
 	}
 	
 	void OnPostSocialActivityAudioFailed(int errorcode, string result)

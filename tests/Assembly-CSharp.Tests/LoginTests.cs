@@ -165,6 +165,7 @@ namespace Tests
 			Application.LoadLevel("Login");
 			Engine.Step();
 			Engine.RunUntil(() => server.State.List("voice_audios").Count > reported + 1, 30f);
+			Do("wait 0.5");   // the server's answers reach the game, which then removes each recording
 
 			Assert.False(File.Exists(Path.Combine(dir, "orphan.wav")));
 			Assert.Empty(Directory.GetFiles(dir, "201_*"));

@@ -198,7 +198,8 @@ public class SocialActivityHUDLobby : MonoBehaviour {
 
 			SocialActivityHUDGroupSelector newGroup = groupObject.GetComponent<SocialActivityHUDGroupSelector>();
 			newGroup.Initialize(this, User.GetPlayerID(), playerIDList, playerNameList, minUserCount, maxUserCount);
-			groupList.Add(newGroup);
+			if (newGroup != null) // Initialize deletes a group whose entry it refuses
+				groupList.Add(newGroup);
 		}
 		groupTable.Reposition();
 		groupScrollBar.value = 1f;

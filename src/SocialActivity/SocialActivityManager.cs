@@ -49,6 +49,7 @@ public class SocialActivityManager : MonoBehaviour {
 		activitySocial = Singleton<ActivityManager>.Instance.GetFirstSocial(true);
 		if(activitySocial == null) {
 			Application.LoadLevel("House");
+			return;
 		}
 		readyTime = 60;
 		playTime = activitySocial.duration * 60;
@@ -58,6 +59,7 @@ public class SocialActivityManager : MonoBehaviour {
 	}
 
 	void Start () {
+		if(activitySocial == null) return;
 		Server.GetHouse(activitySocial.location);
 	}
 

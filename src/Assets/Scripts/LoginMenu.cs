@@ -174,6 +174,7 @@ public class LoginMenu : MonoBehaviour
         }
         else
         {
+            Login = 0;
             Utils.setLoading(true);
             Server.LTMUserLogin(nameInput.value, passwordInput.value);
         }

@@ -78,6 +78,8 @@ public class MessagesTab : MonoBehaviour
 
     public void OnRejectGiftPressed(MessageEntry messageEntry)
     {
+        if (giftEntry != null) // one gift answer at a time: the pending entry is the one its response applies to
+            return;
         giftEntry = messageEntry;
 
         // Request to server for message gift reject
@@ -86,6 +88,8 @@ public class MessagesTab : MonoBehaviour
 
     public void OnAcceptGiftPressed(MessageEntry messageEntry)
     {
+        if (giftEntry != null)
+            return;
         giftEntry = messageEntry;
 
         // Request to server for message gift accept
@@ -116,6 +120,7 @@ public class MessagesTab : MonoBehaviour
 
     void OnDisable()
     {
+        giftEntry = null; // its answer, if still to come, is no longer heard
         Server.getMessagesSuccess -= OnPostMessageSuccess;
 
         Server.putMessageGiftAcceptSuccess -= OnMessageGiftAcceptSuccess;
@@ -166,6 +171,7 @@ public class MessagesTab : MonoBehaviour
     public void OnMessageGiftAcceptFailed(int errorCode, string result)
     {
         Debug.Log("MessageGiftAccept " + errorCode + " - " + result);
+        giftEntry = null;
     }
 
     public void OnMessageGiftRejectSuccess(string result)
@@ -184,5 +190,6 @@ public class MessagesTab : MonoBehaviour
     public void OnMessageGiftRejectFailed(int errorCode, string result)
     {
         Debug.Log("MessageGiftReject " + errorCode + " - " + result);
+        giftEntry = null;
     }
 }

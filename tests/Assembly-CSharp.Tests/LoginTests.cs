@@ -62,14 +62,15 @@ namespace Tests
 		{
 			Do("click " + Menu + "LoginPanel/Register");
 			Do("type " + Menu + "RegisterPanel/Name carla@example.com");
-			Do("type " + Menu + "RegisterPanel/Password carla1");
-			Do("type " + Menu + "RegisterPanel/Password2 carla2");
+			Do("type " + Menu + "RegisterPanel/Password carla&1");
+			Do("type " + Menu + "RegisterPanel/Password2 carla&2");
 			Do("click " + Menu + "RegisterPanel/Register");
 			Assert.Equal("Register_Alert_Password_Do_Not_Match", Label(Menu + "AlertPanel/Label"));
 
-			Do("type " + Menu + "RegisterPanel/Password2 carla1");
+			// the password, symbols and all, goes in the request's body, not its address
+			Do("type " + Menu + "RegisterPanel/Password2 carla&1");
 			Do("click " + Menu + "RegisterPanel/Register");
-			Assert.Contains(server.State.List("accounts").Cast<Dictionary<string, object>>(), a => (string)a["email"] == "carla@example.com");
+			Assert.Contains(server.State.List("accounts").Cast<Dictionary<string, object>>(), a => (string)a["email"] == "carla@example.com" && (string)a["passwd"] == "carla&1");
 
 			PopUp popup = Object.FindObjectOfType<PopUp>();
 			Assert.NotNull(popup);
@@ -164,6 +165,7 @@ namespace Tests
 			Application.LoadLevel("Login");
 			Engine.Step();
 			Engine.RunUntil(() => server.State.List("voice_audios").Count > reported + 1, 30f);
+			Do("wait 0.5");   // the server's answers reach the game, which then removes each recording
 
 			Assert.False(File.Exists(Path.Combine(dir, "orphan.wav")));
 			Assert.Empty(Directory.GetFiles(dir, "201_*"));

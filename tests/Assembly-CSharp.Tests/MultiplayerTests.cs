@@ -132,6 +132,10 @@ namespace Tests
 			Do("click " + Profile + "GeneralTab/Profile");
 			Assert.Equal("Sevilla", Label(Profile + "ProfileTab/Profile/Location"));
 			Assert.Equal("24 Profile_Multiplayer_Years", Label(Profile + "ProfileTab/Profile/Age"));
+			// 3200 experience points: level 3, a fifth of the way to the next
+			Do("click " + Profile + "ProfileTab/AchievementsSelectorButton");
+			Assert.Equal(new[] { "003", "000" }, new[] { "Level", "Achievements" }.Select(c => Label(Profile + "ProfileTab/Achievements/" + c)));
+			Assert.Equal(0.2f, GameObject.Find(Profile + "ProfileTab/Achievements/Experience").GetComponent<ProgressBar>().value, 3);
 			Do("click " + Profile + "ProfileTab/Back");
 
 			Do("click " + Profile + "GeneralTab/PositiveVote");
@@ -280,6 +284,14 @@ namespace Tests
 			Do("wait 0.1");
 			Assert.Equal("Dani Private_Chat_Closed_Text", PopUpText());
 			Assert.True(Shown(Chat + "Selector/PrivateDisabled") && !Shown(Chat + "Selector/PrivateButton"));
+
+			// his last messages, still on their way, are dropped without an error, and the chat goes on
+			int errors = Engine.LogErrors.Count;
+			ExitGames.Client.Photon.Chat.ChatClient.Deliver(Room, "Dani", "Adiós");
+			ExitGames.Client.Photon.Chat.ChatClient.DeliverPrivate("Dani", "Ana", "Adiós");
+			Do("wait 0.1");
+			Assert.Equal(errors, Engine.LogErrors.Count);
+			Assert.Null(Object.FindObjectOfType<ChatHUDMessage>());
 		}
 
 		// The hub has no coins counter: the phone that a gift opens still takes a photo and shows it.

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 // scene ("Login", or the one named on the command line) and reads the player's typed commands:
 //   click <path>        a click on the object at <path> (UICamera.Notify(go, "OnClick", null); a uGUI pointer click),
 //                       unless its collider is disabled or it is scaled to nothing, as the player could not click it
-//   type <path> <text>  types <text> into the UIInput (or uGUI InputField) at <path>
+//   type <path> <text>  types <text> into the UIInput (or uGUI InputField) at <path>, if it has one
 //   point <x> <y>       moves the mouse pointer to a screen point
 //   point <path>        moves the pointer onto the object at <path> (its screen point through Camera.main)
 //   key <name>          presses and releases a key (a KeyCode name; Mouse0 clicks where the pointer is)
@@ -117,8 +117,10 @@ public static class Program
 				}
 				else if (go.GetComponent<UIInput>() != null)
 					go.GetComponent<UIInput>().value = text;
-				else
+				else if (go.GetComponent<InputField>() != null)
 					go.GetComponent<InputField>().text = text;
+				else
+					return "cannot type " + path;
 				break;
 			default:
 				return Usage;

@@ -24,6 +24,7 @@ namespace Tests
 			Assert.Equal("Login_Name", Label(Menu + "LoginPanel/Name"));
 			Assert.Equal("Register_Password_Repeat", GameObject.Find("LoginUI").transform.Find("Panel/LoginMenu/RegisterPanel/Password2").GetComponent<UILabel>().text);
 			Assert.NotNull(Object.FindObjectOfType<AmazonS3Manager>());
+			Assert.Equal("cannot type " + Menu + "LoginPanel/Login", Do("type " + Menu + "LoginPanel/Login ana"));
 		}
 
 		[Fact]

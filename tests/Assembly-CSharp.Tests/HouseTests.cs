@@ -202,6 +202,11 @@ namespace Tests
 			audio.PlayFX("fx_coin");
 			Assert.True(audio.AudioSources[0].isPlaying && audio.AudioSources[0].loop);
 			Assert.Equal("fx_coin", audio.AudioSources[2].clip.name);
+			audio.PlayMusic("music_none");
+			audio.PlayAmbient("ambient_none");
+			audio.PlayFX("fx_none");
+			Assert.Equal("music_office", audio.AudioSources[0].clip.name);
+			Assert.False(audio.AudioSources[1].isPlaying || audio.AudioSources[3].isPlaying);
 
 			audio.Mute();
 			audio.PlayFX("fx_button");
@@ -299,6 +304,8 @@ namespace Tests
 
 			EventSystem.LaunchEvent("loading", "");
 			Assert.Null(GameObject.Find(Hud + "TopLeftHUD/Portrait"));
+			EventSystem.LaunchEvent("loaded", "");
+			Assert.True(Shown(Hud + "TopLeftHUD/Portrait/CharacterBoy(Clone)"));
 		}
 
 		// B12's helpers that the program joins elsewhere are driven there: MatchSpriteToLabelSize (ExerciseTests, phrase tiles),

@@ -137,6 +137,7 @@ public class AudioManager : MonoBehaviour
         if (!AudioDict.ContainsKey(name))
         {
             Debug.LogError("Coulnd't find the sound: " + name);
+            return;
         }
 
         var sound = AudioDict[name];
@@ -160,6 +161,7 @@ public class AudioManager : MonoBehaviour
         if (!AudioDict.ContainsKey(name))
         {
             Debug.LogError("Coulnd't find the sound: " + name);
+            return;
         }
 
         var sound = AudioDict[name];
@@ -179,6 +181,7 @@ public class AudioManager : MonoBehaviour
         if (!AudioDict.ContainsKey(name))
         {
             Debug.LogError("Coulnd't find the sound: " + name);
+            return;
         }
 
         var sound = AudioDict[name];

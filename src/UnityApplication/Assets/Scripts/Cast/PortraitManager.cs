@@ -47,6 +47,7 @@ public class PortraitManager : MonoBehaviour {
 	}
 
     void Awake(){
+        EventSystem.launchedEvent += OnEventLaunched;
     }
 	
 	void SetCharacterToPortrait(GameObject CharacterObject){
@@ -138,15 +139,6 @@ public class PortraitManager : MonoBehaviour {
 	
     void OnDestroy(){
         base.gameObject.SetActive(false);
-    }
-
-    void OnEnable()
-    {
-        EventSystem.launchedEvent += OnEventLaunched;
-    }
-
-    void OnDisable()
-    {
         EventSystem.launchedEvent -= OnEventLaunched;
     }
 

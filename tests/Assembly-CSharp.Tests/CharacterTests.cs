@@ -81,6 +81,9 @@ namespace Tests
 			Engine.Step();
 			Assert.Equal("Walk", spine.AnimationName);
 			Assert.True(spine.loop);
+			ana.GetComponent<CharacterAnimator>().SetAnimationState(AnimationStateMachine.STOP_WALKING);
+			Engine.Step();
+			Assert.StartsWith("Idle_", spine.AnimationName);
 			ana.GetComponent<CharacterAnimator>().SetAnimationState(AnimationStateMachine.DANCE, true);
 			Engine.Step();
 			Assert.Equal("Dance_02", spine.AnimationName);
@@ -91,6 +94,8 @@ namespace Tests
 			Assert.Null(npcSpine.AnimationName);
 			Engine.Run(2.5f);
 			Assert.StartsWith("idle_sit_", npcSpine.AnimationName);   // after its wait, a sitting idle
+			npc.GetComponent<NPCAnimator>().SetNPCAnimationStateMachine(NPCAnimationStateMachine.SPEECH_SIT_STOP, false);
+			Until(() => npcSpine.AnimationName == "idle_sit_2", 8f);   // the stop plays idle_sit_1, then the idles alternate again
 
 			CharacterConfiguration outfit = npc.AddComponent<CharacterConfiguration>();
 			outfit.SetDefaultAppareance();

@@ -70,6 +70,7 @@ public class NPCAnimator : MonoBehaviour
 		        	AnimationCompletedSpeechSit();
 		            break;
 		        case NPCAnimationStateMachine.SPEECH_SIT_STOP:
+		        	AnimationCompletedSpeechSit();
 		            break;
 		        case NPCAnimationStateMachine.DEFAULT: 
 					AnimationCompletedDefault();
@@ -213,7 +214,6 @@ public class NPCAnimator : MonoBehaviour
 				AnimationNameString = "idle_sit_2";
 				
 				
-				LastIdle = 2;
 			}
 			else
 			{
@@ -221,11 +221,11 @@ public class NPCAnimator : MonoBehaviour
 				AnimationNameString = "idle_sit_1";
 				
 				
-				LastIdle = 1;
 			}
 			if(WaitTime <= 0)
 			{
 				Animation.AnimationName = AnimationNameString;
+				LastIdle = AnimationNameString == "idle_sit_2" ? 2 : 1;
 				State = NPCAnimationStateMachine.IDLE_SIT;
 				
 				WaitTime = WaitConstant;

@@ -65,6 +65,8 @@ public class CharacterAnimator : MonoBehaviour
             Animation.state.ClearTracks();
             Animation.skeleton.SetBonesToSetupPose();
             LastIdle = 0;
+            State = AnimationStateMachine.IDLE;
+            AnimationCompletedIdle();
         }
         else if (st == AnimationStateMachine.WALK)
         {

@@ -293,6 +293,7 @@ public class CharacterAppareance : MonoBehaviour
 						if(appareanceData[j].name.StartsWith(toReturn[i].ToString("0000")))
 						{	
 							toReturn.Remove(toReturn[i]);
+							i--;
 							break;
 						}
 					}

@@ -73,7 +73,7 @@ public class HUDManager : MonoBehaviour
 	
 	public void PlayHUDTransition (GameObject HUDElement, HUDTransitionType transitionType, Vector3 rootPosition){
 		
-		UITweener[] previousTweens = HUDElement.GetComponentsInChildren<UITweener>();
+		UITweener[] previousTweens = HUDElement.GetComponents<UITweener>();
 		foreach(UITweener previousTween in previousTweens){
 			DestroyImmediate(previousTween);
 		}

@@ -128,5 +128,33 @@ namespace Tests
 			Assert.False(Shown("Pointer"));
 			Assert.Contains(Engine.LogErrors, e => e.Contains("Word unicornio not found"));
 		}
+
+		[Fact]
+		public void APointerStandsAtItsHudTargetAndGoesOnOnlyAtAClickOnItsWorldTarget()
+		{
+			server.State.Data["tutorial"] = new Obj { ["actions"] = new List<object> {
+				new Obj { ["type"] = 0L, ["data"] = new List<object> { "House" } },
+				new Obj { ["type"] = 4L, ["data"] = new List<object> { "Portrait/CharacterGirl(Clone)", "top", "Eres tú", 0L, 0L } },
+				new Obj { ["type"] = 7L, ["data"] = new List<object> { "Mira" } },
+				new Obj { ["type"] = 4L, ["data"] = new List<object> { "Nevera", "top", "Tu nevera", 0L, 0L, true } },
+				new Obj { ["type"] = 7L, ["data"] = new List<object> { "Fin" } } } };
+			LogIn("lola@example.com", "lola123");
+			Until(() => Shown(Popup + "Message"));
+			// the HUD portrait's avatar is on another layer than the pointer: the pointer goes to its point on the Panel
+			GameObject avatar = GameObject.Find("House/Panel/TopLeftHUD/Portrait/CharacterGirl(Clone)");
+			Vector3 at = UICamera.currentCamera.ViewportToWorldPoint(Camera.main.WorldToViewportPoint(avatar.transform.position));
+			Assert.Equal(new Vector2(at.x, at.y), (Vector2)GameObject.Find("Pointer").transform.position);
+
+			GameObject fridge = SceneManager.Instance.AddTileToLayer("furniture", 2, 0, 0, 3, 3, 0, "Furniture", false);
+			Do("click " + Popup + "Yes");
+			Until(() => Label("Pointer/Label") == "Tu nevera");
+			Do("point House/Panel/TopRightHUD/Btn_Map");   // the HUD's buttons, not the fridge
+			Do("key Mouse0");
+			Do("wait 2");
+			Assert.False(Shown(Popup + "Message"));
+			ClickWorld(fridge);
+			Until(() => Shown(Popup + "Message"));
+			Assert.Equal("Fin", Label(Popup + "Message"));
+		}
 	}
 }

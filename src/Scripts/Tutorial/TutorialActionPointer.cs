@@ -121,7 +121,7 @@ public class TutorialActionPointer : TutorialAction {
                     pos = UICamera.currentCamera.ViewportToWorldPoint(pos);
                     p = NGUITools.AddChild(GameObject.Find("Panel"), prefab);
                     p.transform.position = new Vector3(pos.x, pos.y, 0);
-                    p.transform.localPosition = new Vector3(offsetX, offsetY, 0);
+                    p.transform.localPosition = new Vector3(p.transform.localPosition.x + offsetX, p.transform.localPosition.y + offsetY, 0);
                 }
                 p.name = "Pointer";
 
@@ -141,12 +141,12 @@ public class TutorialActionPointer : TutorialAction {
         {
             ray = UICamera.currentCamera.ScreenPointToRay(Input.mousePosition);
 
-			if(Physics.Raycast(ray,out hit))
+			if(Physics.Raycast(ray,out hit) || parent.GetComponentInChildren<Collider2D>() != null)
             {
                 Collider col = parent.GetComponentInChildren<Collider>();
                 Collider2D col2D = parent.GetComponentInChildren<Collider2D>();
 
-                if ((col != null && hit.collider.gameObject == col.gameObject) || (col2D != null))
+                if ((col != null && hit.collider != null && hit.collider.gameObject == col.gameObject) || (col2D != null && col2D.OverlapPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition))))
                 {
                     Debug.Log("<color=yellow> Continue</color>");
                     if(immediate)

@@ -340,7 +340,11 @@ public class TutorialGuide : MonoBehaviour {
 						
 						foreach(string item in objects){
 						
-						    GameObject child = parentObject.transform.Find(item).gameObject;
+						    Transform child = parentObject.transform.Find(item);
+						    if (child == null){
+						        Debug.Log( item + " not exists");
+						        continue;
+						    }
 							
 						    UISprite childSprite = child.GetComponent<UISprite>();
 						    UILabel childLabel = child.GetComponent<UILabel>();

@@ -98,7 +98,8 @@ public class TutorialManager : Singleton<TutorialManager>{
 
 		if (nextActionIndex > 0) // Load actual scene
 		{
-			for (int i = nextActionIndex; i >= 0; i--)
+			int i;
+			for (i = nextActionIndex; i >= 0; i--)
 			{
 				IDictionary auxiliarAction = ((IDictionary)actionList[i] as IDictionary);
 				int typeAux = Convert.ToInt32(auxiliarAction["type"]);
@@ -126,6 +127,8 @@ public class TutorialManager : Singleton<TutorialManager>{
 					break;
 				}
 			}
+			if (i < 0)
+				NextAction();
 		}
 		else
 		{

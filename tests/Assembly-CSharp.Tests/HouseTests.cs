@@ -328,7 +328,7 @@ namespace Tests
 			Assert.Equal(25f, picture.sprite2D.rect.width);
 			Assert.Equal(50, picture.width);
 
-			// a card turned half round shows its back face, and keeps showing it
+			// a card turned half round shows one face at a time while it turns, then its back face, and keeps showing it
 			GameObject card = Child(panel);
 			FlipOnY flip = card.AddComponent<FlipOnY>();
 			flip.targetTransform = card.transform;
@@ -337,6 +337,8 @@ namespace Tests
 			flip.negativeFace.SetActive(false);
 			Engine.Step();
 			flip.FlipNow(0.2f, 180f);
+			for (int i = 0; i < 10; i++, Engine.Step())
+				Assert.True(flip.negativeFace.activeSelf != flip.positiveFace.activeSelf, "turning frame " + i);
 			Engine.Run(1f);
 			for (int i = 0; i < 3; i++, Engine.Step())
 				Assert.True(flip.negativeFace.activeSelf && !flip.positiveFace.activeSelf, "frame " + i);

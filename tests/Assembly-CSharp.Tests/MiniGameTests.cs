@@ -75,6 +75,24 @@ namespace Tests
 			Assert.Equal(500, Int(Player()["coins"]));
 		}
 
+		// A word written with a capital and accents: each key takes its letter whatever the case or accent, but n is not ñ.
+		[Fact]
+		public void HangmanKeyTakesTheWordsLetterWhateverItsCaseOrAccentButNotTheEnye()
+		{
+			ActionInteractionGame[] hotspots = CoffeeShop();
+			Resources.Load<MiniGameHangManWords>("Minigames/Hangman/Food").words.ForEach(w => w.word = "Cañón");
+			Click(hotspots[0]);
+			Do("click " + H + "StartScreen/Play");
+			Transform letters = GameObject.Find(H + "GameScreen/Letters").transform;
+			Key('n');
+			Assert.Equal(new[] { "", "", "", "", "N" }, letters.Cast<Transform>().Select(l => l.GetComponent<HangManLetterEntry>().textLabel.text));
+			foreach (char c in "caño")
+				Key(c);
+			Assert.Equal("CAÑÓN", string.Concat(letters.Cast<Transform>().Select(l => l.GetComponent<HangManLetterEntry>().textLabel.text)));
+			Until(() => Shown(H + "EndScreen/Win"));
+			Assert.Equal("x6", Label(H + "EndScreen/Hearts"));
+		}
+
 		const string W = "Panel/MiniGame_GuessWho(Clone)/GameScreen/";
 
 		[Fact]

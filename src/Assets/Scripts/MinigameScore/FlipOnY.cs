@@ -26,13 +26,15 @@ public class FlipOnY : MonoBehaviour {
 		if(lastRotation != y)
 		{	
 			Debug.Log("rotando");
-			if(y > amount/2 && !negativeFace.GetActive())
+			if(y > amount/2)
 			{
 				negativeFace.SetActive(true);
+				positiveFace.SetActive(false);
 			}
-			else if (y < amount/2 && !positiveFace.GetActive())
+			else if (y < amount/2)
 			{
 				positiveFace.SetActive(true);
+				negativeFace.SetActive(false);
 			}
 			else
 			{

@@ -28,6 +28,7 @@ public class HangManLetterEntry : MonoBehaviour
 	
 	public void SetLetter(char letter)
 	{
+		this.letter = letter;
 		background.SetActive(false);
 		backgroundShadow.SetActive(false);
 		string a = "" + letter;

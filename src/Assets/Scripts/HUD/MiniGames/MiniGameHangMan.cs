@@ -137,13 +137,13 @@ public class MiniGameHangMan : MonoBehaviour
 					string iny = string.Empty+item;
 					int res = 0;
 					
-					if(string.Compare(text, "ñ",true)==0)
+					if(string.Compare(text, "ñ",true)==0 || string.Compare(iny, "ñ",true)==0)
 					{
 						res= string.Compare( iny, text,true);
 					}
 					else
 					{
-						res= string.Compare( iny, text,CultureInfo.CurrentCulture, CompareOptions.IgnoreSymbols);
+						res= string.Compare( iny, text,CultureInfo.CurrentCulture, CompareOptions.IgnoreSymbols | CompareOptions.IgnoreCase | CompareOptions.IgnoreNonSpace);
 					}
 					
 					if(res == 0)

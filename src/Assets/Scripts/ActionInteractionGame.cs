@@ -56,6 +56,11 @@ public class ActionInteractionGame : MonoBehaviour
 				hangman.GetComponent<MiniGameHangMan>().Init(word, definition, false, null, Gender.MALE, true, null, -1, 6);
 				hangman.GetComponent<MiniGameHangMan>().SetListener(this.gameObject);
 			}
+			else
+			{
+				Destroy(hangman);
+				return;
+			}
 			break;
 		case 3:
 			GameObject fortuneWheel = NGUITools.AddChild(panel, Resources.Load<GameObject>("Prefabs/MiniGames/Complete/MiniGame_Gambling"));

@@ -132,7 +132,7 @@ public class MiniGame : MonoBehaviour
 	
 	void OnGetCoffeeShopFailed(int errorcode, string error)
 	{
-		
+		ShowPopup("Mini Juego", "No se ha podido cargar la cafetería", "finish");
 	}
 	
 	private void InitGame(string result)

@@ -115,6 +115,8 @@ public class MiniGameFortuneWheel : MonoBehaviour
 		Server.addOrSubstractCoinsSuccess -= AddOrSubstractCoinsSuccess;
 		Server.addOrSubstractCoinsFailed -= AddOrSubstractCoinsFailed;
 		awaitingResult = false;
+		rolling = false;
+		buttonVeil.SetActive(false);
 	}
 	
 	public void EndGame()

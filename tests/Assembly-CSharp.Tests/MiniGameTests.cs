@@ -191,8 +191,15 @@ namespace Tests
 				Assert.False(npc.mainGO.activeSelf);
 				Assert.Contains(Object.FindObjectsOfType<GamePoints>(), p => p.value_label.text == "1");
 			}
-			string[] asked = Object.FindObjectsOfType<GameNPC>().Where(n => n.mainGO.activeSelf).Select(n => n.messageText.text).ToArray();
-			ClickWorld(GameObject.Find("SceneRoot/Furniture").transform.Cast<Transform>().First(f => f.GetComponent<GameFood>() != null && !asked.Contains(f.name)).gameObject);
+			// a dish nobody asks for once the pointer is on it: a customer who comes while it moves may ask for the one picked
+			System.Func<string[]> asked = () => Object.FindObjectsOfType<GameNPC>().Where(n => n.mainGO.activeSelf).Select(n => n.messageText.text).ToArray();
+			Transform wrong = null;
+			while (wrong == null || asked().Contains(wrong.name))
+			{
+				wrong = GameObject.Find("SceneRoot/Furniture").transform.Cast<Transform>().First(f => f.GetComponent<GameFood>() != null && !asked().Contains(f.name));
+				Point(wrong.position);
+			}
+			Do("key Mouse0");
 			Assert.Contains(Object.FindObjectsOfType<GamePoints>(), p => p.value_label.text == "-1");
 			Until(() => Shown("Panel/GameReward(Clone)"));
 			Assert.Equal(new[] { "Juego Finalizado", "Has servido correctamente 3 platos." }, new[] { "Title", "Text" }.Select(l => Label("Panel/GameReward(Clone)/" + l)));

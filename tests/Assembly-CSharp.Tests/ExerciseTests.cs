@@ -58,6 +58,17 @@ namespace Tests
 			return exercise;
 		}
 
+		// The questions of a mission's exercise action as the server holds them, for a test to change.
+		IList ServerQuestions(int mission, int type)
+		{
+			return (IList)((IList)server.State.Mission(mission)["actions"]).Cast<IDictionary>().First(a => Convert.ToInt32(a["type"]) == type)["data"];
+		}
+
+		static Dictionary<string, object> Question(string title, params object[] options)
+		{
+			return new Dictionary<string, object> { ["title"] = title, ["options"] = options.ToList(), ["audio"] = "", ["image"] = "", ["showInstructions"] = true, ["instructions"] = "" };
+		}
+
 		static bool Shown(Component panel, string child) { Transform t = panel.transform.Find(child); return t != null && t.gameObject.activeInHierarchy; }
 		static Transform[] Children(Component panel, string child) { return panel.transform.Find(child).Cast<Transform>().ToArray(); }
 
@@ -128,6 +139,57 @@ namespace Tests
 			Assert.Equal("ExerciseRoll_Title_Ok", Text(roll, "Title"));
 			Click(roll, "NextExButton");
 			AssertFinished(roll, 2, 0, false);
+		}
+
+		// A press as soon as the roll has turned (its tween over) turns it again.
+		[Fact]
+		public void ARollTurnsAgainOnceItsTurnIsOver()
+		{
+			ExerciseRoll roll = Place<ExerciseRoll>("ExerciseRoll", 1, 1);
+			Click(roll, "StartButton");
+			Transform first = Children(roll, "ScrollContainer")[0];
+			List<string> seen = new List<string>();
+			for (int i = 0; i < 3; i++)
+			{
+				seen.Add(Middle(first));
+				UICamera.Notify(first.Find("BottomButton").gameObject, "OnClick", null);
+				Engine.Run(0.3f);
+			}
+			Assert.Equal(3, seen.Distinct().Count());
+		}
+
+		[Fact]
+		public void AnExerciseWhoseQuestionHasNoWordsFinishesWhenStarted()
+		{
+			((IDictionary)ServerQuestions(1, 1)[0])["rolls"] = new List<object>();
+			((IDictionary)ServerQuestions(1, 10)[0])["options"] = new List<object>();
+			ExerciseRoll roll = Place<ExerciseRoll>("ExerciseRoll", 1, 1);
+			Click(roll, "StartButton");
+			AssertFinished(roll, 0, 0, true);
+
+			listener.Result = null;
+			ExerciseSorting sorting = Place<ExerciseSorting>("ExerciseSorting", 1, 10);
+			Click(sorting, "StartButton");
+			AssertFinished(sorting, 0, 0, true);
+		}
+
+		[Fact]
+		public void AQuestionWithTooFewOptionsIsPassedOverForTheNext()
+		{
+			ServerQuestions(2, 21).Insert(0, Question("¿Cuál es la maleta?", "maleta"));
+			ServerQuestions(1, 6).Insert(0, Question("¿Qué pide Dani?"));
+			ExerciseMultiSelImage image = Place<ExerciseMultiSelImage>("ExerciseMultiSelImage", 2, 21);
+			Click(image, "StartButton");
+			Assert.Equal("¿Cuál es el pasaporte?", Text(image, "Title"));
+			Click(Children(image, "Options").Take(3).First(o => o.Find("Image").GetComponent<UI2DSprite>().sprite2D.name == "pasaporte"));
+			Assert.Equal("ExerciseRoll_Title_Ok", Text(image, "Title"));
+			Click(image, "NextExButton");
+			AssertFinished(image, 1, 0, true);
+
+			ExerciseMultiSel multi = Place<ExerciseMultiSel>("ExerciseMultiSel", 1, 6);
+			Click(multi, "StartButton");
+			Assert.Equal("¿Qué pide Ana?", Text(multi, "Title"));
+			Assert.Equal(4, Texts(multi, "Options", "label").Length);
 		}
 
 		[Fact]

@@ -29,8 +29,9 @@ public class MissionActionExerciseSortingLetters : MissionAction {
 			exData.type = 12;
 			exData.status = 1;
 			string name = User.GetPlayerName ();
+			exData.title = (string)group2 ["title"];
 			if (name != null)
-				exData.title = Regex.Replace ((string)group2 ["title"], "\\[avatar\\]", User.GetPlayerName (), RegexOptions.IgnoreCase);
+				exData.title = Regex.Replace (exData.title, "\\[avatar\\]", User.GetPlayerName (), RegexOptions.IgnoreCase);
 			exData.data = (IList)group2 ["options"];
 			exData.audio = (string)group2 ["audio"];
 			exData.showinstructions = Convert.ToBoolean (group2 ["showInstructions"]);

@@ -91,7 +91,8 @@ public class ExerciseMultiSelImage : MonoBehaviour {
         exerciseResult = new MissionAction.FinishExerciseResult();
 
         this.allQuestions = allQuestions;
-        Description.transform.FindChild("Description").GetComponent<UILabel>().text = allQuestions[0].instructions;
+        if (allQuestions != null && allQuestions.Count > 0)
+            Description.transform.FindChild("Description").GetComponent<UILabel>().text = allQuestions[0].instructions;
 
         if (allQuestions != null && allQuestions.Count > 0)
         {
@@ -152,7 +153,7 @@ public class ExerciseMultiSelImage : MonoBehaviour {
             IList exerciseData = exer.data;
             if (exerciseData.Count < 2)
             {
-                CurrentQuestion++;
+                NextQuestion();
                 return;
             }
 

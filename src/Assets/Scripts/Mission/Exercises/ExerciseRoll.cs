@@ -166,7 +166,8 @@ public class ExerciseRoll : MonoBehaviour
 		}
 		
 		Vector3 auxVector = ScrollContainer.transform.localPosition;
-		auxVector.x = auxVector.x - ExScrollEntry[row -1].transform.localPosition.x/2;
+		if (row > 0)
+			auxVector.x = auxVector.x - ExScrollEntry[row -1].transform.localPosition.x/2;
 		auxVector.y = ScrollHigh;
 		ScrollContainer.transform.localPosition = auxVector;
 		

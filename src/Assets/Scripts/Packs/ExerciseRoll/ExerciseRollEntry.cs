@@ -34,7 +34,7 @@ public class ExerciseRollEntry : MonoBehaviour
 	{
 		if(Wait > 0)
 		{
-			Wait -= 0.015f;
+			Wait -= Time.deltaTime;
 		}
 	}
 	

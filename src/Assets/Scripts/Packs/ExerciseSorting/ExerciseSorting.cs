@@ -376,7 +376,7 @@ public class ExerciseSorting : MonoBehaviour
 		{
 			if (Listener != null)
 			{
-				Listener.SendMessage("OnFinish", exerciseResult, SendMessageOptions.DontRequireReceiver);
+				Listener.SendMessage("OnFinishExercise", exerciseResult, SendMessageOptions.DontRequireReceiver);
 			}
 			DestroyImmediate(gameObject);
 		}

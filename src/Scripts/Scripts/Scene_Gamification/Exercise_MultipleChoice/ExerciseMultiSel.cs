@@ -128,6 +128,7 @@ public class ExerciseMultiSel : MonoBehaviour {
         {
         	CurrentQuestion++;
             activateSkipQuestionCount = maxQuestionRetries;
+            currentAudioFile = string.Empty;
             RestoreOptions();
             CorrectPopUp.enabled = false;
             NGUITools.SetActive(NextExButton, false);
@@ -161,7 +162,7 @@ public class ExerciseMultiSel : MonoBehaviour {
             var options = exData.data;
 
             if (options.Count == 0){
-                CurrentQuestion++;
+                NextQuestion();
                 return;
             }
 

@@ -175,7 +175,7 @@ public class MissionExercises : MonoBehaviour
 
     public void OnFinish()
     {
-        int tmpSolvedExercises = solvedExercises+1;
+        int tmpSolvedExercises = solvedExercises + (this.md.exercisesData[currentExerciseIndex].status == 2 ? 0 : 1);
 
         if(tmpSolvedExercises > totalExercises)
             tmpSolvedExercises = totalExercises;
@@ -185,14 +185,14 @@ public class MissionExercises : MonoBehaviour
 
         exerciseProgressionLabel.text = "" + tmpSolvedExercises +"/"+ totalExercises;
         this.md.exercisesData[currentExerciseIndex].status  = 2;
-        if((this.solvedExercises + 1) < totalExercises)
+        if((this.solvedExercises + 1) < totalExercises && this.md.exercisesData[currentExerciseIndex+1].status != 2)
             this.md.exercisesData[currentExerciseIndex+1].status  = 1;
         
         //	Settings the data to PlayerPrefs
         PlayerPrefsSerializer.Save("Mission_" + md.id, md);
 
         
-        if ((solvedExercises + 1) >= totalExercises) {
+        if (tmpSolvedExercises >= totalExercises) {
             exerciseProgressionStar.spriteName = exerciseProgressionStar.spriteName.Replace("_off", "_on");
             exerciseProgressionStar.MakePixelPerfect();
         } 

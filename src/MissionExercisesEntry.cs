@@ -17,13 +17,16 @@ public class MissionExercisesEntry : MonoBehaviour
     
     private int[] backgroundIndexes = new int[2] { 1, 2 };
  
-    private string[] exercisetypeSpriteNames = new string[6] {  
+    private string[] exercisetypeSpriteNames = new string[9] {  
         "hud_exercises_rodillo_icon_on", 
         "hud_exercises_select_icon_on", 
         "hud_exercises_ordena_icon_on",
         "hud_exercises_ordena_icon_on",
         "hud_exercises_detectaerror_icon_on",
-        "hud_exercises_truefalse_icon_on"
+        "hud_exercises_truefalse_icon_on",
+        string.Empty,
+        "hud_exercises_select_icon_on",
+        "hud_exercises_ordena_icon_on"
     };
 
     public void Init(ExerciseData exerciseData, MissionExercises parentMissionExercises)

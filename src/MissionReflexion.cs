@@ -79,8 +79,6 @@ public class MissionReflexion : MonoBehaviour
     {
         AudioManager.Instance.PlayFX("fx_button",0.8f);
     
-        currentReflexionData["status"] = 2;
-        
         if(InputLabel.text == Localization.instance.Get("MissionDiary_Reflexion_TypeHere"))
         {
             currentReflexionData["redaction"] = string.Empty;
@@ -88,6 +86,7 @@ public class MissionReflexion : MonoBehaviour
         }
         else
             currentReflexionData["redaction"] = InputLabel.text;
+        currentReflexionData["status"] = 2;
 
         md.reflexionData[currentExerciseIndex] = currentReflexionData;
         

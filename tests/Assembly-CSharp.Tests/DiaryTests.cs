@@ -246,6 +246,55 @@ namespace Tests
 			Assert.NotNull(GameObject.Find(L + "Right/Exercises/Container").GetComponentInChildren<ExerciseLink>());
 		}
 
+		// Mission 1 without exercises; in mission 2 the letters and picture exercises are done, the phrase one open.
+		[Fact]
+		public void TheLegacyDiaryShowsAMissionWithoutExercisesAndListsPictureAndPhraseExercises()
+		{
+			((List<object>)server.State.Mission(1)["actions"]).RemoveAll(a => State.ExerciseTypes.Contains(System.Convert.ToInt32(((IDictionary)a)["type"])));
+			server.State.Progress(1, 7, 2, false)["done"] = new List<object> { 7L, 9L };
+			OpenLegacyDiary(0);
+			Assert.Equal("En la cafetería", Label(L + "Right/Info/Briefing/Name"));
+			Assert.Equal("[ffffff]0[-][7f9f8e]/0[-]", Label(L + "Right/Info/Exercises/Count"));
+
+			Click(GameObject.Find(L + "Left/Missions").transform.GetChild(1));
+			Do("click " + L + "Right/Info/Exercises");
+			Transform grid = GameObject.Find(L + "Right/Exercises/List/Grid").transform;
+			Assert.Equal(new[] { "hud_exercises_ordena_icon_off", "hud_exercises_select_icon_off", "hud_exercises_ordena_icon_on" },
+				grid.Cast<Transform>().Select(e => e.Find("Type").GetComponent<UISprite>().spriteName));
+		}
+
+		// Mission 1's first exercise, done, played again from the exercises list (the diary opened anew each time): the next
+		// done one stays done, and with one exercise still to do the exercises star is not earned.
+		[Fact]
+		public void ReplayingADoneLegacyExerciseKeepsTheNextDoneAndTheStarForAllDone()
+		{
+			System.Action<int> play = card => {
+				Do("click " + L + "Right/Info/Exercises");
+				Click(GameObject.Find(L + "Right/Exercises/List/Grid").transform.GetChild(card));
+				if (card == 2)
+					SolveSorting(GameObject.Find(L + "Right/Exercises/Container").GetComponentInChildren<ExerciseSorting>(), "Me pone un café por favor");
+				else
+				{
+					ExerciseMultiSel multi = GameObject.Find(L + "Right/Exercises/Container").GetComponentInChildren<ExerciseMultiSel>();
+					Click(multi.transform.Find("Options").Cast<Transform>().First(o => o.gameObject.activeSelf && o.Find("label").GetComponent<UILabel>().text == "Un café con leche"));
+					Click(multi.transform.Find("NextExButton"));
+				}
+				Do("click " + L + "Right/Exercises/Back");
+				Do("click " + L + "Right/Info/Briefing/Close");
+				Until(() => Application.loadedLevelName == "House" && Shown("Panel/TopRightHUD/Btn_Diary"));
+				OpenLegacyDiary(0);
+			};
+			OpenLegacyDiary(0);
+			play(0);
+			Assert.Equal(new[] { 2, 2, 1, 0 }, PlayerPrefsSerializer.Load<MissionData>("Mission_0").exercisesData.Select(e => e.status));
+
+			play(2);
+			play(0);
+			MissionData saved = PlayerPrefsSerializer.Load<MissionData>("Mission_0");
+			Assert.Equal(new[] { 2, 2, 2, 1 }, saved.exercisesData.Select(e => e.status));
+			Assert.Equal(0, saved.starExercises);
+		}
+
 		// A new device (no PlayerPrefs cache): Ana's saved reflection and understood theory of mission 1 come from the server as done.
 		[Fact]
 		public void TheLegacyDiaryShowsTheStoredReflectionAndTheoryAsDoneOnANewDevice()
@@ -270,6 +319,10 @@ namespace Tests
 			Do("click " + L + "Right/Info/Reflexion");
 			Assert.Equal("Embarcar en el avión", Label(L + "Right/Reflexion/Description"));
 			Assert.Equal("[6b6956]0[-][b4ac6e]/1[-]", Label(L + "Right/Reflexion/Progress"));
+			Do("click " + L + "Right/Reflexion/Save");   // nothing typed yet: the reflection stays to do
+			Click(GameObject.Find(L + "Left/Missions").transform.GetChild(1));
+			Assert.Equal("[ffffff]0[-][7f9f8e]/1[-]", Label(L + "Right/Info/Reflexion/Count"));
+			Do("click " + L + "Right/Info/Reflexion");
 
 			Do("type " + L + "Right/Reflexion/Input Ahora sé embarcar.");
 			Do("click " + L + "Right/Reflexion/Save");

@@ -275,8 +275,8 @@ public class MissionDiary : MonoBehaviour {
 					missionData.reflexionData = (IList) missionOb["reflexion"];					
 
 					IList exercisesList =(IList)missionOb["exercises"];
+					missionData.exercisesData = new List<ExerciseData>();
 					if (exercisesList != null && exercisesList.Count > 0) {
-						missionData.exercisesData = new List<ExerciseData>();
 						for (int j = 0; j < exercisesList.Count; j++){
 							IDictionary exerciseOb = (IDictionary)exercisesList[j];
 							ExerciseData ex = new ExerciseData();

@@ -13,6 +13,8 @@ public class MissionDiaryHUDTabReward : MonoBehaviour{
 	public MissionDiaryHUDTabReward() {}
 	
 	private void OnEnable(){
+		Server.getRewardsSuccess -= OnGetRewardsSuccess;
+		Server.getRewardsFailed -= OnGetRewardsFailed;
 		Server.getRewardsSuccess += OnGetRewardsSuccess;
 		Server.getRewardsFailed += OnGetRewardsFailed;
 	}

@@ -52,6 +52,7 @@ public class ActivityMission
         icon = string.Empty;
 		exerciseList = new List<ActivityMissionExercise>();
 		updated = false;
+        this.theory = theory;
 	}
 
 	public int GetTotalStars()

@@ -201,6 +201,22 @@ namespace Tests
 			Assert.Equal(102, PlayerPrefs.GetInt("LastActivityID", 0));   // the mission's own activity, posted at its end
 		}
 
+		// Ana, on mission 2, plays mission 1 again from the legacy diary's briefing.
+		[Fact]
+		public void ReviewingAnEarlierMissionPostsItsRewardToThatMission()
+		{
+			GoHome("ana@example.com", "ana123");
+			Do("click Panel/TopRightHUD/Btn_Diary");
+			Until(() => Shown("MissionDiary/Panel/Right/Info/Briefing/Start"));
+			Do("click MissionDiary/Panel/Right/Info/Briefing/Start");
+			NextBubble();
+			SkipAll("AnchorRight/ExerciseMultiSel(Clone)");
+			Until(() => Int(Progress(1), "checkpoint") == 50);
+			Assert.Equal(2, Int(Progress(1), "wrong"));
+			Assert.Equal(1, Int(Progress(2), "wrong"));
+			Assert.Equal(50, Int(Progress(2), "checkpoint"));
+		}
+
 		[Fact]
 		public void MissionTwoResumesAfterItsCheckpointAndPlaysAudioTapWalkPopupAndRemoval()
 		{

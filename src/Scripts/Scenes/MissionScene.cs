@@ -322,6 +322,8 @@ public class MissionScene : MonoBehaviour
     private void OnGetMissionsListFailed(int errorcode, string error)
     {
         Debug.LogError(error);
+        this.SetActionList();
+        this.NextAction();
         return;
     }
 
@@ -537,7 +539,7 @@ public class MissionScene : MonoBehaviour
                 IDictionary progressData = new Dictionary<string, System.Object>();
                 progressData.Add("user_id", User.GetPlayerID());
                 progressData.Add("activity_id", User.GetActivityID());
-                progressData.Add("mission_id", User.GetMissionID());
+                progressData.Add("mission_id", this.reviewMissionID == 0 ? User.GetMissionID() : this.reviewMissionID);
                 progressData.Add("course_id", User.GetCourseID());
                 progressData.Add("mission_correctanswers", this.correctAnswerCount);
                 progressData.Add("mission_wronganswers", this.incorrectAnswerCount);

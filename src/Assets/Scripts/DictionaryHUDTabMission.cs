@@ -213,7 +213,7 @@ public class DictionaryHUDTabMission : DictionaryHUDTab
 
     public void OnListenPressed(GameObject AudioButton)
     {
-        if (selectedWord >= 0 && selectedWord < wordList.Count && !wordList[selectedWord].Word.locked)
+        if (wordList != null && selectedWord >= 0 && selectedWord < wordList.Count && !wordList[selectedWord].Word.locked)
         {
             PlayWordAudio(wordList[selectedWord].Word, AudioButton);
         }

@@ -64,11 +64,11 @@ public class MissionActionEndReview : MissionAction {
 		PlayerPrefs.DeleteKey("LastActivityID");
 		PlayerPrefs.DeleteKey("LastMissionID");
 
-		int mission_id = User.GetMissionID ();
+		int mission_id = missionScene.ReviewMissionID == 0 ? User.GetMissionID () : missionScene.ReviewMissionID;
 
 		if(mission_id >=0 ) {
 			if (mission_id < 10000 || mission_id > 19999) {
-				Server.PostMissionProgress( User.GetPlayerID(), User.GetActivityID(), User.GetMissionID(), -1, 
+				Server.PostMissionProgress( User.GetPlayerID(), User.GetActivityID(), mission_id, -1, 
 				                           -1, -1, string.Empty, correctAnswers, wrongAnswers, true);
 
 			}

@@ -203,7 +203,7 @@ namespace Tests
 
 		// Ana, on mission 2, plays mission 1 again from the legacy diary's briefing.
 		[Fact]
-		public void ReviewingAnEarlierMissionPostsItsRewardToThatMission()
+		public void ReviewingAnEarlierMissionPostsItsRewardsAndItsEndToThatMission()
 		{
 			GoHome("ana@example.com", "ana123");
 			Do("click Panel/TopRightHUD/Btn_Diary");
@@ -214,6 +214,17 @@ namespace Tests
 			Until(() => Int(Progress(1), "checkpoint") == 50);
 			Assert.Equal(2, Int(Progress(1), "wrong"));
 			Assert.Equal(1, Int(Progress(2), "wrong"));
+			Assert.Equal(50, Int(Progress(2), "checkpoint"));
+
+			Do("click ExerciseReward(Clone)/Accept");
+			SkipAll("AnchorRight/ExerciseRoll(Clone)");
+			SkipAll("AnchorLeft/ExerciseSorting(Clone)");
+			Until(() => Shown("ExerciseReward(Clone)"));
+			Do("click ExerciseReward(Clone)/Accept");
+			SkipAll("AnchorRight/ExerciseLink(Clone)");
+			NextBubble();
+			Until(() => Shown("MissionEndReview(Clone)") && Int(Progress(1), "checkpoint") == 100);
+			Assert.False((bool)Progress(2)["completed"]);
 			Assert.Equal(50, Int(Progress(2), "checkpoint"));
 		}
 

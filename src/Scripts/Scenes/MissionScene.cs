@@ -67,6 +67,14 @@ public class MissionScene : MonoBehaviour
         }
     }
 
+    public int ReviewMissionID
+    {
+        get
+        {
+            return reviewMissionID;
+        }
+    }
+
     public void AddExerciseAnswersResults(int corrects, int incorrects)
     {
         Debug.Log("adding exercise " + nextActionIndex + " results: " + corrects + " corrects, " + incorrects + " incorrects");

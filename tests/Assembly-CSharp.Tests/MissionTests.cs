@@ -37,6 +37,19 @@ namespace Tests
 			Assert.False(Shown(panel));
 		}
 
+		// Mission 1 from its first reward shown: accepts the rewards and skips the exercises up to the end review.
+		static void FromFirstRewardToEndReview()
+		{
+			Do("click ExerciseReward(Clone)/Accept");
+			SkipAll("AnchorRight/ExerciseRoll(Clone)");
+			SkipAll("AnchorLeft/ExerciseSorting(Clone)");
+			Until(() => Shown("ExerciseReward(Clone)"));
+			Do("click ExerciseReward(Clone)/Accept");
+			SkipAll("AnchorRight/ExerciseLink(Clone)");
+			NextBubble();
+			Until(() => Shown("MissionEndReview(Clone)"));
+		}
+
 		static string[] Texts(string path)
 		{
 			return GameObject.Find(path).GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
@@ -178,14 +191,7 @@ namespace Tests
 			NextBubble();
 			SkipAll("AnchorRight/ExerciseMultiSel(Clone)");
 			Until(() => Shown("ExerciseReward(Clone)"));
-			Do("click ExerciseReward(Clone)/Accept");
-			SkipAll("AnchorRight/ExerciseRoll(Clone)");
-			SkipAll("AnchorLeft/ExerciseSorting(Clone)");
-			Until(() => Shown("ExerciseReward(Clone)"));
-			Do("click ExerciseReward(Clone)/Accept");
-			SkipAll("AnchorRight/ExerciseLink(Clone)");
-			NextBubble();
-			Until(() => Shown("MissionEndReview(Clone)"));
+			FromFirstRewardToEndReview();
 			Until(() => (bool)Progress(1)["completed"]);
 			Assert.True(Int(Progress(1), "mission_stars") > 0);
 			Assert.Equal(101, Int(Progress(1), "activity_id"));
@@ -216,14 +222,8 @@ namespace Tests
 			Assert.Equal(1, Int(Progress(2), "wrong"));
 			Assert.Equal(50, Int(Progress(2), "checkpoint"));
 
-			Do("click ExerciseReward(Clone)/Accept");
-			SkipAll("AnchorRight/ExerciseRoll(Clone)");
-			SkipAll("AnchorLeft/ExerciseSorting(Clone)");
-			Until(() => Shown("ExerciseReward(Clone)"));
-			Do("click ExerciseReward(Clone)/Accept");
-			SkipAll("AnchorRight/ExerciseLink(Clone)");
-			NextBubble();
-			Until(() => Shown("MissionEndReview(Clone)") && Int(Progress(1), "checkpoint") == 100);
+			FromFirstRewardToEndReview();
+			Until(() => Int(Progress(1), "checkpoint") == 100);
 			Assert.False((bool)Progress(2)["completed"]);
 			Assert.Equal(50, Int(Progress(2), "checkpoint"));
 		}

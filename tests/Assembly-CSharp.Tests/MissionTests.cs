@@ -37,6 +37,19 @@ namespace Tests
 			Assert.False(Shown(panel));
 		}
 
+		// Mission 1 from its first reward shown: accepts the rewards and skips the exercises up to the end review.
+		static void FromFirstRewardToEndReview()
+		{
+			Do("click ExerciseReward(Clone)/Accept");
+			SkipAll("AnchorRight/ExerciseRoll(Clone)");
+			SkipAll("AnchorLeft/ExerciseSorting(Clone)");
+			Until(() => Shown("ExerciseReward(Clone)"));
+			Do("click ExerciseReward(Clone)/Accept");
+			SkipAll("AnchorRight/ExerciseLink(Clone)");
+			NextBubble();
+			Until(() => Shown("MissionEndReview(Clone)"));
+		}
+
 		static string[] Texts(string path)
 		{
 			return GameObject.Find(path).GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
@@ -178,14 +191,7 @@ namespace Tests
 			NextBubble();
 			SkipAll("AnchorRight/ExerciseMultiSel(Clone)");
 			Until(() => Shown("ExerciseReward(Clone)"));
-			Do("click ExerciseReward(Clone)/Accept");
-			SkipAll("AnchorRight/ExerciseRoll(Clone)");
-			SkipAll("AnchorLeft/ExerciseSorting(Clone)");
-			Until(() => Shown("ExerciseReward(Clone)"));
-			Do("click ExerciseReward(Clone)/Accept");
-			SkipAll("AnchorRight/ExerciseLink(Clone)");
-			NextBubble();
-			Until(() => Shown("MissionEndReview(Clone)"));
+			FromFirstRewardToEndReview();
 			Until(() => (bool)Progress(1)["completed"]);
 			Assert.True(Int(Progress(1), "mission_stars") > 0);
 			Assert.Equal(101, Int(Progress(1), "activity_id"));
@@ -199,6 +205,27 @@ namespace Tests
 			Do("click MissionBriefing(Clone)/Start");
 			Until(() => Shown("SceneRoot/Furniture/agent"));
 			Assert.Equal(102, PlayerPrefs.GetInt("LastActivityID", 0));   // the mission's own activity, posted at its end
+		}
+
+		// Ana, on mission 2, plays mission 1 again from the legacy diary's briefing.
+		[Fact]
+		public void ReviewingAnEarlierMissionPostsItsRewardsAndItsEndToThatMission()
+		{
+			GoHome("ana@example.com", "ana123");
+			Do("click Panel/TopRightHUD/Btn_Diary");
+			Until(() => Shown("MissionDiary/Panel/Right/Info/Briefing/Start"));
+			Do("click MissionDiary/Panel/Right/Info/Briefing/Start");
+			NextBubble();
+			SkipAll("AnchorRight/ExerciseMultiSel(Clone)");
+			Until(() => Int(Progress(1), "checkpoint") == 50);
+			Assert.Equal(2, Int(Progress(1), "wrong"));
+			Assert.Equal(1, Int(Progress(2), "wrong"));
+			Assert.Equal(50, Int(Progress(2), "checkpoint"));
+
+			FromFirstRewardToEndReview();
+			Until(() => Int(Progress(1), "checkpoint") == 100);
+			Assert.False((bool)Progress(2)["completed"]);
+			Assert.Equal(50, Int(Progress(2), "checkpoint"));
 		}
 
 		[Fact]

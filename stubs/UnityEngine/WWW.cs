@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient http = new HttpClient();
 		readonly string m_Url;
@@ -80,6 +80,8 @@ namespace UnityEngine
 			if (m_Clip == null) m_Clip = AudioClip.FromFile(Path.GetFileNameWithoutExtension(m_Url ?? ""), bytes);
 			return m_Clip;
 		}
+		// releases the downloaded data; a texture or clip already read stays its reader's
+		public void Dispose() { m_Bytes = new byte[0]; }
 	}
 
 	public class WWWForm

@@ -57,6 +57,7 @@ public class GalleryEntry : MonoBehaviour {
 		yield return loader;
         
 		Texture2D texture = loader.texture;
+		loader.Dispose();
     	photoImage.mainTexture = texture;
         photoImage.height = Mathf.RoundToInt(400f*texture.height/texture.width);
         photoImage.width = 400;

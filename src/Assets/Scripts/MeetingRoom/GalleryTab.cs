@@ -176,6 +176,7 @@ public class GalleryTab : MonoBehaviour {
 		WWW loader = new WWW("file://" + imagePath);
 		yield return loader;
 		Texture2D texture = loader.texture;
+		loader.Dispose();
 		Destroy(maximizedImage.mainTexture);
 		maximizedImage.mainTexture = texture;
 		maximizedImage.height = Mathf.Min(Mathf.RoundToInt(1440f * texture.height / texture.width), 1040);

@@ -64,7 +64,7 @@ public class MissionActionEndReview : MissionAction {
 		PlayerPrefs.DeleteKey("LastActivityID");
 		PlayerPrefs.DeleteKey("LastMissionID");
 
-		int mission_id = missionScene.ReviewMissionID == 0 ? User.GetMissionID () : missionScene.ReviewMissionID;
+		int mission_id = missionScene.MissionID;
 
 		if(mission_id >=0 ) {
 			if (mission_id < 10000 || mission_id > 19999) {

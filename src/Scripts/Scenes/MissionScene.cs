@@ -67,11 +67,12 @@ public class MissionScene : MonoBehaviour
         }
     }
 
-    public int ReviewMissionID
+    // the mission played: the one reviewed, else the player's own
+    public int MissionID
     {
         get
         {
-            return reviewMissionID;
+            return reviewMissionID == 0 ? User.GetMissionID() : reviewMissionID;
         }
     }
 
@@ -547,7 +548,7 @@ public class MissionScene : MonoBehaviour
                 IDictionary progressData = new Dictionary<string, System.Object>();
                 progressData.Add("user_id", User.GetPlayerID());
                 progressData.Add("activity_id", User.GetActivityID());
-                progressData.Add("mission_id", this.reviewMissionID == 0 ? User.GetMissionID() : this.reviewMissionID);
+                progressData.Add("mission_id", this.MissionID);
                 progressData.Add("course_id", User.GetCourseID());
                 progressData.Add("mission_correctanswers", this.correctAnswerCount);
                 progressData.Add("mission_wronganswers", this.incorrectAnswerCount);

@@ -91,11 +91,10 @@ public class ExerciseMultiSelImage : MonoBehaviour {
         exerciseResult = new MissionAction.FinishExerciseResult();
 
         this.allQuestions = allQuestions;
-        if (allQuestions != null && allQuestions.Count > 0)
-            Description.transform.FindChild("Description").GetComponent<UILabel>().text = allQuestions[0].instructions;
 
         if (allQuestions != null && allQuestions.Count > 0)
         {
+            Description.transform.FindChild("Description").GetComponent<UILabel>().text = allQuestions[0].instructions;
             CurrentQuestion = -1;
             NextQuestion();
         }

@@ -171,10 +171,10 @@ public class PhotoGalleryInfo : MonoBehaviour
             return;
         }
 
-        GameObject leaderboardsHUD = Instantiate(photoCameraPrefab) as GameObject;
-        leaderboardsHUD.transform.parent = canvas.transform;
-        leaderboardsHUD.transform.localScale = Vector3.one;
-        leaderboardsHUD.transform.localPosition = Vector3.zero;
+        GameObject photoCameraHUD = Instantiate(photoCameraPrefab) as GameObject;
+        photoCameraHUD.transform.parent = canvas.transform;
+        photoCameraHUD.transform.localScale = Vector3.one;
+        photoCameraHUD.transform.localPosition = Vector3.zero;
 
         DestroyImmediate(this.gameObject);
     }

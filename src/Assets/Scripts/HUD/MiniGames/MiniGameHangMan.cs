@@ -87,11 +87,11 @@ public class MiniGameHangMan : MonoBehaviour
 		LettersToWin = LettersArray.Length;
 		for(int j = 0; j < LettersArray.Length; j++)
 		{
-			GameObject var = Instantiate(Resources.Load("Prefabs/MiniGames/Components/WordLetter")) as GameObject;
-			var.GetComponent<HangManLetterEntry>().Initialize(j);
-			var.transform.parent = Letters.transform;
-			var.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
-			LettersObject[j] = var;
+			GameObject letterObject = Instantiate(Resources.Load("Prefabs/MiniGames/Components/WordLetter")) as GameObject;
+			letterObject.GetComponent<HangManLetterEntry>().Initialize(j);
+			letterObject.transform.parent = Letters.transform;
+			letterObject.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
+			LettersObject[j] = letterObject;
 		}
 		float totalSize = Letters.cellWidth*(LettersArray.Length-1)/2;
 		Vector3 tf = Letters.transform.localPosition;

@@ -384,9 +384,6 @@ public class MiniGameHangMan : MonoBehaviour
 		int n = UnityEngine.Random.Range(0, arrDictionaries[rID].words.Count);
 		MiniGameHangManWord hw = arrDictionaries[rID].words[n];
 
-		string w = arrDictionaries[rID].words[n].word;
-		string d = arrDictionaries[rID].words[n].definition;
-								
 		return hw;
 	}
 

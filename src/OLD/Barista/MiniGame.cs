@@ -92,11 +92,11 @@ public class MiniGame : MonoBehaviour
 						activeFoods.Add(food);
 
 						Utils.Shuffle(inactiveNPCs);
-						GameNPC gameObj = inactiveNPCs[0];
-						inactiveNPCs.Remove(gameObj);
-						activeNPCs.Add(gameObj);
+						GameNPC npc = inactiveNPCs[0];
+						inactiveNPCs.Remove(npc);
+						activeNPCs.Add(npc);
 
-						gameObj.UpdateSpeech(food);
+						npc.UpdateSpeech(food);
 
 						time_to_next -= time_to_next * 0.1f;
 						

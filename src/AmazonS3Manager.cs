@@ -146,7 +146,7 @@ public class AmazonS3Manager : MonoBehaviour
 	{
 		if (result.Exception == null) 
 		{
-			var uploadKey = (result.Request as PostObjectRequest).Key as string;
+			var uploadKey = (result.Request as PostObjectRequest).Key;
 			var json = System.IO.File.ReadAllText(uploadingFiles[uploadKey].paramsFilePath);
 			
 			Dictionary<string, object> parameters;

@@ -864,7 +864,7 @@ public class Server : Singleton<Server> {
 		}
 		
 		string route = "tincans?access_token="+Instance.GetLTMAccessToken();
-		Instance.StartCoroutine(Instance.doRequest("post", ltmServerURL+route, data as Dictionary<string,object>, Server.LTMpostTincanStatementsSuccess, Server.LTMpostTincanStatementsFailed));
+		Instance.StartCoroutine(Instance.doRequest("post", ltmServerURL+route, data, Server.LTMpostTincanStatementsSuccess, Server.LTMpostTincanStatementsFailed));
 	}
 	
 	public static Dictionary<string, object> CreateReadTheoryData (int activity_id, int user_id, TIN_CAN_VERB_TYPE verb_type) {

@@ -4,25 +4,25 @@ public class MessageBoardScene : MonoBehaviour {
 
 	public GameObject veil;
 
-	MobileHUD m;
+	MobileHUD mobileHUD;
 
 	void Start() {
 		MessageManager.Instance.CheckMessages();
 
 		var mobilePanel = HUDManager.Instance.ShowMobilePanel();
-		m = mobilePanel.GetComponentInChildren<MobileHUD>();
+		mobileHUD = mobilePanel.GetComponentInChildren<MobileHUD>();
 
 		Invoke("HideTabs", 0.1f);
 	}
 
 	public void HideTabs() {
-		m.generalTab.SetActive(false);
-		m.messagesTab.gameObject.SetActive(true);
-		m.newMessageTab.gameObject.SetActive(false);
-		m.giftMessageTab.gameObject.SetActive(false);
-		m.cameraTab.gameObject.SetActive(false);
-		m.galleryTab.gameObject.SetActive(false);
-		m.imageTab.gameObject.SetActive(false);
+		mobileHUD.generalTab.SetActive(false);
+		mobileHUD.messagesTab.gameObject.SetActive(true);
+		mobileHUD.newMessageTab.gameObject.SetActive(false);
+		mobileHUD.giftMessageTab.gameObject.SetActive(false);
+		mobileHUD.cameraTab.gameObject.SetActive(false);
+		mobileHUD.galleryTab.gameObject.SetActive(false);
+		mobileHUD.imageTab.gameObject.SetActive(false);
 		veil.SetActive(false);
 	}
 

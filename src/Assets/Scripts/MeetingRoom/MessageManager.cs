@@ -90,16 +90,16 @@ public class MessageManager : MonoBehaviour {
 	}
 
 	public void OnGetMessagesSuccess(string result) {
-		IList message = (IList)Json.Deserialize(result);
+		IList messages = (IList)Json.Deserialize(result);
 		
-		if (message.Count != messageList.Count) {
+		if (messages.Count != messageList.Count) {
 
 
 		}
 
 		messageList.Clear();
 			
-		foreach (IDictionary entry in message) {
+		foreach (IDictionary entry in messages) {
 			Message msg = new Message();
 
 			msg.messageId = (string)entry["_id"];

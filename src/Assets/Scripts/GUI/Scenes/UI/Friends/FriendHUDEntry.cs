@@ -23,10 +23,10 @@ public class FriendHUDEntry : MonoBehaviour {
 
 	public void ShowAddFriendPanel() {		
 		//		Load a prefab, instantiate it and prepare It		
-		GameObject a = (GameObject)Instantiate(Resources.Load("Prefabs/Friend/FriendList"));
-		a.transform.parent = GameObject.Find("Panel").transform;
-		a.transform.localPosition = Vector3.zero;
-		a.transform.localScale = Vector3.one;				
+		GameObject friendList = (GameObject)Instantiate(Resources.Load("Prefabs/Friend/FriendList"));
+		friendList.transform.parent = GameObject.Find("Panel").transform;
+		friendList.transform.localPosition = Vector3.zero;
+		friendList.transform.localScale = Vector3.one;				
 	}
 
 	public void ShowComingSoon() {

@@ -49,13 +49,13 @@ public class SocialActivityHUD : MonoBehaviour {
 	}
 
 	public void RemoveUser(string userName) {
-		int userID = userList.IndexOf(userName);
-		if(userID == -1) return;
-		userList.RemoveAt(userID);
-		SocialActivityHUDUser userToDestroy = userEntryList[userID];
-		userEntryList.RemoveAt(userID);
+		int index = userList.IndexOf(userName);
+		if(index == -1) return;
+		userList.RemoveAt(index);
+		SocialActivityHUDUser userToDestroy = userEntryList[index];
+		userEntryList.RemoveAt(index);
 		NGUITools.Destroy(userToDestroy.gameObject);
-		for(int i = userID; i < userEntryList.Count; i++) {
+		for(int i = index; i < userEntryList.Count; i++) {
 			Vector3 position = userEntryList[i].transform.localPosition;
 			position.y += userGrid.cellHeight;
 			userEntryList[i].transform.localPosition = position;
@@ -63,8 +63,8 @@ public class SocialActivityHUD : MonoBehaviour {
 	}
 
 	public void SetTalking(string userName) {
-		int userID = userList.IndexOf(userName);
-		if(userID == -1) return;
-		userEntryList[userID].SetTalking();
+		int index = userList.IndexOf(userName);
+		if(index == -1) return;
+		userEntryList[index].SetTalking();
 	}
 }

@@ -72,12 +72,12 @@ public class SocialActivityHUDGroupSelector : MonoBehaviour {
 	}
 
 	public void RemoveUser(int joinedPlayerID) {
-		int playerID = playerIDList.IndexOf(joinedPlayerID);
+		int index = playerIDList.IndexOf(joinedPlayerID);
 		if (disabled) return;
-		if (playerID == -1) return;
+		if (index == -1) return;
 
-		playerIDList.RemoveAt(playerID);
-		playerNameList.RemoveAt(playerID);
+		playerIDList.RemoveAt(index);
+		playerNameList.RemoveAt(index);
 		
 		if (playerIDList.Count > 0) {
 			SetIcon();

@@ -25,7 +25,7 @@ public class LoginMenu : MonoBehaviour
     public GameObject SceneEditorButton;
     public GameObject MissionEditorButton;
 
-    private int Login = 0; // 0 Normal Login; //1 Mission Editor //2 Scene Editor
+    private int loginMode = 0; // 0 Normal Login; //1 Mission Editor //2 Scene Editor
 
     private bool downloading = false;
     private int downloadprogress = 0;
@@ -174,7 +174,7 @@ public class LoginMenu : MonoBehaviour
         }
         else
         {
-            Login = 0;
+            loginMode = 0;
             Utils.setLoading(true);
             Server.LTMUserLogin(nameInput.value, passwordInput.value);
         }
@@ -194,7 +194,7 @@ public class LoginMenu : MonoBehaviour
         }
         else
         {
-            Login = 2;
+            loginMode = 2;
             Utils.setLoading(true);
             Server.LTMUserLogin(nameInput.value, passwordInput.value);
         }
@@ -214,7 +214,7 @@ public class LoginMenu : MonoBehaviour
         }
         else
         {
-            Login = 1;
+            loginMode = 1;
             Utils.setLoading(true);
             Server.LTMUserLogin(nameInput.value, passwordInput.value);
         }
@@ -412,7 +412,7 @@ public class LoginMenu : MonoBehaviour
 
     void OnActivitiesEnded()
     {
-        switch(Login) {
+        switch(loginMode) {
 
             case 0: // normal login
 

@@ -35,7 +35,6 @@ public class MobileFriendEntry : MonoBehaviour {
     public void Awake ()
     {
 	    // Initial
-        selected = selected;
         unselectedColor = buttonColor.defaultColor;
         unselectedLabelColor = playerLabel.color;
 	}

@@ -85,11 +85,11 @@ public class LoginMenu : MonoBehaviour
 
     void OnEnable()
     {
-        Server.LTMregisterUserSuccess += OnCYRITORegisterUserSuccess;
-        Server.LTMregisterUserFailed += OnCYRITORegisterUserFailed;
+        Server.LTMregisterUserSuccess += OnLTMRegisterUserSuccess;
+        Server.LTMregisterUserFailed += OnLTMRegisterUserFailed;
 
-        Server.LTMUserLoginSuccess += OnCYRITOLoginSuccess;
-        Server.LTMUserLoginFailed += OnCYRITOLoginFailed;
+        Server.LTMUserLoginSuccess += OnLTMLoginSuccess;
+        Server.LTMUserLoginFailed += OnLTMLoginFailed;
 
         Server.loginSuccess += OnLoginSuccess;
         Server.loginFailed += OnLoginFailed;
@@ -107,11 +107,11 @@ public class LoginMenu : MonoBehaviour
 
     void OnDisable()
     {
-        Server.LTMregisterUserSuccess -= OnCYRITORegisterUserSuccess;
-        Server.LTMregisterUserFailed -= OnCYRITORegisterUserFailed;
+        Server.LTMregisterUserSuccess -= OnLTMRegisterUserSuccess;
+        Server.LTMregisterUserFailed -= OnLTMRegisterUserFailed;
 
-        Server.LTMUserLoginSuccess -= OnCYRITOLoginSuccess;
-        Server.LTMUserLoginFailed -= OnCYRITOLoginFailed;
+        Server.LTMUserLoginSuccess -= OnLTMLoginSuccess;
+        Server.LTMUserLoginFailed -= OnLTMLoginFailed;
 
         Server.loginSuccess -= OnLoginSuccess;
         Server.loginFailed -= OnLoginFailed;
@@ -220,7 +220,7 @@ public class LoginMenu : MonoBehaviour
         }
     }
        
-    void OnCYRITORegisterUserSuccess(string result)
+    void OnLTMRegisterUserSuccess(string result)
     {
         Utils.setLoading(false);
         Utils.showPopUp(gameObject,
@@ -241,7 +241,7 @@ public class LoginMenu : MonoBehaviour
                         Utils.PopUpAlign.CENTER);
     }
 
-    void OnCYRITORegisterUserFailed(int errorcode, string result)
+    void OnLTMRegisterUserFailed(int errorcode, string result)
     {
         Utils.setLoading(false);
         alertLabel.text = Localization.instance.Get("Login_Alert_Incorrect_Register");
@@ -259,9 +259,9 @@ public class LoginMenu : MonoBehaviour
     }
         
         
-    void OnCYRITOLoginSuccess(string result)
+    void OnLTMLoginSuccess(string result)
     {
-        User.CYRITOUpdate(result);
+        User.LTMUpdate(result);
 
         if (User.GetCourseID() < 0 || User.GetCourses() == null) //didn't found course or doesn't has any courses signed in
         {
@@ -301,7 +301,7 @@ public class LoginMenu : MonoBehaviour
 
     }
 
-    void OnCYRITOLoginFailed(int errorcode, string result)
+    void OnLTMLoginFailed(int errorcode, string result)
     {
         Utils.setLoading(false);
         alertLabel.text = Localization.instance.Get("Login_Alert_Incorrect_Login");

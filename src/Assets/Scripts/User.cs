@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using MiniJSON;
 
-// The logged player's state: filled at login (LTM reply in CYRITOUpdate, game reply in LoginMenu) and kept for the session.
+// The logged player's state: filled at login (LTM reply in LTMUpdate, game reply in LoginMenu) and kept for the session.
 public static class User
 {
 	private const int NOT_SET = int.MinValue;
@@ -54,7 +54,7 @@ public static class User
 	/// Reads the LTM login reply: {"id", "name", "surname", "email", "access_token", "courses":[{"id", "name", "level"}],
 	/// optional "institution_id", "interactions"}. A new login starts a new player state.
 	/// </summary>
-	public static void CYRITOUpdate(string json)
+	public static void LTMUpdate(string json)
 	{
 		Clear();
 		IDictionary data = Json.Deserialize(json) as IDictionary;

@@ -84,7 +84,7 @@ public class AudioManager : MonoBehaviour
             iSource.mute = true;
         }
         Muted = true;
-        AudioSources[6].mute = AudioSources[7].mute = AudioSources[8].mute = AudioSources[9].mute = false;
+        AudioSources[AudioChannel.VOICE1].mute = AudioSources[AudioChannel.VOICE2].mute = AudioSources[AudioChannel.VOICE3].mute = AudioSources[AudioChannel.VOICE4].mute = false;
 
     }
 
@@ -272,8 +272,8 @@ public class AudioManager : MonoBehaviour
         {
             return;
         }
-        AudioSources[0].Play();
-        AudioSources[1].Play();
+        AudioSources[AudioChannel.MUSIC].Play();
+        AudioSources[AudioChannel.AMBIENT].Play();
     }
 
     // Use this for initialization
@@ -306,7 +306,7 @@ public class AudioManager : MonoBehaviour
         else // Downsample
         {
             // Nearest neighbor
-            var step = 1.0f / (float)dst.Length;
+            var step = 1.0f / dst.Length;
             for (int i = 0; i < dst.Length; i++)
             {
                 var x = step * i * src.Length;

@@ -67,7 +67,7 @@ public class TutorialManager : Singleton<TutorialManager>{
 		}
 		else
 		{
-			IDictionary currentAction = ((IDictionary)actionList[nextActionIndex] as IDictionary);
+			IDictionary currentAction = (IDictionary)actionList[nextActionIndex];
 			int actionType = Convert.ToInt32(currentAction["type"]);
 			IList actionParams = (IList)(currentAction["data"]);
 
@@ -101,7 +101,7 @@ public class TutorialManager : Singleton<TutorialManager>{
 			int i;
 			for (i = nextActionIndex; i >= 0; i--)
 			{
-				IDictionary auxiliarAction = ((IDictionary)actionList[i] as IDictionary);
+				IDictionary auxiliarAction = (IDictionary)actionList[i];
 				int typeAux = Convert.ToInt32(auxiliarAction["type"]);
 
 

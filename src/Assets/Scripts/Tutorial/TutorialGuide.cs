@@ -305,7 +305,7 @@ public class TutorialGuide : MonoBehaviour {
 						IList hide = (IList)actionParams[2];
 
 						foreach(string item in show){
-						    Transform childToShow = parentObject.transform.Find(item) as Transform;
+						    Transform childToShow = parentObject.transform.Find(item);
 						    if (childToShow != null){
 						        NGUITools.SetActive(childToShow.gameObject, true);
 						        Debug.Log("mostrando " + item);
@@ -316,7 +316,7 @@ public class TutorialGuide : MonoBehaviour {
 						
 						foreach(string item in hide){
 						
-						    Transform childToHide = parentObject.transform.Find(item) as Transform;
+						    Transform childToHide = parentObject.transform.Find(item);
 						    if (childToHide != null){
 						        Debug.Log("ocultando " + item);
 						        NGUITools.SetActive(childToHide.gameObject, false);

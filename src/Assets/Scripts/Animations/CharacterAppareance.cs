@@ -49,7 +49,7 @@ public class CharacterAppareance : MonoBehaviour
 	private Dictionary<string, Transform> slots = new Dictionary<string, Transform>();
 
 	private CharacterAppareanceSet[] appareanceData;
-	private Color32 blankColor = new Color32((byte)0,(byte)0,(byte)0,(byte)0);
+	private Color32 blankColor = new Color32(0,0,0,0);
 	
 	private bool Inited;
 	

@@ -342,8 +342,7 @@ public class CharacterAnimator : MonoBehaviour
     }
     private void AnimationCompletedWalk()
     {
-        string AnimationToPlay = WALK;
-        Animation.AnimationName = AnimationToPlay;
+        Animation.AnimationName = WALK;
     }
     //-------------------------------------------
     private void UpdateGreet()
@@ -401,9 +400,8 @@ public class CharacterAnimator : MonoBehaviour
     }
     private void AnimationCompletedPhoneStop()
     {
-        string AnimationToPlay = IDLE_01;
         Animation.loop = true;
-        Animation.AnimationName = AnimationToPlay;
+        Animation.AnimationName = IDLE_01;
         State = AnimationStateMachine.IDLE;
     }
     //-------------------------------------------
@@ -425,8 +423,7 @@ public class CharacterAnimator : MonoBehaviour
     private void AnimationCompletedSitDown()
     {
         Animation.loop = false;
-        string AnimationToPlay = IDLE_SIT_00;
         State = AnimationStateMachine.IDLE_SIT;
-        Animation.AnimationName = AnimationToPlay;
+        Animation.AnimationName = IDLE_SIT_00;
     }
 }

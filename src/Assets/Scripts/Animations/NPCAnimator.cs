@@ -139,8 +139,7 @@ public class NPCAnimator : MonoBehaviour
 					AnimationCompletedIdleSit();
 		            break;
 		        case NPCAnimationStateMachine.PHONECALL_START:    
-					string AnimationNameString = "phone_start";
-						Animation.AnimationName = AnimationNameString;
+						Animation.AnimationName = "phone_start";
 			            ChangeAnimation = true;
 					
 			        
@@ -148,8 +147,7 @@ public class NPCAnimator : MonoBehaviour
 		            break;
 		        case NPCAnimationStateMachine.PHONECALL_LOOP:    
 					Animation.loop = true;
-					AnimationNameString = "phone_long";
-			        Animation.AnimationName = AnimationNameString;
+			        Animation.AnimationName = "phone_long";
 			        ChangeAnimation = true;
 					
 			        UpdatePhoneLoop();
@@ -158,23 +156,20 @@ public class NPCAnimator : MonoBehaviour
 		        case NPCAnimationStateMachine.PHONECALL_STOP:  
 					Animation.loop = false;
 					WaitForAnimationEnd = true;
-					AnimationNameString = "phone_end";
-						Animation.AnimationName = AnimationNameString;
+						Animation.AnimationName = "phone_end";
 			            ChangeAnimation = true;
 					
 			        
 		            UpdatePhoneStop();
 		            break;
 		        case NPCAnimationStateMachine.SPEECH_SIT_START:    
-					AnimationNameString = "talk_long";
-					Animation.AnimationName = AnimationNameString;
+					Animation.AnimationName = "talk_long";
 		            UpdateSpeechSit();
 		            break;
 		        case NPCAnimationStateMachine.SPEECH_SIT_STOP:
 					Animation.loop = false;
 					WaitForAnimationEnd = true;
-					AnimationNameString = "idle_sit_1";
-						Animation.AnimationName = AnimationNameString;
+						Animation.AnimationName = "idle_sit_1";
 						ChangeAnimation = true;
 		            break;
 		        case NPCAnimationStateMachine.DEFAULT:
@@ -280,8 +275,7 @@ public class NPCAnimator : MonoBehaviour
 	{
 		Animation.loop = false;
 		State = NPCAnimationStateMachine.IDLE_SIT;
-		string AnimationNameString = "idle_sit_1";
-		Animation.AnimationName = AnimationNameString;
+		Animation.AnimationName = "idle_sit_1";
 	}
 	
 	#endregion

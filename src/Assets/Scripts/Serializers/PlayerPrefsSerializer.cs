@@ -12,8 +12,8 @@ public class PlayerPrefsSerializer
         MemoryStream memStream = new MemoryStream();
         bf.Serialize(memStream, serializableObject);
 
-        string binVec3List = Convert.ToBase64String(memStream.ToArray());
-        PlayerPrefs.SetString(prefKey, binVec3List);
+        string base64 = Convert.ToBase64String(memStream.ToArray());
+        PlayerPrefs.SetString(prefKey, base64);
     }
 
     public static T Load<T>(string prefKey) {
@@ -22,8 +22,8 @@ public class PlayerPrefsSerializer
             return default(T);
         }
 
-        string binVec3List = PlayerPrefs.GetString(prefKey);
-        MemoryStream memStream = new MemoryStream(Convert.FromBase64String(binVec3List));
+        string base64 = PlayerPrefs.GetString(prefKey);
+        MemoryStream memStream = new MemoryStream(Convert.FromBase64String(base64));
 
         T serializableObject = (T)bf.Deserialize(memStream);
 

@@ -6,8 +6,8 @@ public class CharacterPortrait : MonoBehaviour
 	
 	void Awake()
 	{
-		Animator A = transform.GetComponentInChildren<Animator>();
-		portrait = A.gameObject;
+		Animator animator = transform.GetComponentInChildren<Animator>();
+		portrait = animator.gameObject;
 	}
 	
 	void Start() 

@@ -282,7 +282,7 @@ public class MissionScene : MonoBehaviour
         for (int i = 0; i < this.actionList.Count; i++ )
         {
             IDictionary actionData = (IDictionary)this.actionList[i];
-            if (System.Convert.ToInt32(actionData["type"]) == 7)
+            if (System.Convert.ToInt32(actionData["type"]) == (int)MissionActionSkeleton.Actions.EXERCISE_REWARD)
             {
                 actionRewards.Add(i);
             }
@@ -344,7 +344,7 @@ public class MissionScene : MonoBehaviour
         }
 
         IDictionary curtainData = new Dictionary<string, System.Object>();
-        curtainData.Add("type", 11);
+        curtainData.Add("type", (int)MissionActionSkeleton.Actions.CURTAIN);
         IList data = new List<System.Object>();
         data.Add(false);
         data.Add("curtain");
@@ -356,16 +356,16 @@ public class MissionScene : MonoBehaviour
             IDictionary actionData = (IDictionary)this.actionList[i];
             int type = System.Convert.ToInt32(actionData["type"]);
 
-            if (type != 8 && type != 9 && type != 0 && type != 23 && type != 25)
+            if (type != (int)MissionActionSkeleton.Actions.CREATE_INTERACTIVE_OBJECTS && type != (int)MissionActionSkeleton.Actions.DESTROY_INTERACTIVE_OBJECTS && type != (int)MissionActionSkeleton.Actions.CAMERA && type != (int)MissionActionSkeleton.Actions.WALK && type != (int)MissionActionSkeleton.Actions.SET_ANIMATION)
             {
                 this.actionList.RemoveAt(i);
             }
-            else if (type == 0)
+            else if (type == (int)MissionActionSkeleton.Actions.CAMERA)
             {
                 IList paramsData = (IList)actionData["data"];
                 paramsData[2] = 0;
             }
-            else if (type == 23)
+            else if (type == (int)MissionActionSkeleton.Actions.WALK)
             {
                 IList paramsData = (IList)actionData["data"];
                 if (paramsData.Count < 4)

@@ -315,7 +315,7 @@ public class MissionScene : MonoBehaviour
             int cont = 1;
             foreach (int position in this.rewardActions.Keys)
             {
-                if (System.Convert.ToInt32(position) == checkpoint)
+                if (position == checkpoint)
                 {
                     actualReward = cont;
                     break;
@@ -573,10 +573,10 @@ public class MissionScene : MonoBehaviour
             }
             else if (type == (int)MissionActionSkeleton.Actions.CREATE_INTERACTIVE_OBJECTS)
             {
-                MissionActionInteractiveObjects actionInteractiveObceject = actionGameObject.AddComponent<MissionActionInteractiveObjects>();
-                actionInteractiveObceject.OnInit(this);
-                actionInteractiveObceject.Set(data);
-                actionInteractiveObceject.StartAction();
+                MissionActionInteractiveObjects actionInteractiveObjects = actionGameObject.AddComponent<MissionActionInteractiveObjects>();
+                actionInteractiveObjects.OnInit(this);
+                actionInteractiveObjects.Set(data);
+                actionInteractiveObjects.StartAction();
 
                 // Destroy Interactive Object action
             }

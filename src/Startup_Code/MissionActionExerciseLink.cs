@@ -68,8 +68,8 @@ public class MissionActionExerciseLink : MissionAction {
 			panelGO.transform.localScale = new Vector3(1f, 1f, 1f);
 			panelGO.transform.FindChild("Background/Shadow").transform.localPosition = new Vector3(-9, 0, 0);
 		}
-		ExerciseLink exerciseSimpleChoiceScript = panelGO.GetComponent<ExerciseLink>();
-		exerciseSimpleChoiceScript.Init(questions, gameObject, instructions, false, 
+		ExerciseLink exerciseLinkScript = panelGO.GetComponent<ExerciseLink>();
+		exerciseLinkScript.Init(questions, gameObject, instructions, false, 
 		                                icon_center, icon_left, icon_right);
 
 	}

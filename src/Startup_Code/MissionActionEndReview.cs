@@ -22,7 +22,7 @@ public class MissionActionEndReview : MissionAction {
 	/// Handles the posting stars success event.
 	/// </summary>
 	/// <param name="message">Message.</param>
-	private void LTMpostStartsSuccess(string message)
+	private void LTMpostStarsSuccess(string message)
 	{
 		Debug.Log("Stars posted with message: " + message);
 
@@ -77,12 +77,12 @@ public class MissionActionEndReview : MissionAction {
 	}
 	
 	void OnEnable() {
-		Server.postMissionProgressSuccess += LTMpostStartsSuccess;
+		Server.postMissionProgressSuccess += LTMpostStarsSuccess;
 		Server.postMissionProgressFailed += LTMpostStarsFailed;
 	}
 	
 	void OnDisable() {
-		Server.postMissionProgressSuccess -= LTMpostStartsSuccess;
+		Server.postMissionProgressSuccess -= LTMpostStarsSuccess;
 		Server.postMissionProgressFailed -= LTMpostStarsFailed;
 	}
 }

@@ -23,7 +23,7 @@ public class MissionActionOpenTitle : MissionAction {
 		
 		GameObject goPanel = GameObject.Find("Panel");
 
-		GameObject titleNode = (GameObject)NGUITools.AddChild(goPanel, titlePrefab);
+		GameObject titleNode = NGUITools.AddChild(goPanel, titlePrefab);
 
 		OpenTitle script = titleNode.GetComponent<OpenTitle> ();
 		script.Init (gameObject, icon_name, title_name);

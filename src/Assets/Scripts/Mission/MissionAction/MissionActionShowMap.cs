@@ -13,7 +13,7 @@ public class MissionActionShowMap : MissionAction {
     public void StartAction() {
 
 	    GameObject panelCommon = GameObject.Find("Panel");
-	   	GameObject mapElement = (GameObject)Resources.Load<GameObject>("Prefabs/Map/Map");
+	   	GameObject mapElement = Resources.Load<GameObject>("Prefabs/Map/Map");
 	   	
 		if(mapElement!= null && panelCommon != null)
 		{

@@ -17,8 +17,8 @@ public class MissionActionTutorialHUD: MissionAction {
 		name = (string)data[0];
 		parent = (string)data[1];
 		string textPath = "Prefabs/Tutorial/"+name;
-		GO = (GameObject) Resources.Load<GameObject>(textPath);
-		GOparent = (GameObject) GameObject.Find(parent);
+		GO = Resources.Load<GameObject>(textPath);
+		GOparent = GameObject.Find(parent);
     }
 	
     public void StartAction() {

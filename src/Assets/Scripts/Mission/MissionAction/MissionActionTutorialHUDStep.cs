@@ -16,7 +16,7 @@ public class MissionActionTutorialHUDStep: MissionAction {
 		step = System.Convert.ToInt32(data[1]);
 		activated = (bool)data[2];
 
-		GO = (GameObject)GameObject.Find(name);
+		GO = GameObject.Find(name);
 	}
 	
 	public void StartAction() {

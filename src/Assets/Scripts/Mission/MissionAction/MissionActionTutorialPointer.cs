@@ -21,18 +21,18 @@ public class MissionActionTutorialPointer: MissionAction {
 		offsetX = (float) System.Convert.ToDouble(data[3]);
 		offsetY = (float) System.Convert.ToDouble(data[4]);
 
-		parent = (GameObject) GameObject.Find(parentName);
-		pointer = (GameObject) Resources.Load<GameObject>("Prefabs/Tutorial/TutorialPointer");
+		parent = GameObject.Find(parentName);
+		pointer = Resources.Load<GameObject>("Prefabs/Tutorial/TutorialPointer");
 	}
 	
 	public void StartAction(){
-		GameObject oldPointer = (GameObject) GameObject.Find("Pointer");
+		GameObject oldPointer = GameObject.Find("Pointer");
 		if (oldPointer != null){
 			Destroy (oldPointer);
 		}
 		
 		if (pointer != null && parent != null){
-			GameObject go = (GameObject) NGUITools.AddChild(parent, pointer);
+			GameObject go = NGUITools.AddChild(parent, pointer);
 			go.name = "Pointer";
 			go.GetComponent<ActionTutorialPointer>().Init(position, text);
 			go.transform.localPosition = new Vector3(go.transform.localPosition.x+offsetX, go.transform.localPosition.y+offsetY, go.transform.localPosition.z);

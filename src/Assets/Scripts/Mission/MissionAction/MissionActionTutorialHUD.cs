@@ -16,8 +16,8 @@ public class MissionActionTutorialHUD: MissionAction {
     public void Set(IList data) {
 		name = (string)data[0];
 		parent = (string)data[1];
-		string textPath = "Prefabs/Tutorial/"+name;
-		GO = Resources.Load<GameObject>(textPath);
+		string prefabPath = "Prefabs/Tutorial/"+name;
+		GO = Resources.Load<GameObject>(prefabPath);
 		GOparent = GameObject.Find(parent);
     }
 	

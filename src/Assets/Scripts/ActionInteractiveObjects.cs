@@ -19,11 +19,11 @@ public class ActionInteractiveObjects
 
         foreach (KeyValuePair<string, int[]> kvp in objectData)
         {
-            int tileSetId = System.Convert.ToInt32(kvp.Value[0]);
-            int tileSetWidth = System.Convert.ToInt32(kvp.Value[1]);
-            int tileSetHeight = System.Convert.ToInt32(kvp.Value[2]);
-            int[] tilePos = new int[2] { System.Convert.ToInt32(kvp.Value[3]), System.Convert.ToInt32(kvp.Value[4]) };
-            int tileZ = System.Convert.ToInt32(kvp.Value[5]);
+            int tileSetId = kvp.Value[0];
+            int tileSetWidth = kvp.Value[1];
+            int tileSetHeight = kvp.Value[2];
+            int[] tilePos = new int[2] { kvp.Value[3], kvp.Value[4] };
+            int tileZ = kvp.Value[5];
             int rot = 0;
             int animatorDefaultState = 0;
             int genderIndex = 0;
@@ -41,11 +41,11 @@ public class ActionInteractiveObjects
             {
                 if (kvp.Value.Length >= 7)
                 {
-                    genderIndex = System.Convert.ToInt32(kvp.Value[6]);
+                    genderIndex = kvp.Value[6];
                     if (kvp.Value.Length >= 8)
                     {
-                        rot = System.Convert.ToInt32(kvp.Value[7]);
-                        if (kvp.Value.Length >= 9) animatorDefaultState = System.Convert.ToInt32(kvp.Value[8]);
+                        rot = kvp.Value[7];
+                        if (kvp.Value.Length >= 9) animatorDefaultState = kvp.Value[8];
                     }
                 }
 

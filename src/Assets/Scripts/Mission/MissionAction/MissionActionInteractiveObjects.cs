@@ -25,13 +25,12 @@ public class MissionActionInteractiveObjects : MissionAction {
 		tilesPaletteName = (string)data[0];
 		IDictionary dict = (IDictionary)data[1];
 		foreach (string key in dict.Keys) {
-			string id = key;
 			IList posIDs = (IList)dict[key];
-			int[] data2 = new int[posIDs.Count];
+			int[] values = new int[posIDs.Count];
 			for (int ipos = 0; ipos < posIDs.Count; ipos++) {
-				data2[ipos] = Convert.ToInt32(posIDs[ipos]);
+				values[ipos] = Convert.ToInt32(posIDs[ipos]);
 			}		
-			this.objectData.Add(id, data2);
+			this.objectData.Add(key, values);
 		}
 	}
 	

@@ -76,13 +76,13 @@ public class MissionTheory : MonoBehaviour {
 	public void Understand()
 	{
 		AudioManager.Instance.PlayFX("fx_button", 0.8f);
-		this.currentTheoryData["status"] = 2;
+		this.currentTheoryData["status"] = (int)ExerciseStatus.READY;
 		this.md.theoryData[this.currentExerciseIndex] = this.currentTheoryData;
 		if (this.solvedExercises + 1 < this.totalExercises)
 		{
 			this.currentExerciseIndex++;
 			this.currentTheoryData = (IDictionary)this.md.theoryData[this.currentExerciseIndex];
-			this.currentTheoryData["status"] = 1;
+			this.currentTheoryData["status"] = (int)ExerciseStatus.PENDING;
 			this.md.theoryData[this.currentExerciseIndex] = this.currentTheoryData;
 		}
 

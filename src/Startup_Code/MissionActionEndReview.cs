@@ -50,15 +50,15 @@ public class MissionActionEndReview : MissionAction {
 	}
 	
 	public void StartAction() {
-		GameObject gameObject = (GameObject)Instantiate(EndReviewPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
+		GameObject endReview = (GameObject)Instantiate(EndReviewPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
 		
-		UIAnchor uia = gameObject.AddComponent<UIAnchor>();
+		UIAnchor uia = endReview.AddComponent<UIAnchor>();
 		uia.relativeOffset = new Vector2(-0.25f, 0.0f);
 		uia.side = UIAnchor.Side.Center;
 		
-		gameObject.GetComponent<MissionEndReview>().Init(this.gameObject, coins, medal, language);
+		endReview.GetComponent<MissionEndReview>().Init(this.gameObject, coins, medal, language);
 		
-		NGUITools.SetActive(gameObject, true);
+		NGUITools.SetActive(endReview, true);
 		
 		//Metodo aplicado para evitar duplicidad de enviar datos al servidor
 		PlayerPrefs.DeleteKey("LastActivityID");

@@ -16,9 +16,9 @@ public class MissionActionTutorialHUD: MissionAction {
     public void Set(IList data) {
 		name = (string)data[0];
 		parent = (string)data[1];
-		string textPath = "Prefabs/Tutorial/"+name;
-		GO = (GameObject) Resources.Load<GameObject>(textPath);
-		GOparent = (GameObject) GameObject.Find(parent);
+		string prefabPath = "Prefabs/Tutorial/"+name;
+		GO = Resources.Load<GameObject>(prefabPath);
+		GOparent = GameObject.Find(parent);
     }
 	
     public void StartAction() {

@@ -137,18 +137,18 @@ public class AvatarShopEntry : MonoBehaviour
                 // Pides el hermano en lugar de los hijos para que te devuelva el orden en el que se han ido cerando
                 // es decir, de izq a der de arriba a abajo
                 UISprite bg = transform.Find("Background").GetComponent<UISprite>();
-                string sprittemane = bg.spriteName;
-                sprittemane = sprittemane.Substring(0, sprittemane.Length - 1);
+                string spriteName = bg.spriteName;
+                spriteName = spriteName.Substring(0, spriteName.Length - 1);
 
                 if (i % 2 == 0)
                 {
-                    sprittemane += "" + backgroundIndexes[0];
+                    spriteName += "" + backgroundIndexes[0];
                 }
                 else
                 {
-                    sprittemane += "" + backgroundIndexes[1];
+                    spriteName += "" + backgroundIndexes[1];
                 }
-                bg.spriteName = sprittemane;
+                bg.spriteName = spriteName;
                 bg.MakePixelPerfect();
 
                 if ((i / 2) % 2 != 0)

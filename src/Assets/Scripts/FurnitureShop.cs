@@ -293,7 +293,7 @@ public class FurnitureShop : MonoBehaviour
 		}
 		IList items = (IList)shopItems[ itemsCategory ];
 		
-		IList filteredItems = FilterBySubcagegory( items, activeTabSubcategory );
+		IList filteredItems = FilterBySubcategory( items, activeTabSubcategory );
 		if(filteredItems == null) {
 			return;
 		}
@@ -340,7 +340,7 @@ public class FurnitureShop : MonoBehaviour
 		}
 		IList items = (IList)shopItems[ itemsCategory ];
 		
-		IList filteredItems = FilterBySubcagegory( items, activeTabSubcategory );
+		IList filteredItems = FilterBySubcategory( items, activeTabSubcategory );
 		
 		if(filteredItems == null) {
 			return;
@@ -700,7 +700,7 @@ public class FurnitureShop : MonoBehaviour
 		tempEditionButtons = null;
 		tempShoppingItem = null;
 	}
-	public IList FilterBySubcagegory( IList fitems, string subcategory)
+	public IList FilterBySubcategory( IList fitems, string subcategory)
 	{
 		if( subcategory == "none" )
 			return fitems;

@@ -601,7 +601,7 @@ public class SceneEditorManager : MonoBehaviour
 		}
 
 		int iterator = 0;
-		IList floorOIEs = new List<object>();
+		IList floorRows = new List<object>();
 		for(int i = 0; i < w-1; ++i)
 		{
 			for(int j = 0; j < h-1; ++j)
@@ -609,7 +609,7 @@ public class SceneEditorManager : MonoBehaviour
 				int chosenTile = defaultFloorTileIndexes[indexes[iterator]] + 1;
 				Debug.Log("RANDTILE: " + chosenTile + " (" + indexes[iterator] + ")");
 				int[] row = new int[]{(i % floorTileCells == 0 && j % floorTileCells == 0) ? chosenTile : 0, 0, 0, i, j};
-				floorOIEs.Add(row);
+				floorRows.Add(row);
 				iterator++;
 			}
 		}
@@ -626,7 +626,7 @@ public class SceneEditorManager : MonoBehaviour
 		
 		sceneRoot = new GameObject(sceneRootName);
 		
-		PaintLayer(floorOIEs, sceneRoot.transform, floorLayerName, "floor", true, true);
+		PaintLayer(floorRows, sceneRoot.transform, floorLayerName, "floor", true, true);
 		if(centerWorld)
 		{
 			Vector3 tempv = sceneRoot.transform.localPosition;
@@ -731,7 +731,7 @@ public class SceneEditorManager : MonoBehaviour
 			}
 		}
 
-		IList floorOIEs = new List<object>();
+		IList floorRows = new List<object>();
 		Rect rect = new Rect(diffEvenFront_Width, diffEvenFront_Height, Constants.isoCellsX - diffEvenFront_Width - diffEvenBack_Width, Constants.isoCellsY - diffEvenFront_Height - diffEvenBack_Height);
 		// Generamos las isometricosas chulis
 		for(int i = 0; i < w-1; ++i)
@@ -743,12 +743,12 @@ public class SceneEditorManager : MonoBehaviour
 					int randomSelector = UnityEngine.Random.Range(0, defaultFloorTileIndexes.Length);
 					int chosenTile = defaultFloorTileIndexes[randomSelector] + 1;
 					int[] row = new int[]{(i % floorTileCells == 0 && j % floorTileCells == 0) ? chosenTile : 0, 0, 0, i, j};
-					floorOIEs.Add(row);
+					floorRows.Add(row);
 				}
 			}
 		}
 		
-		PaintLayer(floorOIEs, sceneRoot.transform, floorLayerName, "floor", true, true);
+		PaintLayer(floorRows, sceneRoot.transform, floorLayerName, "floor", true, true);
 		if(centerWorld)
 
 		{

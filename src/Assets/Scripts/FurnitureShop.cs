@@ -665,7 +665,7 @@ public class FurnitureShop : MonoBehaviour
 		
 		DisableEditMode(false);
 		
-		MovableItem tmpMovItem = NGUITools.AddMissingComponent<MovableItem>(tempShoppingItem);
+		NGUITools.AddMissingComponent<MovableItem>(tempShoppingItem);
 		AudioManager.Instance.PlayFX("fx_drag", 0.8f);
 	}
 	

@@ -270,9 +270,9 @@ public class FurnitureShop : MonoBehaviour
 		int i = 0;
 		foreach (BoxCollider item in items) {
 			
-			string xmlName = item.gameObject.GetComponent<HouseShopEntry>().GetName();
+			string houseName = item.gameObject.GetComponent<HouseShopEntry>().GetName();
 			
-			if (xmlName == homeName){
+			if (houseName == homeName){
 				
 				
 					item.gameObject.GetComponent<HouseShopEntry>().Init(this,true,i * 13000);

@@ -412,7 +412,7 @@ public class FurnitureShop : MonoBehaviour
 				{
 					int id = Convert.ToInt32( item[ "asset_id" ] );
 					if (id == paletteId){
-						int ID = Convert.ToInt32( item[ "item_id" ] );
+						int itemID = Convert.ToInt32( item[ "item_id" ] );
 						int assetID = Convert.ToInt32(item["asset_id"]);
 						string name = (string)item[ "name" ];
 						int price = Convert.ToInt32( item[ "price" ] );
@@ -424,7 +424,7 @@ public class FurnitureShop : MonoBehaviour
 						
 						//items
 						FurnitureShopEntry shopEntry = go.GetComponent<FurnitureShopEntry>();
-						shopEntry.Init(ID, name, 0, assetID, objectSprite, this, true);
+						shopEntry.Init(itemID, name, 0, assetID, objectSprite, this, true);
 	
 						storedGrid.repositionNow = true;
 						

@@ -84,7 +84,7 @@ public class MousePan : MonoBehaviour
         Gizmos.color = Color.cyan;
         Gizmos.DrawWireCube(Camera.main.transform.position, new Vector3(horzExtent ,vertExtent, 0));
         Gizmos.color = Color.red;
-        Vector3 PanCenter = new Vector3(panCenter.x + (panBounds.x + panBounds.y)/2f, panCenter.y + (panBounds.z + panBounds.w)/2f,panCenter.z);
-        Gizmos.DrawWireCube(PanCenter, new Vector3(Mathf.Abs(panBounds.x)+Mathf.Abs(panBounds.y), Mathf.Abs(panBounds.z)+Mathf.Abs(panBounds.w),0 ));
+        Vector3 boundsCenter = new Vector3(panCenter.x + (panBounds.x + panBounds.y)/2f, panCenter.y + (panBounds.z + panBounds.w)/2f,panCenter.z);
+        Gizmos.DrawWireCube(boundsCenter, new Vector3(Mathf.Abs(panBounds.x)+Mathf.Abs(panBounds.y), Mathf.Abs(panBounds.z)+Mathf.Abs(panBounds.w),0 ));
     }
 }

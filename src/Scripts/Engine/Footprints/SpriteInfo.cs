@@ -160,15 +160,12 @@ public class SpriteInfo : MonoBehaviour
 			Gizmos.color = Constants.debugISOColor;
 			
 			Vector3 pointA = Utils.WorldToISO(transform.position);
-			Vector3 pointB = pointA;
 			
-			Vector3 ISOWorldPointD = pointA - new Vector3(0,isoCellHeight,0);
-			Vector3 pointC = ISOWorldPointD;
-			Vector3 ISOWorldPointE = ISOWorldPointD + new Vector3(isoCellWidth,0,0);
-			Vector3 pointD = ISOWorldPointE;
+			Vector3 pointB = pointA - new Vector3(0,isoCellHeight,0);
+			Vector3 pointC = pointB + new Vector3(isoCellWidth,0,0);
 			
+			Gizmos.DrawLine(pointA, pointB);
 			Gizmos.DrawLine(pointB, pointC);
-			Gizmos.DrawLine(pointC, pointD);
 			
 			int[] cell = Utils.WorldToISOCell(transform.position);
 			Debug.Log("Position: " + transform.position + ", ISOPOS: " + pointA + ", ISOCELL: " + cell[0] + " " + cell[1]);

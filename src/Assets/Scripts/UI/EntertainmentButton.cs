@@ -28,8 +28,7 @@ public class EntertainmentButton : MonoBehaviour {
     public void OnFinish()
     {
         //Empezamos animación de bailar infinita
-        AnimationStateMachine bailar = AnimationStateMachine.DANCE;
-        myplayer.GetComponent<CharacterAnimator>().SetAnimationState(bailar, false);
+        myplayer.GetComponent<CharacterAnimator>().SetAnimationState(AnimationStateMachine.DANCE, false);
 
         GameObject gameObjectVitalBar = GameObject.Find("Entertainment");
 

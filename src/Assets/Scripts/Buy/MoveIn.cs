@@ -27,8 +27,7 @@ public class MoveIn : MonoBehaviour {
 
         // The clock initialization
 
-        float totalTime = time;
-        Clock.GetComponent<UIClock>().Init(this.gameObject, totalTime);
+        Clock.GetComponent<UIClock>().Init(this.gameObject, time);
         Clock.GetComponent<UIClock>().StartClock();
 
 

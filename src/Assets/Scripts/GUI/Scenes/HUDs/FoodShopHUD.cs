@@ -100,8 +100,8 @@ public class FoodShopHUD : MonoBehaviour {
     private void GetFoodItemsSuccess(string result)
     {
 		
-		IList a = (IList)MiniJSON.Json.Deserialize(result);
-		this.shopItems = ConvertData(a);
+		IList items = (IList)MiniJSON.Json.Deserialize(result);
+		this.shopItems = ConvertData(items);
 		ShowShopItems(startCategory);
     }
 

@@ -346,7 +346,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 
 	public void DisableButton() {
 		isPlayable = !isPlayable;
-		GetComponent<Image>().color = isPlayable ? (Color) Color.cyan : (Color) Color.grey;
+		GetComponent<Image>().color = isPlayable ? Color.cyan : Color.grey;
 		buttonDisable.GetComponentInChildren<Text>().text = isPlayable ? "Disable" : "Enable";
 	}
 

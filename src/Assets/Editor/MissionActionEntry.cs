@@ -274,8 +274,8 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 			data.Add("data", list);
 			return data;
 		} else {
-			int lenght = actionNumber == 9 ? transform.childCount - 2 : transform.childCount - 1;
-			for (int i = 1; i<lenght; i++) {
+			int length = actionNumber == 9 ? transform.childCount - 2 : transform.childCount - 1;
+			for (int i = 1; i<length; i++) {
 				GameObject go = transform.GetChild(i + 1).gameObject;
 				Toggle toggler = go.GetComponentInChildren<Toggle>();
 				if (toggler != null) {

@@ -84,7 +84,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 		int count = 1;
 		bool rect = false;
 		bool obj = false;
-		if (actionNumber == 6 || actionNumber == 10 || actionNumber == 12 || actionNumber == 15 || actionNumber == 21 || actionNumber == 22 || actionNumber == 1) {
+		if (actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_MULTI || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_SORTING || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_SORTING_LETTERS || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_LINK || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_MULTI_IMAGE || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_SORTING_WORDS || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_ROLL) {
 			rect = true;
 			GameObject def = Instantiate(inputPrefab);
 			def.transform.GetChild(0).GetComponent<Text>().text = "panelPosition";
@@ -93,13 +93,13 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 				count = actionData.Count;
 			}
 		}
-		if (actionNumber == 9) {
+		if (actionNumber == (int)MissionActionSkeleton.Actions.DESTROY_INTERACTIVE_OBJECTS) {
 			obj = true;
 			if (actionData != null && actionNumberTemp == actionNumber) {
 				count = ((System.Collections.IList)actionData[0]).Count;
 			}
 		}
-		if (actionNumber == 8) {
+		if (actionNumber == (int)MissionActionSkeleton.Actions.CREATE_INTERACTIVE_OBJECTS) {
 			obj = true;
 			GameObject def = Instantiate(inputPrefab);
 			def.transform.GetChild(0).GetComponent<Text>().text = dataArgumentsName[0];
@@ -109,7 +109,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 			}
 		}
 		for (int c = 0; c < count; c++) {
-			int j = actionNumber == 8 ? 1 : 0;
+			int j = actionNumber == (int)MissionActionSkeleton.Actions.CREATE_INTERACTIVE_OBJECTS ? 1 : 0;
 			for (int i = j; i < dataArguments.Length; i++) {
 				GameObject go;
 				if (dataArguments[i] == typeof(bool)) {
@@ -142,7 +142,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 		if (actionData == null || actionNumberTemp != actionNumber) {
 			return;
 		}
-		if (actionNumber == 6 || actionNumber == 10 || actionNumber == 12 || actionNumber == 15 || actionNumber == 21 || actionNumber == 22 || actionNumber == 1) {
+		if (actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_MULTI || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_SORTING || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_SORTING_LETTERS || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_LINK || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_MULTI_IMAGE || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_SORTING_WORDS || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_ROLL) {
 			if (panelPosition != null) {
 				transform.GetChild(2).GetComponentInChildren<InputField>().text = panelPosition;
 			}
@@ -153,7 +153,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 				System.Collections.IList coords = (System.Collections.IList)rectangle[dataArgumentsName[1]];
 				int offset = 4;
 				for (int i = 0; i < coords.Count; i++) {
-					if (actionNumber == 15) {
+					if (actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_LINK) {
 						System.Collections.IList coord = (System.Collections.IList)coords[i];
 						string s = "[";
 						for (int k = 0; k< coord.Count; k++) {
@@ -163,7 +163,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 						s = s.Substring(0, s.Length - 1);
 						s += "]";
 						transform.GetChild(j * count + offset++).GetComponentInChildren<InputField>().text = s;
-					} else if (actionNumber == 1) {
+					} else if (actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_ROLL) {
 						System.Collections.IList coord = (System.Collections.IList)coords[i];
 						string s = "[";
 						for (int k = 0; k< coord.Count; k++) {
@@ -183,7 +183,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 				transform.GetChild(j * count + count + 2).GetComponentInChildren<Toggle>().isOn = Convert.ToBoolean(rectangle[dataArgumentsName[count - 1]]);
 			}
 
-		} else if (actionNumber == 8) {
+		} else if (actionNumber == (int)MissionActionSkeleton.Actions.CREATE_INTERACTIVE_OBJECTS) {
 			transform.GetChild(2).GetComponentInChildren<InputField>().text = (string)actionData[0];
 			System.Collections.IDictionary data = (System.Collections.IDictionary)actionData[1];
 			int childInt = 0;
@@ -197,19 +197,19 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 			for (int i = 0; i < actionData.Count; i++) {
 				actionDataAux.Add(actionData[i]);
 			}
-			if (actionNumber == 0) {
+			if (actionNumber == (int)MissionActionSkeleton.Actions.CAMERA) {
 				System.Collections.IList list = (System.Collections.IList)actionDataAux[0];
 				actionDataAux.RemoveAt(0);
 				actionDataAux.Insert(0, list[0]);
 				actionDataAux.Insert(1, list[1]);
 			}
-			if (actionNumber == 23) {
+			if (actionNumber == (int)MissionActionSkeleton.Actions.WALK) {
 				System.Collections.IList list = (System.Collections.IList)actionDataAux[1];
 				actionDataAux.RemoveAt(1);
 				actionDataAux.Insert(1, list[0]);
 				actionDataAux.Insert(2, list[1]);
 			}
-			if (actionNumber == 9) {
+			if (actionNumber == (int)MissionActionSkeleton.Actions.DESTROY_INTERACTIVE_OBJECTS) {
 				actionDataAux = (IList)actionData[0];
 				Debug.Log("prueba destroy interactive objects data");
 			}
@@ -230,7 +230,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 		System.Collections.IDictionary data = new Dictionary<string, System.Object>();
 		data.Add("type", actionNumber);
 		IList list = new List<System.Object>();
-		if (actionNumber == 6 || actionNumber == 10 || actionNumber == 12 || actionNumber == 15 || actionNumber == 21 || actionNumber == 22 || actionNumber == 1) {
+		if (actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_MULTI || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_SORTING || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_SORTING_LETTERS || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_LINK || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_MULTI_IMAGE || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_SORTING_WORDS || actionNumber == (int)MissionActionSkeleton.Actions.EXERCISE_ROLL) {
 			int count = dataArgumentsName.Length;
 			if (transform.GetChild(2).GetComponentInChildren<InputField>().text != String.Empty) {
 				data.Add("panelPosition", transform.GetChild(2).GetComponentInChildren<InputField>().text);
@@ -261,7 +261,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 			}
 			data.Add("data", list);
 			return data;
-		} else if (actionNumber == 8) {
+		} else if (actionNumber == (int)MissionActionSkeleton.Actions.CREATE_INTERACTIVE_OBJECTS) {
 			list.Add(transform.GetChild(2).GetComponentInChildren<InputField>().text);
 			IDictionary extraData = new Dictionary<string, System.Object>();
 			for (int i = 0; i < transform.childCount / 2 - 2; i++) {
@@ -274,7 +274,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 			data.Add("data", list);
 			return data;
 		} else {
-			int length = actionNumber == 9 ? transform.childCount - 2 : transform.childCount - 1;
+			int length = actionNumber == (int)MissionActionSkeleton.Actions.DESTROY_INTERACTIVE_OBJECTS ? transform.childCount - 2 : transform.childCount - 1;
 			for (int i = 1; i<length; i++) {
 				GameObject go = transform.GetChild(i + 1).gameObject;
 				Toggle toggler = go.GetComponentInChildren<Toggle>();
@@ -285,7 +285,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 					if (i <= dataArgumentsName.Length && dataArgumentsName[i - 1].Contains("*") && input.text == string.Empty) {
 						continue;
 					}
-					if ((i == 1 && actionNumber == 0) || (i == 2 && actionNumber == 23)) {
+					if ((i == 1 && actionNumber == (int)MissionActionSkeleton.Actions.CAMERA) || (i == 2 && actionNumber == (int)MissionActionSkeleton.Actions.WALK)) {
 						IList integers = new List<System.Object>();
 						integers.Add(input.text == string.Empty ? (object)input.text : Convert.ToInt32(input.text));
 						i++;
@@ -302,7 +302,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 					}
 				}
 			}
-			if (actionNumber == 9) {
+			if (actionNumber == (int)MissionActionSkeleton.Actions.DESTROY_INTERACTIVE_OBJECTS) {
 				IList listA = new List<System.Object>();
 				listA.Add(list);
 				data.Add("data", listA);
@@ -361,7 +361,7 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 	}
 
 	public void MoreButton() {
-		int j = actionNumber == 8 ? 1 : 0;
+		int j = actionNumber == (int)MissionActionSkeleton.Actions.CREATE_INTERACTIVE_OBJECTS ? 1 : 0;
 		for (int i = j; i < dataArguments.Length; i++) {
 			GameObject go;
 			if (dataArguments[i] == typeof(bool)) {
@@ -382,8 +382,8 @@ public class MissionActionEntry : MonoBehaviour, IBeginDragHandler, IDragHandler
 	}
 
 	public void LessButton() {
-		int j = actionNumber == 8 ? dataArguments.Length - 1 : dataArguments.Length;
-		if (transform.childCount - j < (actionNumber == 9 ? 3 : 4)) {
+		int j = actionNumber == (int)MissionActionSkeleton.Actions.CREATE_INTERACTIVE_OBJECTS ? dataArguments.Length - 1 : dataArguments.Length;
+		if (transform.childCount - j < (actionNumber == (int)MissionActionSkeleton.Actions.DESTROY_INTERACTIVE_OBJECTS ? 3 : 4)) {
 			return;
 		}
 		for (int i = 0; i < j; i++) {

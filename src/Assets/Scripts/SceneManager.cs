@@ -296,7 +296,7 @@ public class SceneManager : MonoBehaviour
 			y = si.isoCellY;
 			walkable = si.isWalkable;
 			// Turned sprites swap their footprint, as in MovableItem
-			bool turned = si.CurrentOrientation == 1 || si.CurrentOrientation == 2;
+			bool turned = si.CurrentOrientation == (int)CharacterAnimationManager.Orientation.FRONT_LEFT || si.CurrentOrientation == (int)CharacterAnimationManager.Orientation.BACK_LEFT;
 			cellsX = turned ? si.isoCellHeight : si.isoCellWidth;
 			cellsY = turned ? si.isoCellWidth : si.isoCellHeight;
 		}

@@ -6,8 +6,8 @@ public class FoodShopButton : MonoBehaviour {
 	void Update() {
 		if((UICamera.hoveredObject == null) && Input.GetMouseButtonDown(0)) 
 		{
-			Vector3 worldPosInPercentage = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			Collider2D[] cols = Physics2D.OverlapPointAll(new Vector2(worldPosInPercentage.x,worldPosInPercentage.y));
+			Vector3 worldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			Collider2D[] cols = Physics2D.OverlapPointAll(new Vector2(worldPos.x,worldPos.y));
 			if(cols.Length>0 && cols[0].gameObject==this.gameObject)
 			{				
 				AudioManager.Instance.PlayFX("fx_button", 0.8f);

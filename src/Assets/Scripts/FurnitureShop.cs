@@ -496,8 +496,7 @@ public class FurnitureShop : MonoBehaviour
 			SetTab(activeCategoryTab, false);
 			
 			activeCategoryTab = tab;
-				string subcategory = tab.GetComponent<TabInfo>().GetSubcategory();
-				activeTabSubcategory = subcategory;
+				activeTabSubcategory = tab.GetComponent<TabInfo>().GetSubcategory();
 				
 			if (activeSideTabID == 0){
 				ShowShopItems("furniture");

@@ -76,10 +76,10 @@ public class MovableItem : MonoBehaviour {
 
         if (fObject != null)
         {
-            SpriteRenderer[] tmpColliders = fObject.transform.GetComponentsInChildren<SpriteRenderer>(true);
-            for (int i = 0; i < tmpColliders.Length; i++)
+            SpriteRenderer[] childSprites = fObject.transform.GetComponentsInChildren<SpriteRenderer>(true);
+            for (int i = 0; i < childSprites.Length; i++)
             {
-                PolygonCollider2D tmpC = tmpColliders[i].gameObject.AddComponent<PolygonCollider2D>();
+                PolygonCollider2D tmpC = childSprites[i].gameObject.AddComponent<PolygonCollider2D>();
                 if (tmpC != null)
                 {
                     colliders.Add(tmpC);
@@ -121,13 +121,13 @@ public class MovableItem : MonoBehaviour {
 
                     if (fObject != null)
                     {
-                        SpriteRenderer[] tmpColliders = fObject.GetComponentsInChildren<SpriteRenderer>();
+                        SpriteRenderer[] childSprites = fObject.GetComponentsInChildren<SpriteRenderer>();
                         
-                        for (int i = 0; i < tmpColliders.Length; i++)
+                        for (int i = 0; i < childSprites.Length; i++)
                         {
-                            if (results[0].gameObject == tmpColliders[i].gameObject)
+                            if (results[0].gameObject == childSprites[i].gameObject)
                             {
-                                tmpGO = tmpColliders[i].gameObject;
+                                tmpGO = childSprites[i].gameObject;
                                 break;
                             }
                         }

@@ -270,9 +270,9 @@ public class FurnitureShop : MonoBehaviour
 		int i = 0;
 		foreach (BoxCollider item in items) {
 			
-			string xmlName = item.gameObject.GetComponent<HouseShopEntry>().GetName();
+			string houseName = item.gameObject.GetComponent<HouseShopEntry>().GetName();
 			
-			if (xmlName == homeName){
+			if (houseName == homeName){
 				
 				
 					item.gameObject.GetComponent<HouseShopEntry>().Init(this,true,i * 13000);
@@ -293,7 +293,7 @@ public class FurnitureShop : MonoBehaviour
 		}
 		IList items = (IList)shopItems[ itemsCategory ];
 		
-		IList filteredItems = FilterBySubcagegory( items, activeTabSubcategory );
+		IList filteredItems = FilterBySubcategory( items, activeTabSubcategory );
 		if(filteredItems == null) {
 			return;
 		}
@@ -340,7 +340,7 @@ public class FurnitureShop : MonoBehaviour
 		}
 		IList items = (IList)shopItems[ itemsCategory ];
 		
-		IList filteredItems = FilterBySubcagegory( items, activeTabSubcategory );
+		IList filteredItems = FilterBySubcategory( items, activeTabSubcategory );
 		
 		if(filteredItems == null) {
 			return;
@@ -412,7 +412,7 @@ public class FurnitureShop : MonoBehaviour
 				{
 					int id = Convert.ToInt32( item[ "asset_id" ] );
 					if (id == paletteId){
-						int ID = Convert.ToInt32( item[ "item_id" ] );
+						int itemID = Convert.ToInt32( item[ "item_id" ] );
 						int assetID = Convert.ToInt32(item["asset_id"]);
 						string name = (string)item[ "name" ];
 						int price = Convert.ToInt32( item[ "price" ] );
@@ -424,7 +424,7 @@ public class FurnitureShop : MonoBehaviour
 						
 						//items
 						FurnitureShopEntry shopEntry = go.GetComponent<FurnitureShopEntry>();
-						shopEntry.Init(ID, name, 0, assetID, objectSprite, this, true);
+						shopEntry.Init(itemID, name, 0, assetID, objectSprite, this, true);
 	
 						storedGrid.repositionNow = true;
 						
@@ -496,8 +496,7 @@ public class FurnitureShop : MonoBehaviour
 			SetTab(activeCategoryTab, false);
 			
 			activeCategoryTab = tab;
-				string subcategory = tab.GetComponent<TabInfo>().GetSubcategory();
-				activeTabSubcategory = subcategory;
+				activeTabSubcategory = tab.GetComponent<TabInfo>().GetSubcategory();
 				
 			if (activeSideTabID == 0){
 				ShowShopItems("furniture");
@@ -665,7 +664,7 @@ public class FurnitureShop : MonoBehaviour
 		
 		DisableEditMode(false);
 		
-		MovableItem tmpMovItem = NGUITools.AddMissingComponent<MovableItem>(tempShoppingItem);
+		NGUITools.AddMissingComponent<MovableItem>(tempShoppingItem);
 		AudioManager.Instance.PlayFX("fx_drag", 0.8f);
 	}
 	
@@ -700,7 +699,7 @@ public class FurnitureShop : MonoBehaviour
 		tempEditionButtons = null;
 		tempShoppingItem = null;
 	}
-	public IList FilterBySubcagegory( IList fitems, string subcategory)
+	public IList FilterBySubcategory( IList fitems, string subcategory)
 	{
 		if( subcategory == "none" )
 			return fitems;

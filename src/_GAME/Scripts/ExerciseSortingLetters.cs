@@ -19,7 +19,7 @@ public class ExerciseSortingLetters : MonoBehaviour {
 	public GameObject exerciseContainer;
 	public GameObject[] LetterButtons;
 	public GameObject buttons;
-	public UITableWeldaNex answerPoolTable;
+	public UIWordWrapTable answerPoolTable;
 
 	public GameObject ExerciseSortingLettersEntryPrefab;
 

@@ -18,8 +18,8 @@ public class ExerciseSortingWords : MonoBehaviour {
 	public GameObject Theory;
 	public GameObject exerciseContainer;
 	
-	public UITableWeldaNex answerPoolTable;
-	public UITableWeldaNex wordsPoolTable;
+	public UIWordWrapTable answerPoolTable;
+	public UIWordWrapTable wordsPoolTable;
 	
 	public GameObject slotsContainer;
 
@@ -155,7 +155,7 @@ public class ExerciseSortingWords : MonoBehaviour {
 		}
 	}
 
-	ExerciseSortingWordsEntry AddWordToPool(string word, UITableWeldaNex parentTable)
+	ExerciseSortingWordsEntry AddWordToPool(string word, UIWordWrapTable parentTable)
 	{
 		GameObject newGO = (GameObject)Instantiate(ExerciseSortingWordsEntryPrefab);
 		newGO.transform.parent = parentTable.transform;

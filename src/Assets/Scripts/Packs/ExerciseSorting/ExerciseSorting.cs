@@ -22,8 +22,8 @@ public class ExerciseSorting : MonoBehaviour
 	public GameObject Theory;
 	public GameObject exerciseContainer;
 
-	public UITableWeldaNex answerPoolTable;
-	public UITableWeldaNex wordsPoolTable;
+	public UIWordWrapTable answerPoolTable;
+	public UIWordWrapTable wordsPoolTable;
 	public GameObject[] backgroundTabs;
 
 	public GameObject exerciseSortingEntryPrefab;
@@ -177,7 +177,7 @@ public class ExerciseSorting : MonoBehaviour
 		}
 	}
 	
-	ExerciseSortingEntry AddWordToPool(string word, UITableWeldaNex parentTable)
+	ExerciseSortingEntry AddWordToPool(string word, UIWordWrapTable parentTable)
 	{
 		GameObject o = (GameObject)Instantiate(exerciseSortingEntryPrefab);
 		o.transform.parent = parentTable.transform;

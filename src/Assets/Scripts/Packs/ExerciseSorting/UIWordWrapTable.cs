@@ -2,7 +2,7 @@ using UnityEngine;
 
 // An NGUI-style table that lays its children out like words in lines: left to right, each as wide as its widgets
 // plus padding, starting a new line when the next one would pass maxWidth. Lines is the count of the last layout.
-public class UITableWeldaNex : MonoBehaviour
+public class UIWordWrapTable : MonoBehaviour
 {
 	public delegate void OnReposition();
 

@@ -55,7 +55,7 @@ public class ExerciseRollEntry : MonoBehaviour
 
 		int WordsPoolCount = WordsPool.Length;
 	
-		//Aплицamos padding de nombre a las answers
+		//Aplicamos padding de nombre a las answers
 	
 		string username = User.GetPlayerName();
 		if(username != null)

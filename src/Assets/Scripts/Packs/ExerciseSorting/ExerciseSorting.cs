@@ -213,7 +213,7 @@ public class ExerciseSorting : MonoBehaviour
 			PlayAudio();
 		}
 
-		//Aплицamos padding de nombre a las answers
+		//Aplicamos padding de nombre a las answers
 		
 		string username = User.GetPlayerName();
 		

@@ -187,16 +187,16 @@ public class ExerciseSortingLetters : MonoBehaviour {
 		//make sure that its uppercase and trimmed
 		word = word.Trim().ToUpper();
 
-		string[] coolText = word.Select(x => x.ToString()).ToArray();
+		string[] letters = word.Select(x => x.ToString()).ToArray();
 
-		Utils.Shuffle(coolText);
+		Utils.Shuffle(letters);
 
 		for (int i=0; i<LetterButtons.Length; i++) {
 			UILabel myLabel = LetterButtons[i].transform.Find("label").GetComponent<UILabel> ();
 
-			if(i < coolText.Length)
+			if(i < letters.Length)
 			{
-				myLabel.text = (string)coolText[i];
+				myLabel.text = letters[i];
 			}
 			else
 			{
@@ -237,8 +237,8 @@ public class ExerciseSortingLetters : MonoBehaviour {
 			SetSelected(option, false);
 
 			UILabel myLabel = option.transform.Find("label").GetComponent<UILabel> ();
-			GameObject newGO = AddWordToPool((string)myLabel.text);
-			UIButtonMessage letter_button = newGO.GetComponent<UIButtonMessage>() as UIButtonMessage;
+			GameObject newGO = AddWordToPool(myLabel.text);
+			UIButtonMessage letter_button = newGO.GetComponent<UIButtonMessage>();
 			letter_button.target = this.gameObject;
 			answersToOptions.Add(newGO, option);
 			

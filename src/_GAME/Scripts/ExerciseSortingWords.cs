@@ -199,8 +199,8 @@ public class ExerciseSortingWords : MonoBehaviour {
 
 		string username = User.GetPlayerName();
 
-		string[] allOptions = new string[((IList)options).Count];
-		for(int i=0; i< ((IList)options).Count; i++) {
+		string[] allOptions = new string[options.Count];
+		for(int i=0; i< options.Count; i++) {
 			if(username != null)
 			{
 				allOptions[i] = Utils.ParseTokenizedText((string)options[i]);

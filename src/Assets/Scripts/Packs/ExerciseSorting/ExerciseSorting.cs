@@ -232,16 +232,16 @@ public class ExerciseSorting : MonoBehaviour
 
 		string word1 = (string)answersArray[0];
 		word1 = word1.Trim().ToUpper();
-		string numberOfWords = word1;
+		string allWords = word1;
 		
 		if(answersArray.Count > 1)
 		{
 			string word2 = (string)answersArray[1];
 			word2 = word2.Trim().ToUpper();
-			numberOfWords = numberOfWords + " " + word2;
+			allWords = allWords + " " + word2;
 		}
 
-		string[] words = numberOfWords.Split(" "[0]);
+		string[] words = allWords.Split(" "[0]);
 		
 		Utils.Shuffle(words);
 		

@@ -83,7 +83,7 @@ public class MissionExercises : MonoBehaviour
         solvedExercises = 0;
         for (int i = 0; i < totalExercises; i++)
         {
-            if(this.md.exercisesData[i].status == 2)
+            if(this.md.exercisesData[i].status == ExerciseData.ExerciseStatus.done)
             {
                 solvedExercises++;
             }
@@ -100,7 +100,7 @@ public class MissionExercises : MonoBehaviour
         
         switch(prefabIndex)
         {
-            case 0:
+            case ExerciseData.ExerciseType.roll:
                 ExerciseRoll exerciseRoll  = newExercise.GetComponent<ExerciseRoll>();
                 System.Collections.Generic.List<ExerciseData> edList = new System.Collections.Generic.List<ExerciseData>();
                 this.exerciseTypeSprite.spriteName = "hud_exercises_rodillo_icon_on";
@@ -109,7 +109,7 @@ public class MissionExercises : MonoBehaviour
                 exerciseRoll.Init(edList,this.gameObject,false,true, string.Empty, string.Empty, string.Empty);
             break;
             
-            case 1:
+            case ExerciseData.ExerciseType.multiselect:
                 ExerciseMultiSel exerciseMultiSel  = newExercise.GetComponent<ExerciseMultiSel>();
                 System.Collections.Generic.List<ExerciseData> edListMS = new System.Collections.Generic.List<ExerciseData>();
                 this.exerciseTypeSprite.spriteName = "hud_exercises_select_icon_on";
@@ -118,7 +118,7 @@ public class MissionExercises : MonoBehaviour
                 exerciseMultiSel.Init(edListMS,this.gameObject,false,true, string.Empty, string.Empty, string.Empty);
             break;
             
-            case 7:// Image select
+            case ExerciseData.ExerciseType.multiselectimage:// Image select
                 ExerciseMultiSelImage exerciseMultiSelImage  = newExercise.GetComponent<ExerciseMultiSelImage>();
                 System.Collections.Generic.List<ExerciseData> edListMSI = new System.Collections.Generic.List<ExerciseData>();
                 this.exerciseTypeSprite.spriteName = "hud_exercises_select_icon_on";
@@ -127,7 +127,7 @@ public class MissionExercises : MonoBehaviour
                 exerciseMultiSelImage.Init(edListMSI,this.gameObject,false,true, string.Empty, string.Empty, string.Empty);
             break;
             
-            case 2:
+            case ExerciseData.ExerciseType.sorting:
                 ExerciseSorting exerciseSorting  = newExercise.GetComponent<ExerciseSorting>();
                 System.Collections.Generic.List<ExerciseData> edListS = new System.Collections.Generic.List<ExerciseData>();
                 this.exerciseTypeSprite.spriteName = "hud_exercises_ordena_icon_on";
@@ -136,7 +136,7 @@ public class MissionExercises : MonoBehaviour
                 exerciseSorting.Init(edListS,this.gameObject,false,true, string.Empty, string.Empty, string.Empty);
                 break;
             
-           case 3:
+           case ExerciseData.ExerciseType.sortingletters:
                 ExerciseSortingLetters exerciseSortingL  = newExercise.GetComponent<ExerciseSortingLetters>();
                 System.Collections.Generic.List<ExerciseData> edListSL = new System.Collections.Generic.List<ExerciseData>();
                 this.exerciseTypeSprite.spriteName = "hud_exercises_ordena_icon_on";
@@ -145,7 +145,7 @@ public class MissionExercises : MonoBehaviour
                 exerciseSortingL.Init(edListSL,this.gameObject,false,true, string.Empty, string.Empty, string.Empty);
                 break;
             
-            case 4:
+            case ExerciseData.ExerciseType.link:
                 ExerciseLink exerciseLink  = newExercise.GetComponent<ExerciseLink>();
                 System.Collections.Generic.List<ExerciseData> edListLnk = new System.Collections.Generic.List<ExerciseData>();
                 this.exerciseTypeSprite.spriteName = "hud_exercises_ordena_icon_on";
@@ -175,7 +175,7 @@ public class MissionExercises : MonoBehaviour
 
     public void OnFinish()
     {
-        int tmpSolvedExercises = solvedExercises + (this.md.exercisesData[currentExerciseIndex].status == 2 ? 0 : 1);
+        int tmpSolvedExercises = solvedExercises + (this.md.exercisesData[currentExerciseIndex].status == ExerciseData.ExerciseStatus.done ? 0 : 1);
 
         if(tmpSolvedExercises > totalExercises)
             tmpSolvedExercises = totalExercises;
@@ -184,9 +184,9 @@ public class MissionExercises : MonoBehaviour
             md.starExercises = 1;
 
         exerciseProgressionLabel.text = "" + tmpSolvedExercises +"/"+ totalExercises;
-        this.md.exercisesData[currentExerciseIndex].status  = 2;
-        if((this.solvedExercises + 1) < totalExercises && this.md.exercisesData[currentExerciseIndex+1].status != 2)
-            this.md.exercisesData[currentExerciseIndex+1].status  = 1;
+        this.md.exercisesData[currentExerciseIndex].status  = ExerciseData.ExerciseStatus.done;
+        if((this.solvedExercises + 1) < totalExercises && this.md.exercisesData[currentExerciseIndex+1].status != ExerciseData.ExerciseStatus.done)
+            this.md.exercisesData[currentExerciseIndex+1].status  = ExerciseData.ExerciseStatus.unlocked;
         
         //	Settings the data to PlayerPrefs
         PlayerPrefsSerializer.Save("Mission_" + md.id, md);

@@ -44,12 +44,12 @@ public class MissionExercisesEntry : MonoBehaviour
     {
         if (this.sprite != null)
         {
-            if(exerciseData.status == 0)
+            if(exerciseData.status == ExerciseData.ExerciseStatus.locked)
                 return;
                 
             string _sprite = exercisetypeSpriteNames[exerciseData.type];
             
-            if(exerciseData.status == 2)
+            if(exerciseData.status == ExerciseData.ExerciseStatus.done)
                 _sprite = _sprite.Replace("_on","_off");
 
             this.sprite.spriteName = _sprite;
@@ -73,7 +73,7 @@ public class MissionExercisesEntry : MonoBehaviour
                         backString += "" + this.backgroundIndexes[1];
                 this.backgroundSprite.spriteName = backString;
                 
-                if ((int) (i / 2) % 2 != 0)
+                if ((i / 2) % 2 != 0)
                 {
                     this.backgroundSprite.transform.localScale = new Vector3(-1,1,1);
                 }
@@ -91,8 +91,8 @@ public class MissionExercisesEntry : MonoBehaviour
 
         switch(exerciseData.status)// NOT-SOLVED = 0, STARTED = 1, SOLVED = 2
         {
-            case 0:
-            case 1:
+            case ExerciseData.ExerciseStatus.locked:
+            case ExerciseData.ExerciseStatus.unlocked:
                 NGUITools.SetActive(this.tickIcon.gameObject, false);
                 
                 baseBGSpriteColor.a = 1;
@@ -103,7 +103,7 @@ public class MissionExercisesEntry : MonoBehaviour
                 
                 break;
             
-            case 2:
+            case ExerciseData.ExerciseStatus.done:
                 NGUITools.SetActive(this.tickIcon.gameObject, true);
                 
                 baseBGSpriteColor.a = 0.5f;
@@ -117,7 +117,7 @@ public class MissionExercisesEntry : MonoBehaviour
             break;
         }
 
-        this.GetComponent<Collider>().enabled = (exerciseData.status != 0);
+        this.GetComponent<Collider>().enabled = (exerciseData.status != ExerciseData.ExerciseStatus.locked);
 
         this.inited = true;
     }

@@ -18,8 +18,8 @@ public class ExerciseSortingWords : MonoBehaviour {
 	public GameObject Theory;
 	public GameObject exerciseContainer;
 	
-	public UITableWeldaNex answerPoolTable;
-	public UITableWeldaNex wordsPoolTable;
+	public UIWordWrapTable answerPoolTable;
+	public UIWordWrapTable wordsPoolTable;
 	
 	public GameObject slotsContainer;
 
@@ -155,7 +155,7 @@ public class ExerciseSortingWords : MonoBehaviour {
 		}
 	}
 
-	ExerciseSortingWordsEntry AddWordToPool(string word, UITableWeldaNex parentTable)
+	ExerciseSortingWordsEntry AddWordToPool(string word, UIWordWrapTable parentTable)
 	{
 		GameObject newGO = (GameObject)Instantiate(ExerciseSortingWordsEntryPrefab);
 		newGO.transform.parent = parentTable.transform;
@@ -199,8 +199,8 @@ public class ExerciseSortingWords : MonoBehaviour {
 
 		string username = User.GetPlayerName();
 
-		string[] allOptions = new string[((IList)options).Count];
-		for(int i=0; i< ((IList)options).Count; i++) {
+		string[] allOptions = new string[options.Count];
+		for(int i=0; i< options.Count; i++) {
 			if(username != null)
 			{
 				allOptions[i] = Utils.ParseTokenizedText((string)options[i]);

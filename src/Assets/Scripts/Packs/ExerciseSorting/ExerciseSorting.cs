@@ -22,8 +22,8 @@ public class ExerciseSorting : MonoBehaviour
 	public GameObject Theory;
 	public GameObject exerciseContainer;
 
-	public UITableWeldaNex answerPoolTable;
-	public UITableWeldaNex wordsPoolTable;
+	public UIWordWrapTable answerPoolTable;
+	public UIWordWrapTable wordsPoolTable;
 	public GameObject[] backgroundTabs;
 
 	public GameObject exerciseSortingEntryPrefab;
@@ -177,7 +177,7 @@ public class ExerciseSorting : MonoBehaviour
 		}
 	}
 	
-	ExerciseSortingEntry AddWordToPool(string word, UITableWeldaNex parentTable)
+	ExerciseSortingEntry AddWordToPool(string word, UIWordWrapTable parentTable)
 	{
 		GameObject o = (GameObject)Instantiate(exerciseSortingEntryPrefab);
 		o.transform.parent = parentTable.transform;
@@ -213,7 +213,7 @@ public class ExerciseSorting : MonoBehaviour
 			PlayAudio();
 		}
 
-		//Aплицamos padding de nombre a las answers
+		//Aplicamos padding de nombre a las answers
 		
 		string username = User.GetPlayerName();
 		
@@ -232,16 +232,16 @@ public class ExerciseSorting : MonoBehaviour
 
 		string word1 = (string)answersArray[0];
 		word1 = word1.Trim().ToUpper();
-		string numberOfWords = word1;
+		string allWords = word1;
 		
 		if(answersArray.Count > 1)
 		{
 			string word2 = (string)answersArray[1];
 			word2 = word2.Trim().ToUpper();
-			numberOfWords = numberOfWords + " " + word2;
+			allWords = allWords + " " + word2;
 		}
 
-		string[] words = numberOfWords.Split(" "[0]);
+		string[] words = allWords.Split(" "[0]);
 		
 		Utils.Shuffle(words);
 		

@@ -197,13 +197,13 @@ public class MiniGame : MonoBehaviour
 		foreach( KeyValuePair<string, int[] > d in objectData ) 
 		{
 			string name = d.Key;
-			int atlasPositionX = System.Convert.ToInt32(d.Value[0]);
-			int atlasPositionY = System.Convert.ToInt32(d.Value[1]);
-			int atlasNum = System.Convert.ToInt32(d.Value[2]);
-			Vector3 vector = Utils.IsoCellToWorldZ(new int[] { System.Convert.ToInt32(d.Value[3]), System.Convert.ToInt32(d.Value[4]) }, System.Convert.ToInt32(d.Value[5]));
-			int order = System.Convert.ToInt32(d.Value[5]);
+			int atlasPositionX = d.Value[0];
+			int atlasPositionY = d.Value[1];
+			int atlasNum = d.Value[2];
+			Vector3 vector = Utils.IsoCellToWorldZ(new int[] { d.Value[3], d.Value[4] }, d.Value[5]);
+			int order = d.Value[5];
 			// EXTRA DATA
-			int idApp = System.Convert.ToInt32(d.Value[6]);
+			int idApp = d.Value[6];
 			int[] cell = Utils.WorldToISOCell(vector);
 			
 			GameObject newObject = SceneManager.Instance.AddTileToLayer(layer, atlasNum, atlasPositionX, atlasPositionY, cell[0], cell[1], order, worldLayer, fadein, flash);

@@ -200,11 +200,11 @@ public class TutorialGuide : MonoBehaviour {
 					//Instantiating Tile
 					string tileNameTutorial = tileTutorialPair.Key;
 				
-					int TXTutorial = System.Convert.ToInt32(tileTutorialPair.Value[0]);
-					int TYTutorial = System.Convert.ToInt32(tileTutorialPair.Value[1]);
-					int TFTutorial = System.Convert.ToInt32(tileTutorialPair.Value[2]);
-					Vector3 tileIsoCoordTutorial = Utils.IsoCellToWorldZ(new int[]{System.Convert.ToInt32(tileTutorialPair.Value[3]), System.Convert.ToInt32(tileTutorialPair.Value[4])}, System.Convert.ToInt32(tileTutorialPair.Value[5]));
-					int auxLayer = System.Convert.ToInt32(tileTutorialPair.Value[5]);
+					int TXTutorial = tileTutorialPair.Value[0];
+					int TYTutorial = tileTutorialPair.Value[1];
+					int TFTutorial = tileTutorialPair.Value[2];
+					Vector3 tileIsoCoordTutorial = Utils.IsoCellToWorldZ(new int[]{tileTutorialPair.Value[3], tileTutorialPair.Value[4]}, tileTutorialPair.Value[5]);
+					int auxLayer = tileTutorialPair.Value[5];
 					int[] isoCoordTutorial = Utils.WorldToISOCell(tileIsoCoordTutorial);
 				
 					GameObject tileTutorial = SceneManager.Instance.AddTileToLayer(tilesetTutorial,TXTutorial,TYTutorial,TFTutorial, isoCoordTutorial[0], isoCoordTutorial[1], auxLayer,layerTutorial,interactableTutorial, instanceTutorial);

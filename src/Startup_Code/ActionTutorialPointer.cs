@@ -29,7 +29,6 @@ public class ActionTutorialPointer : MonoBehaviour {
 	//---------------------------------------------------
 	public void Init(string position, string text) {
 
-		hudElement = hudElement;
 		label.text = Utils.ParseTokenizedText(text);
 		
 		UIAnchor.Side side = UIAnchor.Side.Top;
